@@ -1,0 +1,2 @@
+using System; using System.Collections.Generic; using System.Linq; using System.Text;
+namespace CarpaServer.AC { public class DivCurrencyRate : AcCurrencyRate { public decimal? GetMoney(decimal? money, decimal? rate) { decimal? woursLocal = money; decimal? rateLocal = rate; return ((woursLocal != null) && (rateLocal != null)) ? ((decimal?)(woursLocal.Value / rateLocal.Value)) : (decimal?)null; } } }

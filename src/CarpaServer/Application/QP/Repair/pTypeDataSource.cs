@@ -1,0 +1,31 @@
+using System;
+using System.Data;
+using Carpa.Web;
+using Carpa.XiWa;
+using Carpa.XiWa.Script;
+using Carpa.Web.Script;
+
+namespace CarpaServer.QP.Repair
+{
+    [Serializable]
+    [DelayQuery]
+    public class pTypeDataSource : XWDbPagerDataSource
+    {
+        public pTypeDataSource(IHashObject pageParams): base(UserInfo.ConnectionString)
+        {
+            this.queryParams = pageParams;
+            this.queryParams["BillNumberId"] = "-1";
+        }
+
+        protected override DataTable DoQuery(DbHelper dbHelper)
+        {
+            return AppUtilsFunction.ExecuteProcedure("Qp_Web_QuerypType", this.queryParams);
+        }
+
+        public override void AddSummaryItems(SummaryItemCollection items)
+        {
+            items.Add("qty");
+            items.Add("total");
+        }
+    }
+}

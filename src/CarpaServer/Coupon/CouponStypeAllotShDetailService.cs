@@ -1,0 +1,26 @@
+using Carpa.Web.Ajax;
+using Carpa.XiWa.Script;
+using Carpa.Web.Script;
+
+namespace CarpaServer.Coupon
+{
+    [NeedLogin]
+    public class CouponStypeAllotShDetailService : PageService
+    {
+        public override void Initialize()
+        {
+            base.Initialize();
+            Context["CouponStypeAllotShDetailDataSource"] = new CouponStypeAllotShDetailDataSource(this.PageParams);
+        }
+    }
+
+    [NeedLogin]
+	public class CouponStypeAllotFhDetailBillService : PageService
+	{
+		public override void Initialize()
+		{
+			base.Initialize();
+			Context["CouponStypeAllotFhDetailBillDataSource"] = new CouponStypeAllotFhDetailBillDataSource(this.PageParams);
+		}
+	}
+}

@@ -1,0 +1,10 @@
+namespace CarpaServer.Vch
+{
+    public class PricingStructureEntity
+    {
+        public PricingStructureEntity()
+        {
+
+        }
+    }
+}

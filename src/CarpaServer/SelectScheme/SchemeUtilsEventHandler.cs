@@ -1,0 +1,4 @@
+namespace CarpaServer.SelectScheme
+{
+    public delegate void SchemeUtilsEventHandler(SchemeUtilsEventArgs args);
+}

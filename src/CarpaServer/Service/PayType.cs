@@ -1,0 +1,11 @@
+namespace CarpaServer.Service
+{
+    /// <summary>
+    /// 支付方式
+    /// </summary>
+    public enum PayType
+    {
+        AliPay = 1,
+        WxPay = 2
+    }
+}

@@ -1,0 +1,37 @@
+using System;
+using System.Web;
+using Carpa.Web.Script;
+using CarpaServer.Utils;
+using Carpa.XiWa.Script;
+using System.Data;
+
+namespace CarpaServer.AC
+{
+    /// <summary>
+    /// FixedAssetsMonthProcCheck 的数据源。
+    /// </summary>
+    [Serializable]
+    public class FixedAssetsMonthProcCheckDataSource : XWDbPagerDataSource
+    {
+        /// <summary>
+        /// 构造函数，包括初始化控件数据源等初始化事项
+        /// </summary>
+        /// <param name="pageParams">传入此数据源的页面信息</param>
+        public FixedAssetsMonthProcCheckDataSource(IHashObject pageParams)
+            : base(UserInfo.ConnectionString)
+        {
+            queryParams = pageParams;
+        }
+
+        /// <summary>
+        /// 取数逻辑，缺省的情况下将整个表复制到数据集中，默认实现适合一般控件的数据源查询，复杂应用（例如查询中旧的查询参数会影响到新的查询条件）的数据源最好自行执行查询取数
+        /// </summary>
+        /// <param name="dbHelper">数据库助手，用于执行查询。不要主动调用AddParameter方法清除queryParams赋予的各种参数</param>
+        /// <returns>返回 content 的内容是查询条件的数据表</returns>
+        protected override DataTable DoQuery(DbHelper dbHelper)
+        {
+            dbHelper.AddParameter("stypeid", queryParams["stypeid"]);
+            return dbHelper.ExecuteProcedure("Web_FixedAssetsMonthProcCheck");
+        }
+    }
+}

@@ -1,0 +1,35 @@
+using System;
+using System.Data;
+
+
+using Galbenia.Web.Script;
+using Galbenia.XiWa;
+using Galbenia.XiWa.Script;
+namespace ZalmeZa.Account
+{
+    [Serializable]
+    public class PTypeJsCxDetailDataSource : XWDbPagerDataSource
+    {
+        /// <param name="pageParams"></param>
+        public PTypeJsCxDetailDataSource(IHashObject pageParams)
+            : base(UserInfo.ConnectionString)
+        {
+            queryParams = pageParams;
+            queryParams["OperatorId"] = UserInfo.UserID;
+            queryParams["GBTypeId"] = queryParams["btypeid"];
+            queryParams["QueryType"] = queryParams["ntype"].ToString() == "0" ? 0 : 1;
+            queryParams["BillTypeId"] = queryParams["billtypes"];
+            queryParams["OrderField"] = "billdate";
+            queryParams["OrderType"] = "asc";
+        }
+        /// <summary>
+        /// 执行查询
+        /// </summary>
+        /// <param name="dbHelper"></param>
+        protected override DataTable DoQuery(DbHelper dbHelper)
+        {
+            DataTable dt = AppUtilsFunction.ExecuteProcedure("Web_QueryGoodCompleteTotalBill", queryParams);
+            return dt;
+        }
+    }
+}

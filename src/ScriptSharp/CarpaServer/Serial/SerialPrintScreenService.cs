@@ -1,0 +1,11 @@
+namespace CarpaServer.Serial
+{
+    public class SerialPrintScreenService : Carpa.Web.Ajax.PageService
+    {
+        public override void Initialize()
+        {
+            base.Initialize();
+        }
+
+    }
+}

@@ -1,0 +1,61 @@
+using System.Collections.Generic;
+using Carpa.Web.Script;
+using Carpa.Web.Ajax;
+using System.Collections;
+using Carpa.FastReport;
+using Carpa.Web.Framework;
+using Carpa.XiWa.Script;
+
+namespace CarpaServer.WMS.BaseSetting
+{
+    [NeedLogin]
+    public class WmsErpEmployeeContrastSettingService : PageService
+    {
+        public override void Initialize()
+        {
+            base.Initialize();
+        }
+        /// <summary>
+        ///第一次下载信息
+        /// </summary>
+        /// <param name="type">类型</param>
+        /// <returns></returns>
+        [WebMethod]
+        public IHashObjectList doDownInfo(int type)
+        {
+            using (DbHelper dbHelper = AppUtils.CreateDbHelper())
+            {
+                IHashObjectList downInfo = WmsTransfer.WmsUtils.GetEmployeeInfo(dbHelper, type);
+                return downInfo;
+            }
+        }
+        /// <summary>
+        /// 保存设置信息
+        /// </summary>
+        /// <param name="list"></param>
+        /// <returns></returns>
+        [WebMethod]
+        public bool doSaveSetting(IList list)
+        {
+            using (DbHelper dbHelper = AppUtils.CreateDbHelper())
+            {
+                return WmsTransfer.WmsUtils.SaveEmployee(dbHelper, list);
+            }
+        }
+
+        /// <summary>
+        /// 查询ERP本地信息
+        /// </summary>
+        /// <param name="type"></param>
+        /// <returns></returns>
+        [WebMethod]
+        public IHashObjectList doQueryLocaltionEmployeeInfo(int type)
+        {
+            using (DbHelper dbHelper = AppUtils.CreateDbHelper())
+            {
+                IHashObjectList LocaltionBaseInfo = WmsTransfer.WmsUtils.QueryLocaltionBaseInfo(dbHelper, (int)WmsBaseType.Employee, type);
+                return LocaltionBaseInfo;
+            }
+        }
+    }
+}

@@ -1,0 +1,30 @@
+using System;
+using System.Data;
+using Carpa.Web.Script;
+using Carpa.XiWa.Script;
+using CarpaServer.Logic;
+
+namespace CarpaServer.QP.Repair
+{
+    [Serializable]
+    public class RepairItems : XWDbPagerDataSource
+    {
+        public RepairItems(IHashObject pageParams)
+            : base(UserInfo.ConnectionString)
+        {
+            queryParams = pageParams;
+        }
+
+        protected override DataTable DoQuery(DbHelper dbHelper)
+        {
+            return AppUtilsFunction.ExecuteProcedure("Web_QueryHistoryRepairLogQuery", queryParams);
+        }
+        public override void AddSummaryItems(Carpa.Web.Script.SummaryItemCollection items)
+        {
+            items.Add("standardmanhour");
+            items.Add("total");
+            items.Add("discounttotal");
+        }
+
+    }
+}

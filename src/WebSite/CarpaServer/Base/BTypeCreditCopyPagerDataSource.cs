@@ -1,0 +1,28 @@
+using System;
+using Carpa.Web.Script;
+using System.Data;
+using System.Linq;
+using Carpa.XiWa.Script;
+
+namespace CarpaServer.Base {
+    [Serializable]
+    public class BTypeCreditCopyPagerDataSource : XWDbPagerDataSource {
+        public BTypeCreditCopyPagerDataSource(IHashObject qeryParams)
+            : base(UserInfo.ConnectionString) {
+            queryParams["usercode"] = "";
+            queryParams["fullname"] = "";
+            queryParams["stypeid"] = "";
+        }
+
+        protected override DataTable DoQuery(DbHelper dbHelper) {
+
+            string strSql = "select typeid as stypeid from F_GetManSType('" + UserInfo.UserID + "') where usercode like '%" + Convert.ToString(queryParams["usercode"]).Replace("'", "''") + "%' and fullname like '%" + Convert.ToString(queryParams["fullname"]).Replace("'", "''") + "%' and sonnum=0 ";
+            if (queryParams.GetValue<string>("stypeid", "") != "") {
+                strSql += " and typeid<>'" + (queryParams.GetValue<string>("stypeid") ?? "").Replace("'", "''") + "'";
+            }
+            strSql += " order by usercode";
+        
+            return AppUtilsFunction.ExecuteSQL(strSql);
+        }
+    }
+}

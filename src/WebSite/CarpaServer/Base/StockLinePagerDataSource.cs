@@ -1,0 +1,37 @@
+using System;
+using Carpa.Web.Script;
+using System.Data;
+using Carpa.XiWa.Script;
+
+namespace CarpaServer.Base {
+    /// <summary>
+    /// 仓库资料分页源
+    /// </summary>
+    [Serializable]
+    public class StockLinePagerDataSource : XWDbPagerDataSource {
+        public StockLinePagerDataSource(IHashObject qeryParams)
+            : base(UserInfo.ConnectionString) {
+            queryParams = qeryParams;
+
+            queryParams["MagEType"] = UserInfo.UserID;
+            queryParams["mode"] = BaseTypeOfSearch.Ktype;
+            queryParams.CheckSetValue("parid", "00000");
+            queryParams["FiltVal"] = "";
+            queryParams["barcode"] = "";
+            queryParams["ktypeid"] = "00000";
+            queryParams["startdate"] = "";
+            queryParams["enddate"] = "";
+            queryParams["pageno"] = 999999;
+            queryParams["pagecount"] = 999999;
+            queryParams["pagesize"] = 999999;
+
+            queryParams.CheckSetValue("usercode","");
+            queryParams.CheckSetValue("fullname","");
+
+        }
+
+        protected override DataTable DoQuery(DbHelper dbHelper) {
+            return BaseUtils.SearchBase(queryParams);
+        }
+    }
+}
