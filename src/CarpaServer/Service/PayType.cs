@@ -6,6 +6,7 @@ namespace CarpaServer.Service
     public enum PayType
     {
         AliPay = 1,
-        WxPay = 2
+        WxPay = 2,
+        AllInPay = 3
     }
 }

@@ -1,0 +1,29 @@
+using System.Data;
+using Carpa.Web.Script;
+
+namespace CarpaServer
+{
+    /// <summary>
+    /// 以当前账套执行数据库命令的公共方法
+    /// </summary>
+    public static class AppUtilsFunction
+    {
+        /// <summary>执行存储过程，参数取自哈希</summary>
+        public static DataTable ExecuteProcedure(string procedureName, IHashObject parameters)
+        {
+            using (DbHelper dbHelper = AppUtils.CreateDbHelper())
+            {
+                return dbHelper.ExecuteProcedure(procedureName, parameters);
+            }
+        }
+
+        /// <summary>查询的第一行；没有行时为 null</summary>
+        public static IHashObject SelectFirstRow(string sql)
+        {
+            using (DbHelper dbHelper = AppUtils.CreateDbHelper())
+            {
+                return dbHelper.SelectFirstRow(sql);
+            }
+        }
+    }
+}

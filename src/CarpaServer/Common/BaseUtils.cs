@@ -1,0 +1,29 @@
+using System.Data;
+using Carpa.Web.Script;
+
+namespace CarpaServer
+{
+    /// <summary>
+    /// 基本信息公共方法
+    /// </summary>
+    public static class BaseUtils
+    {
+        /// <summary>按 mode（BaseTypeOfSearch）查询基本信息</summary>
+        public static DataTable SearchBase(IHashObject queryParams)
+        {
+            return AppUtilsFunction.ExecuteProcedure("Web_SearchBase", queryParams);
+        }
+
+        /// <summary>按 DbName 取基本信息列表（与 QP_SelP 同族）</summary>
+        public static DataTable SelE(IHashObject queryParams)
+        {
+            return AppUtilsFunction.ExecuteProcedure("QP_SelE", queryParams);
+        }
+
+        /// <summary>条件成立时以该提示中止操作</summary>
+        public static void CheckError(bool condition, string message)
+        {
+            AppUtils.CheckError(condition, message);
+        }
+    }
+}

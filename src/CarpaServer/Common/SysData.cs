@@ -1,0 +1,46 @@
+using System.Collections.Generic;
+using System.Data;
+using Carpa.Web.Script;
+
+namespace CarpaServer
+{
+    /// <summary>
+    /// 系统配置：账套数据库 SysData 表的 SubName/SubValue，按连接串缓存
+    /// </summary>
+    public static class SysData
+    {
+        private static readonly Dictionary<string, Dictionary<string, string>> cache = new Dictionary<string, Dictionary<string, string>>();
+
+        /// <summary>是否启用分支机构</summary>
+        public static bool IfSType
+        {
+            get { return GetValue("ifstype") == "1"; }
+        }
+
+        /// <summary>配置改动后清空缓存</summary>
+        public static void InvalidateAllCache()
+        {
+            lock (cache) cache.Clear();
+        }
+
+        private static string GetValue(string subName)
+        {
+            Dictionary<string, string> values;
+            lock (cache)
+            {
+                if (!cache.TryGetValue(UserInfo.ConnectionString, out values))
+                {
+                    values = new Dictionary<string, string>(System.StringComparer.OrdinalIgnoreCase);
+                    using (DbHelper dbHelper = AppUtils.CreateDbHelper())
+                    {
+                        foreach (DataRow row in dbHelper.ExecuteSQL("SELECT SubName, SubValue FROM SysData").Rows)
+                            values[row["SubName"].ToString().Trim()] = row["SubValue"].ToString().Trim();
+                    }
+                    cache[UserInfo.ConnectionString] = values;
+                }
+            }
+            string value;
+            return values.TryGetValue(subName, out value) ? value : null;
+        }
+    }
+}

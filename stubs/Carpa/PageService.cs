@@ -1,0 +1,55 @@
+// 替身：Carpa 框架的页面服务 PageService 与其特性 WebMethod、NeedSyncProxy（Carpa.Web.Ajax），NeedLogin（Carpa.Web.Script）。
+// 框架建服务、设页面参数、调 Initialize，把 Context 交给页面；页面再以 [WebMethod] 的方法回调服务。
+using System;
+using Carpa.Web.Script;
+
+namespace Carpa.Web.Ajax
+{
+    public abstract class PageService
+    {
+        private readonly IHashObject context = new HashObject();
+
+        /// <summary>交给页面的上下文</summary>
+        public IHashObject Context
+        {
+            get { return context; }
+        }
+
+        /// <summary>页面打开时的参数</summary>
+        public IHashObject PageParams { get; set; }
+
+        public virtual void Initialize()
+        {
+        }
+    }
+
+    /// <summary>页面可调用的方法</summary>
+    [AttributeUsage(AttributeTargets.Method)]
+    public class WebMethodAttribute : Attribute
+    {
+    }
+
+    /// <summary>方法以同步代理调用</summary>
+    [AttributeUsage(AttributeTargets.Method)]
+    public class NeedSyncProxyAttribute : Attribute
+    {
+    }
+}
+
+namespace Carpa.Web.Script
+{
+    /// <summary>须登录才能使用</summary>
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Method)]
+    public class NeedLoginAttribute : Attribute
+    {
+    }
+}
+
+namespace Carpa.Web.Ajax
+{
+    /// <summary>类型导出给页面脚本使用</summary>
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Enum | AttributeTargets.Struct)]
+    public class WebTypeAttribute : Attribute
+    {
+    }
+}

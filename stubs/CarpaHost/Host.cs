@@ -1,0 +1,237 @@
+// 启动程序：代替 Carpa 框架的宿主部分。监听 127.0.0.1，按 cookie 保持会话，每个请求建一个带会话的 HttpContext，
+// 按类型全名在 CarpaServer 程序集中找到页面服务或分页数据源，照框架的方式建它、调用它，以 JSON 回答。
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using System.Web;
+using System.Web.SessionState;
+using Carpa.Web.Ajax;
+using Carpa.Web.Script;
+using Carpa.XiWa.Script;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace CarpaHost
+{
+    public class Host : IDisposable
+    {
+        private const string SessionCookie = "CarpaSessionId";
+        private readonly HttpListener listener = new HttpListener();
+        private readonly Dictionary<string, HttpSessionStateContainer> sessions = new Dictionary<string, HttpSessionStateContainer>();
+        private readonly Assembly product = Assembly.Load("CarpaServer");
+        private readonly string prefix;
+
+        public Host(int port)
+        {
+            // Mono 的 System.Web 一建 HttpContext 就把配置换成 Web 应用的配置，而这里没有 Web 应用：
+            // 让它先换，再换回本程序的配置，使 ConfigurationManager 在请求中照常读本程序的 .config
+            PropertyInfo system = typeof(ConfigurationManager).GetProperty("ConfigurationSystem", BindingFlags.Static | BindingFlags.NonPublic);
+            MethodInfo change = typeof(ConfigurationManager).GetMethod("ChangeConfigurationSystem", BindingFlags.Static | BindingFlags.NonPublic);
+            if (system != null && change != null)
+            {
+                object configuration = system.GetValue(null);
+                new HttpContext(new HttpRequest(string.Empty, "http://127.0.0.1/", string.Empty), new HttpResponse(TextWriter.Null));
+                change.Invoke(null, new[] { configuration });
+            }
+            prefix = "http://127.0.0.1:" + port + "/";
+            listener.Prefixes.Add(prefix);
+        }
+
+        public static void Main(string[] args)
+        {
+            using (Host host = new Host(int.Parse(ConfigurationManager.AppSettings["Port"])))
+            {
+                host.Start();
+                Console.WriteLine("CarpaHost listening on " + host.prefix);
+                Thread.Sleep(Timeout.Infinite);
+            }
+        }
+
+        public void Start()
+        {
+            listener.Start();
+            new Thread(() =>
+            {
+                while (listener.IsListening)
+                {
+                    HttpListenerContext context;
+                    try { context = listener.GetContext(); }
+                    catch (HttpListenerException) { return; }
+                    catch (ObjectDisposedException) { return; }
+                    ThreadPool.QueueUserWorkItem(_ => Serve(context));
+                }
+            }) { IsBackground = true }.Start();
+        }
+
+        public void Dispose()
+        {
+            listener.Close();
+        }
+
+        private void Serve(HttpListenerContext listenerContext)
+        {
+            int status = 200;
+            object answer;
+            HttpContext.Current = CreateHttpContext(listenerContext);
+            try
+            {
+                answer = Route(listenerContext.Request);
+            }
+            catch (Exception e)
+            {
+                while (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
+                Console.Error.WriteLine(listenerContext.Request.Url.AbsolutePath + ": " + e);
+                status = e is HostException ? ((HostException)e).Status : 500;
+                answer = new { error = e.Message, type = e.GetType().FullName };
+            }
+            finally
+            {
+                HttpContext.Current = null;
+            }
+            byte[] body = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(answer));
+            listenerContext.Response.StatusCode = status;
+            listenerContext.Response.ContentType = "application/json; charset=utf-8";
+            listenerContext.Response.OutputStream.Write(body, 0, body.Length);
+            listenerContext.Response.Close();
+        }
+
+        /// <summary>建请求的 HttpContext，并挂上该 cookie 的会话（没有则新建，并以 cookie 交给客户端）</summary>
+        private HttpContext CreateHttpContext(HttpListenerContext listenerContext)
+        {
+            Uri url = listenerContext.Request.Url;
+            HttpContext context = new HttpContext(new HttpRequest(string.Empty, url.GetLeftPart(UriPartial.Path), url.Query.TrimStart('?')),
+                new HttpResponse(new StringWriter()));
+            Cookie cookie = listenerContext.Request.Cookies[SessionCookie];
+            HttpSessionStateContainer session;
+            lock (sessions)
+            {
+                if (cookie == null || !sessions.TryGetValue(cookie.Value, out session))
+                {
+                    string id = Guid.NewGuid().ToString("N");
+                    session = new HttpSessionStateContainer(id, new SessionStateItemCollection(), new HttpStaticObjectsCollection(),
+                        20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false);
+                    sessions[id] = session;
+                    listenerContext.Response.SetCookie(new Cookie(SessionCookie, id, "/"));
+                }
+            }
+            SessionStateUtility.AddHttpSessionStateToContext(context, session);
+            return context;
+        }
+
+        private object Route(HttpListenerRequest request)
+        {
+            string[] parts = request.Url.AbsolutePath.Trim('/').Split('/');
+            if (request.HttpMethod == "GET" && parts.Length == 1 && parts[0] == "login")
+                return Login(request.QueryString["user"]);
+            if (request.HttpMethod != "POST" || parts.Length != 2)
+                throw new HostException(404, "没有这个路由：" + request.HttpMethod + " " + request.Url.AbsolutePath);
+            Type type = product.GetType(parts[0]);
+            if (type == null || type.IsAbstract)
+                throw new HostException(404, "找不到类型：" + parts[0]);
+            JObject body = ReadBody(request);
+            if (typeof(PageService).IsAssignableFrom(type))
+                return CallPageService(type, parts[1], body);
+            if (typeof(XWDbPagerDataSource).IsAssignableFrom(type) && parts[1] == "pager")
+                return LoadPager(type, body, request.QueryString);
+            throw new HostException(404, "类型 " + type.FullName + " 没有路由 " + parts[1]);
+        }
+
+        /// <summary>代替产品的登录：把 UserInfo 读取的值写入会话</summary>
+        private object Login(string user)
+        {
+            if (string.IsNullOrEmpty(user)) throw new HostException(400, "缺少 user");
+            HttpSessionState session = HttpContext.Current.Session;
+            session.Clear();
+            session["UserID"] = user;
+            session["ConnectionString"] = ConfigurationManager.AppSettings["ConnectionString"];
+            return new { user };
+        }
+
+        private object CallPageService(Type type, string methodName, JObject body)
+        {
+            MethodInfo method = null;
+            if (methodName != "Initialize")
+            {
+                method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance)
+                    .FirstOrDefault(m => m.Name == methodName && m.IsDefined(typeof(WebMethodAttribute), true));
+                if (method == null) throw new HostException(404, type.FullName + " 没有 WebMethod " + methodName);
+            }
+            if ((type.IsDefined(typeof(NeedLoginAttribute), true) || (method != null && method.IsDefined(typeof(NeedLoginAttribute), true)))
+                && HttpContext.Current.Session["UserID"] == null)
+                throw new HostException(401, "请先登录");
+            PageService service = (PageService)Activator.CreateInstance(type);
+            service.PageParams = ToHash(body["pageParams"] as JObject);
+            service.Initialize();
+            if (method == null) return service.Context;
+            JArray args = body["args"] as JArray ?? new JArray();
+            ParameterInfo[] parameters = method.GetParameters();
+            object[] values = new object[parameters.Length];
+            for (int i = 0; i < parameters.Length; i++)
+                values[i] = i < args.Count ? ToValue(args[i], parameters[i].ParameterType)
+                    : parameters[i].HasDefaultValue ? parameters[i].DefaultValue : null;
+            return method.Invoke(service, values);
+        }
+
+        /// <summary>照框架的方式建分页数据源（页面的查询参数交给构造函数），读一页及合计</summary>
+        private object LoadPager(Type type, JObject body, System.Collections.Specialized.NameValueCollection query)
+        {
+            IHashObject queryParams = ToHash(body);
+            XWDbPagerDataProcessor processor = null;
+            string processorName = queryParams.GetValue<string>("dataProcessor");
+            if (!string.IsNullOrEmpty(processorName))
+            {
+                queryParams.Remove("dataProcessor");
+                Type processorType = product.GetType(processorName);
+                if (processorType == null || !typeof(XWDbPagerDataProcessor).IsAssignableFrom(processorType))
+                    throw new HostException(404, "找不到数据处理器：" + processorName);
+                processor = (XWDbPagerDataProcessor)Activator.CreateInstance(processorType);
+            }
+            XWDbPagerDataSource source = (XWDbPagerDataSource)Activator.CreateInstance(type, queryParams);
+            return source.LoadPage(int.Parse(query["pageIndex"] ?? "0"), int.Parse(query["pageSize"] ?? "20"), processor);
+        }
+
+        private static JObject ReadBody(HttpListenerRequest request)
+        {
+            using (StreamReader reader = new StreamReader(request.InputStream, Encoding.UTF8))
+            {
+                string text = reader.ReadToEnd();
+                return string.IsNullOrWhiteSpace(text) ? new JObject() : JObject.Parse(text);
+            }
+        }
+
+        private static HashObject ToHash(JObject json)
+        {
+            HashObject hash = new HashObject();
+            if (json != null)
+                foreach (JProperty property in json.Properties())
+                    hash[property.Name] = ToValue(property.Value, typeof(object));
+            return hash;
+        }
+
+        private static object ToValue(JToken token, Type type)
+        {
+            if (token.Type == JTokenType.Null) return type.IsValueType ? Activator.CreateInstance(type) : null;
+            if (token is JObject && (type == typeof(object) || type.IsAssignableFrom(typeof(HashObject)))) return ToHash((JObject)token);
+            if (type == typeof(object)) return token is JArray ? ((JArray)token).Select(t => ToValue(t, typeof(object))).ToArray() : ((JValue)token).Value;
+            return token.ToObject(type);
+        }
+    }
+
+    /// <summary>宿主以指定状态码回答的错误</summary>
+    public class HostException : Exception
+    {
+        public int Status { get; private set; }
+
+        public HostException(int status, string message) : base(message)
+        {
+            Status = status;
+        }
+    }
+}
