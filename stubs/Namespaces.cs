@@ -1,14 +1,36 @@
 // 替身：产品文件以 using 引入、而其中没有一个类型被调用的命名空间（Carpa 框架与厂商其他库的）。
 // 每个命名空间只放一个内部的标记类型，使 using 得以编译。
 namespace Carpa.Common { internal static class NamespaceMarker { } }
+namespace Carpa.Core { internal static class NamespaceMarker { } }
+namespace Carpa.Data.Config { internal static class NamespaceMarker { } }
 namespace Carpa.Data.Entity { internal static class NamespaceMarker { } }
+namespace Carpa.Data.Schema { internal static class NamespaceMarker { } }
 namespace Carpa.Json { internal static class NamespaceMarker { } }
+namespace Carpa.Logging { internal static class NamespaceMarker { } }
+namespace Carpa.Model { internal static class NamespaceMarker { } }
+namespace Carpa.Utility { internal static class NamespaceMarker { } }
 namespace Carpa.Web.Base { internal static class NamespaceMarker { } }
 namespace Carpa.Web.Common { internal static class NamespaceMarker { } }
+namespace Carpa.Web.DataSources { internal static class NamespaceMarker { } }
 namespace Carpa.Web.Framework { internal static class NamespaceMarker { } }
+namespace Carpa.Web.Framework.Ajax { internal static class NamespaceMarker { } }
+namespace Carpa.Web.Framework.Config { internal static class NamespaceMarker { } }
+namespace Carpa.Web.Framework.Data { internal static class NamespaceMarker { } }
+namespace Carpa.Web.Framework.HtmlHelpers { internal static class NamespaceMarker { } }
+namespace Carpa.Web.Framework.NativeUI { internal static class NamespaceMarker { } }
+namespace Carpa.Web.Framework.Threading { internal static class NamespaceMarker { } }
 namespace Carpa.Web.Script.BLL { internal static class NamespaceMarker { } }
 namespace Carpa.Web.Script.Data { internal static class NamespaceMarker { } }
+namespace Carpa.Web.Script.Resources { internal static class NamespaceMarker { } }
+namespace Carpa.Web.Script.RestSql { internal static class NamespaceMarker { } }
+namespace Carpa.Web.Script.Serialization { internal static class NamespaceMarker { } }
+namespace Carpa.Web.Security { internal static class NamespaceMarker { } }
+namespace Carpa.Web.UI { internal static class NamespaceMarker { } }
+namespace Carpa.Web.Util { internal static class NamespaceMarker { } }
 namespace Carpa.Web.Utils { internal static class NamespaceMarker { } }
+namespace Carpa.Web.WebAPI { internal static class NamespaceMarker { } }
+namespace Carpa.Web.WebControls { internal static class NamespaceMarker { } }
+namespace Carpa.XiWa.Control { internal static class NamespaceMarker { } }
 namespace Carpa.XiWa.DataEnv { internal static class NamespaceMarker { } }
 namespace Carpa.XiWa.Handhold { internal static class NamespaceMarker { } }
 namespace Carpa.XiWa.Script.Web { internal static class NamespaceMarker { } }
