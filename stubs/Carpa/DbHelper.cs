@@ -25,6 +25,9 @@ namespace Carpa.Web.Script
             connection.ConnectionString = connectionString;
         }
 
+        /// <summary>命令的超时秒数；0 为提供程序的默认值</summary>
+        public int CommandTimeout { get; set; }
+
         public bool HasBegunTransaction
         {
             get { return transaction != null; }
@@ -82,6 +85,31 @@ namespace Carpa.Web.Script
             }
         }
 
+        /// <summary>按存储过程参数的次序传入各值</summary>
+        public DataTable ExecuteProcedure(string procedureName, params object[] values)
+        {
+            using (DbCommand command = CreateCommand(procedureName, CommandType.StoredProcedure))
+            {
+                List<DbParameter> parameters = DeriveParameters(command);
+                for (int i = 0; i < values.Length; i++)
+                {
+                    object value = values[i] == null ? DBNull.Value : values[i];
+                    if (parameters == null) command.Parameters.Add(CreateValueParameter("@p" + (i + 1), value));
+                    else parameters[i].Value = value;
+                }
+                return Fill(command);
+            }
+        }
+
+        /// <summary>查询的各行，每行一个哈希</summary>
+        public IHashObjectList Select(string sql)
+        {
+            HashObjectList list = new HashObjectList();
+            foreach (DataRow row in ExecuteSQL(sql).Rows)
+                list.Add(ToHash(row));
+            return list;
+        }
+
         /// <summary>执行存储过程，返回其返回值</summary>
         public int ExecuteReturnValueProcedure(string procedureName)
         {
@@ -101,11 +129,15 @@ namespace Carpa.Web.Script
         public IHashObject SelectFirstRow(string sql)
         {
             DataTable table = ExecuteSQL(sql);
-            if (table.Rows.Count == 0) return null;
-            HashObject row = new HashObject();
-            foreach (DataColumn column in table.Columns)
-                row[column.ColumnName] = table.Rows[0][column];
-            return row;
+            return table.Rows.Count == 0 ? null : ToHash(table.Rows[0]);
+        }
+
+        private static IHashObject ToHash(DataRow row)
+        {
+            HashObject hash = new HashObject();
+            foreach (DataColumn column in row.Table.Columns)
+                hash[column.ColumnName] = row[column];
+            return hash;
         }
 
         public void Dispose()
@@ -126,37 +158,47 @@ namespace Carpa.Web.Script
             command.CommandText = text;
             command.CommandType = type;
             command.Transaction = transaction;
+            if (CommandTimeout > 0) command.CommandTimeout = CommandTimeout;
             foreach (DbParameter parameter in parameters) command.Parameters.Add(parameter);
             parameters.Clear();
             return command;
         }
 
-        /// <summary>
-        /// 提供程序能取得存储过程的参数（如 SqlCommandBuilder.DeriveParameters）时，按参数名从哈希取值；
-        /// 否则哈希中的每一项都作为参数传入
-        /// </summary>
+        /// <summary>按参数名从哈希取值；提供程序取不到存储过程的参数时，哈希中的每一项都作为参数传入</summary>
         private void BindProcedureParameters(DbCommand command, IHashObject values)
         {
-            DbCommandBuilder builder = factory.CreateCommandBuilder();
-            MethodInfo derive = builder == null ? null : builder.GetType().GetMethod("DeriveParameters",
-                BindingFlags.Public | BindingFlags.Static, null, new Type[] { command.GetType() }, null);
-            if (derive == null)
+            List<DbParameter> added = new List<DbParameter>();
+            foreach (DbParameter parameter in command.Parameters) added.Add(parameter);
+            List<DbParameter> parameters = DeriveParameters(command);
+            if (parameters == null)
             {
                 foreach (KeyValuePair<string, object> value in values)
                     if (!command.Parameters.Contains("@" + value.Key))
                         command.Parameters.Add(CreateValueParameter("@" + value.Key, value.Value));
                 return;
             }
-            List<DbParameter> added = new List<DbParameter>();
-            foreach (DbParameter parameter in command.Parameters) added.Add(parameter);
-            derive.Invoke(null, new object[] { command });
-            foreach (DbParameter parameter in command.Parameters)
+            foreach (DbParameter parameter in parameters)
             {
-                if (parameter.Direction == ParameterDirection.ReturnValue) continue;
                 DbParameter given = added.Find(p => string.Equals(p.ParameterName, parameter.ParameterName, StringComparison.OrdinalIgnoreCase));
                 object value = given != null ? given.Value : values[parameter.ParameterName.TrimStart('@')];
                 parameter.Value = value == null ? DBNull.Value : value;
             }
+        }
+
+        /// <summary>
+        /// 提供程序能取得存储过程的参数（如 SqlCommandBuilder.DeriveParameters）时，把它们放进命令，返回其中的输入参数；否则为 null
+        /// </summary>
+        private List<DbParameter> DeriveParameters(DbCommand command)
+        {
+            DbCommandBuilder builder = factory.CreateCommandBuilder();
+            MethodInfo derive = builder == null ? null : builder.GetType().GetMethod("DeriveParameters",
+                BindingFlags.Public | BindingFlags.Static, null, new Type[] { command.GetType() }, null);
+            if (derive == null) return null;
+            derive.Invoke(null, new object[] { command });
+            List<DbParameter> parameters = new List<DbParameter>();
+            foreach (DbParameter parameter in command.Parameters)
+                if (parameter.Direction != ParameterDirection.ReturnValue) parameters.Add(parameter);
+            return parameters;
         }
 
         private DbParameter CreateValueParameter(string name, object value)

@@ -1,4 +1,4 @@
-// 替身：Carpa 框架的 IHashObject/HashObject（Carpa.Web.Script），页面参数、查询参数与页面上下文所用的不区分大小写的哈希。
+// 替身：Carpa 框架的 IHashObject/HashObject 与 IHashObjectList/HashObjectList（Carpa.Web.Script），页面参数、查询参数与页面上下文所用的不区分大小写的哈希。
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -10,6 +10,16 @@ namespace Carpa.Web.Script
         T GetValue<T>(string key);
         T GetValue<T>(string key, T defaultValue);
         void CheckSetValue(string key, object value);
+    }
+
+    /// <summary>哈希的列表，如查询结果的各行</summary>
+    public interface IHashObjectList : IList<IHashObject>
+    {
+    }
+
+    [Serializable]
+    public class HashObjectList : List<IHashObject>, IHashObjectList
+    {
     }
 
     [Serializable]
@@ -53,7 +63,8 @@ namespace Carpa.Web.Script
             if (!ContainsKey(key)) this[key] = value;
         }
 
-        internal static object ConvertTo(object value, Type type)
+        /// <summary>把值转换成给定的类型（框架绑定参数时所用）</summary>
+        public static object ConvertTo(object value, Type type)
         {
             if (value == null || value is DBNull) return type.IsValueType ? Activator.CreateInstance(type) : null;
             if (type.IsInstanceOfType(value)) return value;

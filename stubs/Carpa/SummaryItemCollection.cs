@@ -1,9 +1,38 @@
-// 替身：Carpa 框架的 SummaryItemCollection（Carpa.Web.Script），分页数据源要合计的列。
+// 替身：Carpa 框架的合计项 SummaryItem/SummaryItemCollection（Carpa.Web.Script），分页数据源要合计的列。
 using System.Collections.Generic;
 
 namespace Carpa.Web.Script
 {
-    public class SummaryItemCollection : List<string>
+    public class SummaryItem
     {
+        /// <summary>合计的列</summary>
+        public string Name { get; private set; }
+
+        /// <summary>给定的合计值（如“合计”字样）；为 null 时对该列求和</summary>
+        public object Value { get; private set; }
+
+        /// <summary>合计显示在哪一列，默认即 Name</summary>
+        public string DisplayColumn { get; set; }
+
+        public SummaryItem(string name, object value)
+        {
+            Name = name;
+            Value = value;
+        }
+    }
+
+    public class SummaryItemCollection : List<SummaryItem>
+    {
+        public SummaryItem Add(string name)
+        {
+            return Add(name, null);
+        }
+
+        public SummaryItem Add(string name, object value)
+        {
+            SummaryItem item = new SummaryItem(name, value);
+            Add(item);
+            return item;
+        }
     }
 }

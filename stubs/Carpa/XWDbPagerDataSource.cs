@@ -1,6 +1,9 @@
-// 替身：Carpa 框架的分页数据源 XWDbPagerDataSource 与数据处理器 XWDbPagerDataProcessor（Carpa.XiWa.Script）。
-// 框架的做法：以数据源的连接串建 DbHelper，DoQuery 取全部行，交给页面所指的数据处理器，取出一页，并按合计项求和。
+// 替身：Carpa 框架的分页数据源 XWDbPagerDataSource、数据处理器 XWDbPagerDataProcessor（Carpa.XiWa.Script）
+// 与列扩展 IPagerDataColumnExpand/ColumnExpandInfo（Carpa.Web.Script）。
+// 框架的做法：以数据源的连接串建 DbHelper，DoQuery 取全部行，DoAfterJoin 与页面所指的数据处理器整理行，
+// 数据源能扩展列时取其扩展列，取出一页，并按合计项求和。
 using System;
+using System.Collections.Generic;
 using System.Data;
 using Carpa.Web.Script;
 
@@ -9,47 +12,95 @@ namespace Carpa.XiWa.Script
     [Serializable]
     public abstract class XWDbPagerDataSource
     {
-        protected IHashObject queryParams;
+        protected IHashObject queryParams = new HashObject();
         private readonly string connectionString;
 
         protected XWDbPagerDataSource(string connectionString)
         {
             this.connectionString = connectionString;
+            FieldNameIgnoreCase = true;
         }
 
+        /// <summary>DoQuery 取得的全部行</summary>
+        public DataTable QueryData { get; private set; }
+
+        /// <summary>框架缓存的查询结果，即 QueryData</summary>
+        public DataTable QueryCache
+        {
+            get { return QueryData; }
+        }
+
+        /// <summary>QueryData 的列数</summary>
+        public int TableColumnCount
+        {
+            get { return QueryData == null ? 0 : QueryData.Columns.Count; }
+        }
+
+        /// <summary>是否为导出、打印报表而取全部行（而非页面上的一页）</summary>
+        public bool IsReporting { get; set; }
+
+        /// <summary>列名是否不区分大小写</summary>
+        public bool FieldNameIgnoreCase { get; set; }
+
         protected abstract DataTable DoQuery(DbHelper dbHelper);
+
+        /// <summary>取得行之后调用，可补充或改写行</summary>
+        protected virtual void DoAfterJoin(DbHelper dbHelper, DataTable table)
+        {
+        }
 
         public virtual void AddSummaryItems(SummaryItemCollection items)
         {
         }
 
-        /// <summary>框架读取一页：返回 rows（该页的行）、rowCount（总行数）与 summary（合计）</summary>
+        /// <summary>框架读取一页：返回 rows（该页的行）、rowCount（总行数）、summary（合计），能扩展列时还有 columnExpand</summary>
         public IHashObject LoadPage(int pageIndex, int pageSize, XWDbPagerDataProcessor processor)
         {
             using (DbHelper dbHelper = new DbHelper(connectionString))
             {
                 DataTable table = DoQuery(dbHelper) ?? new DataTable();
+                table.CaseSensitive = !FieldNameIgnoreCase;
+                QueryData = table;
+                DoAfterJoin(dbHelper, table);
                 if (processor != null) processor.DoAfterJoin(dbHelper, table);
-                DataTable page = table.Clone();
-                for (int i = pageIndex * pageSize; i < table.Rows.Count && i < (pageIndex + 1) * pageSize; i++)
-                    page.ImportRow(table.Rows[i]);
-                SummaryItemCollection items = new SummaryItemCollection();
-                AddSummaryItems(items);
-                HashObject summary = new HashObject();
-                foreach (string item in items)
-                {
-                    decimal total = 0;
-                    if (table.Columns.Contains(item))
-                        foreach (DataRow row in table.Rows)
-                            if (!(row[item] is DBNull)) total += Convert.ToDecimal(row[item]);
-                    summary[item] = total;
-                }
                 HashObject result = new HashObject();
+                IPagerDataColumnExpand expand = this as IPagerDataColumnExpand;
+                if (expand != null)
+                {
+                    ColumnExpandInfo info = new ColumnExpandInfo();
+                    expand.ExpandColumn(info);
+                    result["columnExpand"] = info;
+                }
+                DataTable page = table.Clone();
+                int first = IsReporting ? 0 : pageIndex * pageSize;
+                for (int i = first; i < table.Rows.Count && (IsReporting || i < first + pageSize); i++)
+                    page.ImportRow(table.Rows[i]);
                 result["rows"] = page;
                 result["rowCount"] = table.Rows.Count;
-                result["summary"] = summary;
+                result["summary"] = Summarize(table);
                 return result;
             }
+        }
+
+        private IHashObject Summarize(DataTable table)
+        {
+            SummaryItemCollection items = new SummaryItemCollection();
+            AddSummaryItems(items);
+            HashObject summary = new HashObject();
+            foreach (SummaryItem item in items)
+            {
+                object value = item.Value;
+                if (value == null)
+                {
+                    decimal total = 0;
+                    if (table.Columns.Contains(item.Name))
+                        foreach (DataRow row in table.Rows)
+                            if (!(row[item.Name] is DBNull)) total += Convert.ToDecimal(row[item.Name]);
+                    value = total;
+                }
+                summary[item.DisplayColumn ?? item.Name] = value;
+            }
+            return summary;
         }
     }
 
@@ -60,5 +111,36 @@ namespace Carpa.XiWa.Script
         protected internal virtual void DoAfterJoin(DbHelper dbHelper, DataTable table)
         {
         }
+    }
+}
+
+namespace Carpa.Web.Script
+{
+    /// <summary>按查询结果扩展出的列（如每个仓库一组列）</summary>
+    public interface IPagerDataColumnExpand
+    {
+        void ExpandColumn(ColumnExpandInfo info);
+    }
+
+    public class ColumnExpandInfo
+    {
+        public ColumnExpandInfo()
+        {
+            Captions = new List<string>();
+            DataFields = new List<string>();
+            ReportFields = new List<string>();
+        }
+
+        /// <summary>扩展列组的名称</summary>
+        public string Name { get; set; }
+
+        /// <summary>每组的标题</summary>
+        public List<string> Captions { get; private set; }
+
+        /// <summary>扩展出的数据列</summary>
+        public List<string> DataFields { get; private set; }
+
+        /// <summary>报表上的列名</summary>
+        public List<string> ReportFields { get; private set; }
     }
 }

@@ -129,7 +129,7 @@ namespace CarpaHost
         {
             string[] parts = request.Url.AbsolutePath.Trim('/').Split('/');
             if (request.HttpMethod == "GET" && parts.Length == 1 && parts[0] == "login")
-                return Login(request.QueryString["user"]);
+                return Login(request.QueryString);
             if (request.HttpMethod != "POST" || parts.Length != 2)
                 throw new HostException(404, "没有这个路由：" + request.HttpMethod + " " + request.Url.AbsolutePath);
             Type type = product.GetType(parts[0]);
@@ -143,14 +143,21 @@ namespace CarpaHost
             throw new HostException(404, "类型 " + type.FullName + " 没有路由 " + parts[1]);
         }
 
-        /// <summary>代替产品的登录：把 UserInfo 读取的值写入会话</summary>
-        private object Login(string user)
+        /// <summary>
+        /// 代替产品的登录：把 UserInfo 读取的值写入会话——操作员、配置中的连接串，以及查询串中的其他项（如 StypeID、PublicManPty）
+        /// </summary>
+        private object Login(System.Collections.Specialized.NameValueCollection query)
         {
+            string user = query["user"];
             if (string.IsNullOrEmpty(user)) throw new HostException(400, "缺少 user");
             HttpSessionState session = HttpContext.Current.Session;
             session.Clear();
+            foreach (string key in query.AllKeys)
+                if (key != null && key != "user") session[key] = query[key];
             session["UserID"] = user;
-            session["ConnectionString"] = ConfigurationManager.AppSettings["ConnectionString"];
+            string connectionString = ConfigurationManager.AppSettings["ConnectionString"];
+            session["ConnectionString"] = connectionString;
+            session["DataOperateServerConnectionString"] = ConfigurationManager.AppSettings["DataOperateServerConnectionString"] ?? connectionString;
             return new { user };
         }
 
@@ -179,7 +186,9 @@ namespace CarpaHost
             return method.Invoke(service, values);
         }
 
-        /// <summary>照框架的方式建分页数据源（页面的查询参数交给构造函数），读一页及合计</summary>
+        /// <summary>
+        /// 照框架的方式建分页数据源：构造函数收查询参数的，交给它查询参数；否则按构造函数的参数名从查询参数取值。读一页及合计
+        /// </summary>
         private object LoadPager(Type type, JObject body, System.Collections.Specialized.NameValueCollection query)
         {
             IHashObject queryParams = ToHash(body);
@@ -193,8 +202,18 @@ namespace CarpaHost
                     throw new HostException(404, "找不到数据处理器：" + processorName);
                 processor = (XWDbPagerDataProcessor)Activator.CreateInstance(processorType);
             }
-            XWDbPagerDataSource source = (XWDbPagerDataSource)Activator.CreateInstance(type, queryParams);
+            ConstructorInfo constructor = type.GetConstructor(new[] { typeof(IHashObject) });
+            XWDbPagerDataSource source = (XWDbPagerDataSource)(constructor != null ? constructor.Invoke(new object[] { queryParams })
+                : CreateFromParams(type, queryParams));
             return source.LoadPage(int.Parse(query["pageIndex"] ?? "0"), int.Parse(query["pageSize"] ?? "20"), processor);
+        }
+
+        private static object CreateFromParams(Type type, IHashObject queryParams)
+        {
+            ConstructorInfo constructor = type.GetConstructors().OrderByDescending(c => c.GetParameters().Count(p => queryParams.ContainsKey(p.Name))).FirstOrDefault();
+            if (constructor == null) throw new HostException(404, type.FullName + " 没有公共构造函数");
+            return constructor.Invoke(constructor.GetParameters()
+                .Select(p => queryParams.ContainsKey(p.Name) ? HashObject.ConvertTo(queryParams[p.Name], p.ParameterType) : p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null).ToArray());
         }
 
         private static JObject ReadBody(HttpListenerRequest request)

@@ -1,6 +1,7 @@
 using System;
 using System.Configuration;
 using Carpa.Web.Script;
+using CarpaServer.Common;
 
 namespace CarpaServer
 {
@@ -22,6 +23,42 @@ namespace CarpaServer
         public static DbHelper CreateDbHelper()
         {
             return new DbHelper(UserInfo.ConnectionString);
+        }
+
+        /// <summary>登录的操作员</summary>
+        public static LoginUserInfo LoginUserInfo
+        {
+            get { return new LoginUserInfo(); }
+        }
+
+        /// <summary>当前日期（yyyy-MM-dd）</summary>
+        public static string GetCruDate()
+        {
+            return DateTime.Today.ToString("yyyy-MM-dd");
+        }
+
+        /// <summary>参数中没有该项或为空时设为默认值</summary>
+        public static void setDefaultValue(IHashObject parameters, string key, object defaultValue)
+        {
+            if (string.IsNullOrEmpty(parameters.GetValue<string>(key))) parameters[key] = defaultValue;
+        }
+
+        /// <summary>两端模糊匹配的 LIKE 串：%值%，值中的通配符转义</summary>
+        public static string GetDoubleLikeStr(object value)
+        {
+            return "%" + GetLikeValue(value) + "%";
+        }
+
+        /// <summary>值中的 LIKE 通配符转义</summary>
+        public static string GetLikeValue(object value)
+        {
+            return Convert.ToString(value).Replace("[", "[[]").Replace("%", "[%]").Replace("_", "[_]");
+        }
+
+        /// <summary>字符串左边的 length 个字符</summary>
+        public static string Left(string value, int length)
+        {
+            return value.Length <= length ? value : value.Substring(0, length);
         }
 
         /// <summary>条件成立时以该提示中止操作</summary>

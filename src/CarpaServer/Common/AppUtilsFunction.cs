@@ -17,6 +17,15 @@ namespace CarpaServer
             }
         }
 
+        /// <summary>执行 SQL 文本</summary>
+        public static DataTable ExecuteSQL(string sql)
+        {
+            using (DbHelper dbHelper = AppUtils.CreateDbHelper())
+            {
+                return dbHelper.ExecuteSQL(sql);
+            }
+        }
+
         /// <summary>查询的第一行；没有行时为 null</summary>
         public static IHashObject SelectFirstRow(string sql)
         {

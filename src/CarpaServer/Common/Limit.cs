@@ -25,6 +25,12 @@ namespace CarpaServer
             get { return GetValue(OperatorLimit.LIMIT_ALLINPAYSET_EDIT); }
         }
 
+        /// <summary>查看成本价</summary>
+        public static bool LIMIT_CHECKCOSTPRICE
+        {
+            get { return GetValue(OperatorLimit.LIMIT_CHECKCOSTPRICE); }
+        }
+
         /// <summary>操作员是否有该权限</summary>
         private static bool GetValue(string limit)
         {

@@ -5,7 +5,6 @@ namespace CarpaServer.Common.Model { internal static class NamespaceMarker { } }
 namespace CarpaServer.Common.Modules { internal static class NamespaceMarker { } }
 namespace CarpaServer.DBUtility { internal static class NamespaceMarker { } }
 namespace CarpaServer.Enum { internal static class NamespaceMarker { } }
-namespace CarpaServer.SETreferenceplan { internal static class NamespaceMarker { } }
 namespace CarpaServer.Script { internal static class NamespaceMarker { } }
 namespace CarpaServer.Utils.Controls { internal static class NamespaceMarker { } }
 namespace CarpaServer.Vch.WXPlatForm { internal static class NamespaceMarker { } }

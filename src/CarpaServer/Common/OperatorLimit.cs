@@ -8,6 +8,7 @@ namespace CarpaServer.Common
         public const string LIMIT_ALLINPAYSET_ADD = "LIMIT_ALLINPAYSET_ADD";
         public const string LIMIT_ALLINPAYSET_EDIT = "LIMIT_ALLINPAYSET_EDIT";
         public const string LIMIT_BILLHELP_SERIALNUMBERS_PRINT = "LIMIT_BILLHELP_SERIALNUMBERS_PRINT";
+        public const string LIMIT_CHECKCOSTPRICE = "LIMIT_CHECKCOSTPRICE";
         public const string LIMIT_BTYPELANVATO_ANTICIPATED_EXPORT = "LIMIT_BTYPELANVATO_ANTICIPATED_EXPORT";
         public const string LIMIT_BTYPELANVATO_PAYABLE_EXPORT = "LIMIT_BTYPELANVATO_PAYABLE_EXPORT";
         public const string LIMIT_BTYPELANVATO_PAYABLE_PRINT = "LIMIT_BTYPELANVATO_PAYABLE_PRINT";
@@ -24,5 +25,15 @@ namespace CarpaServer.Common
         public const string LIMIT_WDSHOP_BTYPEINFO_SYSC = "LIMIT_WDSHOP_BTYPEINFO_SYSC";
         public const string LIMIT_WDSHOP_PREORDER_SYSC = "LIMIT_WDSHOP_PREORDER_SYSC";
         public const string LIMIT_WDSHOP_PTYPE_DOWNLOAD = "LIMIT_WDSHOP_PTYPE_DOWNLOAD";
+
+        // 论坛版块权限：版块权限串中的位置
+        public const int BBS_RIGHT_READ = 0;
+        public const int BBS_RIGHT_WRITE = 1;
+        public const int BBS_RIGHT_VIEWRIGHT = 2;
+        public const int BBS_RIGHT_DEL = 3;
+        public const int BBS_RIGHT_DOCKING = 4;
+        public const int BBS_RIGHT_BATCHDEL = 5;
+        public const int BBS_RIGHT_SETEMULATE = 6;
+        public const int BBS_RIGHT_VIEWEMULATE = 7;
     }
 }

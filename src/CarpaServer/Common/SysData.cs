@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Data;
 using Carpa.Web.Script;
@@ -17,6 +18,24 @@ namespace CarpaServer
             get { return GetValue("ifstype") == "1"; }
         }
 
+        /// <summary>是否启用外币</summary>
+        public static bool IsForeignCurrency
+        {
+            get { return GetValue("isforeigncurrency") == "1"; }
+        }
+
+        /// <summary>当前日期（yyyy-MM-dd）</summary>
+        public static string CruDate
+        {
+            get { return AppUtils.GetCruDate(); }
+        }
+
+        /// <summary>本月第一天（yyyy-MM-dd）</summary>
+        public static string MothFirstDay
+        {
+            get { return DateTime.Today.ToString("yyyy-MM-01"); }
+        }
+
         /// <summary>配置改动后清空缓存</summary>
         public static void InvalidateAllCache()
         {
@@ -30,7 +49,7 @@ namespace CarpaServer
             {
                 if (!cache.TryGetValue(UserInfo.ConnectionString, out values))
                 {
-                    values = new Dictionary<string, string>(System.StringComparer.OrdinalIgnoreCase);
+                    values = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
                     using (DbHelper dbHelper = AppUtils.CreateDbHelper())
                     {
                         foreach (DataRow row in dbHelper.ExecuteSQL("SELECT SubName, SubValue FROM SysData").Rows)

@@ -25,6 +25,54 @@ namespace CarpaServer
             get { return GetSessionValue("StypeID"); }
         }
 
+        /// <summary>操作员所属分支机构名称</summary>
+        public static string SFullName
+        {
+            get { return GetSessionValue("SFullName"); }
+        }
+
+        /// <summary>操作员可管理的商品（typeid）</summary>
+        public static string PublicManPty
+        {
+            get { return GetSessionValue("PublicManPty"); }
+        }
+
+        /// <summary>操作员可管理的仓库（typeid）</summary>
+        public static string PublicManKty
+        {
+            get { return GetSessionValue("PublicManKty"); }
+        }
+
+        /// <summary>操作员可管理的职员（typeid）</summary>
+        public static string PublicManEty
+        {
+            get { return GetSessionValue("PublicManEty"); }
+        }
+
+        /// <summary>操作员可管理的分支机构（typeid）</summary>
+        public static string PublicManCty
+        {
+            get { return GetSessionValue("PublicManCty"); }
+        }
+
+        /// <summary>操作员可管理的供应商（typeid）</summary>
+        public static string PublicManBty2
+        {
+            get { return GetSessionValue("PublicManBty2"); }
+        }
+
+        /// <summary>操作员设定的每页行数</summary>
+        public static int UserDeRowCount
+        {
+            get { int count; return int.TryParse(GetSessionValue("UserDeRowCount"), out count) ? count : 0; }
+        }
+
+        /// <summary>数据操作服务器的连接串</summary>
+        public static string DataOperateServerConnectionString
+        {
+            get { return GetSessionValue("DataOperateServerConnectionString"); }
+        }
+
         private static string GetSessionValue(string name)
         {
             HttpContext context = HttpContext.Current;
