@@ -3,6 +3,7 @@
 namespace Carpa.Common { internal static class NamespaceMarker { } }
 namespace Carpa.Core { internal static class NamespaceMarker { } }
 namespace Carpa.Data.Config { internal static class NamespaceMarker { } }
+namespace Carpa.Core.Xml { internal static class NamespaceMarker { } }
 namespace Carpa.Data.Entity { internal static class NamespaceMarker { } }
 namespace Carpa.Data.Schema { internal static class NamespaceMarker { } }
 namespace Carpa.Json { internal static class NamespaceMarker { } }
@@ -25,7 +26,6 @@ namespace Carpa.Web.Script.Resources { internal static class NamespaceMarker { }
 namespace Carpa.Web.Script.RestSql { internal static class NamespaceMarker { } }
 namespace Carpa.Web.Script.Serialization { internal static class NamespaceMarker { } }
 namespace Carpa.Web.Security { internal static class NamespaceMarker { } }
-namespace Carpa.Web.UI { internal static class NamespaceMarker { } }
 namespace Carpa.Web.Util { internal static class NamespaceMarker { } }
 namespace Carpa.Web.Utils { internal static class NamespaceMarker { } }
 namespace Carpa.Web.WebAPI { internal static class NamespaceMarker { } }

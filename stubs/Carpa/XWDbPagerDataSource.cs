@@ -1,21 +1,22 @@
-// 替身：Carpa 框架的分页数据源 XWDbPagerDataSource、数据处理器 XWDbPagerDataProcessor（Carpa.XiWa.Script）
-// 与列扩展 IPagerDataColumnExpand/ColumnExpandInfo（Carpa.Web.Script）。
+// 替身：Carpa 框架的分页数据源 DbPagerDataSource 与列扩展 IPagerDataColumnExpand/ColumnExpandInfo（Carpa.Web.Script），
+// 以及 XiWa 的 XWDbPagerDataSource、XWDbPagerDataSource<T>（查询参数为类型 T）与数据处理器 XWDbPagerDataProcessor（Carpa.XiWa.Script）。
 // 框架的做法：以数据源的连接串建 DbHelper，DoQuery 取全部行，DoAfterJoin 与页面所指的数据处理器整理行，
 // 数据源能扩展列时取其扩展列，取出一页，并按合计项求和。
 using System;
 using System.Collections.Generic;
 using System.Data;
 using Carpa.Web.Script;
+using Carpa.XiWa.Script;
 
-namespace Carpa.XiWa.Script
+namespace Carpa.Web.Script
 {
     [Serializable]
-    public abstract class XWDbPagerDataSource
+    public abstract class DbPagerDataSource
     {
         protected IHashObject queryParams = new HashObject();
         private readonly string connectionString;
 
-        protected XWDbPagerDataSource(string connectionString)
+        protected DbPagerDataSource(string connectionString)
         {
             this.connectionString = connectionString;
             FieldNameIgnoreCase = true;
@@ -101,6 +102,28 @@ namespace Carpa.XiWa.Script
                 summary[item.DisplayColumn ?? item.Name] = value;
             }
             return summary;
+        }
+    }
+}
+
+namespace Carpa.XiWa.Script
+{
+    [Serializable]
+    public abstract class XWDbPagerDataSource : DbPagerDataSource
+    {
+        protected XWDbPagerDataSource(string connectionString) : base(connectionString)
+        {
+        }
+    }
+
+    /// <summary>查询参数为类型 T 的分页数据源：框架先建一个空的 T</summary>
+    [Serializable]
+    public abstract class XWDbPagerDataSource<T> : DbPagerDataSource where T : new()
+    {
+        protected new T queryParams = new T();
+
+        protected XWDbPagerDataSource(string connectionString) : base(connectionString)
+        {
         }
     }
 

@@ -138,7 +138,7 @@ namespace CarpaHost
             JObject body = ReadBody(request);
             if (typeof(PageService).IsAssignableFrom(type))
                 return CallPageService(type, parts[1], body);
-            if (typeof(XWDbPagerDataSource).IsAssignableFrom(type) && parts[1] == "pager")
+            if (typeof(DbPagerDataSource).IsAssignableFrom(type) && parts[1] == "pager")
                 return LoadPager(type, body, request.QueryString);
             throw new HostException(404, "类型 " + type.FullName + " 没有路由 " + parts[1]);
         }
@@ -203,7 +203,7 @@ namespace CarpaHost
                 processor = (XWDbPagerDataProcessor)Activator.CreateInstance(processorType);
             }
             ConstructorInfo constructor = type.GetConstructor(new[] { typeof(IHashObject) });
-            XWDbPagerDataSource source = (XWDbPagerDataSource)(constructor != null ? constructor.Invoke(new object[] { queryParams })
+            DbPagerDataSource source = (DbPagerDataSource)(constructor != null ? constructor.Invoke(new object[] { queryParams })
                 : CreateFromParams(type, queryParams));
             return source.LoadPage(int.Parse(query["pageIndex"] ?? "0"), int.Parse(query["pageSize"] ?? "20"), processor);
         }
@@ -238,7 +238,8 @@ namespace CarpaHost
         {
             if (token.Type == JTokenType.Null) return type.IsValueType ? Activator.CreateInstance(type) : null;
             if (token is JObject && (type == typeof(object) || type.IsAssignableFrom(typeof(HashObject)))) return ToHash((JObject)token);
-            if (type == typeof(object)) return token is JArray ? ((JArray)token).Select(t => ToValue(t, typeof(object))).ToArray() : ((JValue)token).Value;
+            if (type == typeof(object) && token is JArray) return ((JArray)token).Select(t => ToValue(t, typeof(object))).ToArray();
+            if (type == typeof(object)) return token.Type == JTokenType.Integer && (long)token >= int.MinValue && (long)token <= int.MaxValue ? (int)token : ((JValue)token).Value;
             return token.ToObject(type);
         }
     }

@@ -5,7 +5,7 @@ using System.Net;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using Carpa.Web.Ajax;
-using Carpa.XiWa.Script;
+using Carpa.Web.Script;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -26,7 +26,7 @@ namespace CarpaServer.Tests
         {
             return typeof(UserInfo).Assembly.GetTypes()
                 .Where(t => (t.IsPublic || t.IsNestedPublic) && !t.IsAbstract
-                    && (typeof(XWDbPagerDataSource).IsAssignableFrom(t) || typeof(PageService).IsAssignableFrom(t)))
+                    && (typeof(DbPagerDataSource).IsAssignableFrom(t) || typeof(PageService).IsAssignableFrom(t)))
                 .Select(t => new object[] { t.FullName }).OrderBy(c => (string)c[0]);
         }
 
@@ -45,7 +45,7 @@ namespace CarpaServer.Tests
             if (!Reached(status))
             {
                 JToken retried;
-                if (Reached(Run(type, new JObject(NamesIn(type).Select(name => new JProperty(name, ""))), out retried))) return;
+                if (Reached(Run(type, new JObject(NamesIn(type).Select(name => new JProperty(name.Key, name.Value))), out retried))) return;
             }
             Assert.True(Reached(status), typeName + " answered " + (int)status + " before any database command: " + answer["type"] + ": " + answer["error"]);
         }
@@ -54,7 +54,7 @@ namespace CarpaServer.Tests
         {
             RecordingFactory.Reset();
             host.Login("00001");
-            bool pager = typeof(XWDbPagerDataSource).IsAssignableFrom(type);
+            bool pager = typeof(DbPagerDataSource).IsAssignableFrom(type);
             return host.Post(type.FullName + (pager ? "/pager" : "/Initialize"), pager ? parameters : new JObject(new JProperty("pageParams", parameters)), out answer);
         }
 
@@ -63,11 +63,14 @@ namespace CarpaServer.Tests
             return status == HttpStatusCode.OK || (status == HttpStatusCode.InternalServerError && RecordingFactory.Recorded.Length > 0);
         }
 
-        /// <summary>The string literals of the class's own code that can be param names (ldstr in its IL)</summary>
-        private static IEnumerable<string> NamesIn(Type type)
+        /// <summary>
+        /// The string literals of the class's own code that can be param names (ldstr in its IL), each with an empty
+        /// value of the type that the code reads it as, where it is read through GetValue&lt;T&gt;
+        /// </summary>
+        private static Dictionary<string, JToken> NamesIn(Type type)
         {
             const BindingFlags declared = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.DeclaredOnly;
-            HashSet<string> names = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            Dictionary<string, JToken> names = new Dictionary<string, JToken>(StringComparer.OrdinalIgnoreCase);
             foreach (MethodBase method in type.GetConstructors(declared).Cast<MethodBase>().Concat(type.GetMethods(declared)))
             {
                 byte[] il = method.GetMethodBody() == null ? new byte[0] : method.GetMethodBody().GetILAsByteArray();
@@ -77,12 +80,33 @@ namespace CarpaServer.Tests
                     try
                     {
                         string literal = method.Module.ResolveString(BitConverter.ToInt32(il, i + 1));
-                        if (Regex.IsMatch(literal, "^[A-Za-z_][A-Za-z0-9_]*$")) names.Add(literal);
+                        if (Regex.IsMatch(literal, "^[A-Za-z_][A-Za-z0-9_]*$") && !names.ContainsKey(literal)) names[literal] = EmptyValue(method, il, i + 5);
                     }
                     catch (ArgumentException) { }
                 }
             }
             return names;
+        }
+
+        /// <summary>An empty value of the T of a GetValue&lt;T&gt; called right after the literal; else an empty string</summary>
+        private static JToken EmptyValue(MethodBase method, byte[] il, int next)
+        {
+            Type read = null;
+            for (int i = next; i + 4 < il.Length && i < next + 12 && read == null; i++)
+            {
+                if (il[i] != 0x28 && il[i] != 0x6F) continue;
+                try
+                {
+                    MethodBase called = method.Module.ResolveMethod(BitConverter.ToInt32(il, i + 1), method.DeclaringType.GetGenericArguments(), null);
+                    if (called.Name == "GetValue" && called.IsGenericMethod) read = ((MethodInfo)called).GetGenericArguments()[0];
+                }
+                catch (ArgumentException) { }
+            }
+            if (read == null || read == typeof(string)) return "";
+            if (read.IsArray || read == typeof(Array)) return new JArray();
+            if (read == typeof(bool)) return false;
+            if (read == typeof(DateTime)) return DateTime.Today;
+            return read.IsPrimitive || read == typeof(decimal) ? (JToken)0 : new JObject();
         }
     }
 }

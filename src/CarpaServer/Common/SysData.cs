@@ -42,7 +42,8 @@ namespace CarpaServer
             lock (cache) cache.Clear();
         }
 
-        private static string GetValue(string subName)
+        /// <summary>SysData 表中该项的值；没有该项时为 null</summary>
+        internal static string GetValue(string subName)
         {
             Dictionary<string, string> values;
             lock (cache)

@@ -55,6 +55,12 @@ namespace CarpaServer
             get { return GetSessionValue("PublicManCty"); }
         }
 
+        /// <summary>操作员可管理的客户（typeid）</summary>
+        public static string PublicManBty
+        {
+            get { return GetSessionValue("PublicManBty"); }
+        }
+
         /// <summary>操作员可管理的供应商（typeid）</summary>
         public static string PublicManBty2
         {

@@ -1,0 +1,59 @@
+using System;
+
+namespace CarpaServer
+{
+    /// <summary>
+    /// 小数位数设置：各类数值（数量、单价、金额……）保留的小数位数，取自 SysData 的“类型名+digit”项（如 qtydigit）
+    /// </summary>
+    public static class DigitConfig
+    {
+        /// <summary>没有设置时保留的位数</summary>
+        private const int DefaultDigit = 2;
+
+        /// <summary>该类数值保留的小数位数</summary>
+        public static int GetRountDigit(DigitType type)
+        {
+            int digit;
+            return int.TryParse(SysData.GetValue(type.ToString() + "digit"), out digit) ? digit : DefaultDigit;
+        }
+
+        /// <summary>按该类数值的位数舍入</summary>
+        public static decimal FormaDigit(decimal value, DigitType type)
+        {
+            return Math.Round(value, GetRountDigit(type), MidpointRounding.AwayFromZero);
+        }
+
+        /// <summary>按该类数值的位数舍入</summary>
+        public static decimal FormattingData(decimal value, DigitType type)
+        {
+            return FormaDigit(value, type);
+        }
+    }
+}
+
+namespace CarpaServer.Utils
+{
+    /// <summary>
+    /// 按小数位数设置舍入、显示的扩展方法
+    /// </summary>
+    public static class DigitConfigExtension
+    {
+        /// <summary>按数量的位数舍入</summary>
+        public static decimal ToQty(this decimal value)
+        {
+            return DigitConfig.FormaDigit(value, DigitType.Qty);
+        }
+
+        /// <summary>按金额的位数舍入</summary>
+        public static decimal ToTotal(this decimal value)
+        {
+            return DigitConfig.FormaDigit(value, DigitType.Total);
+        }
+
+        /// <summary>按汇率的位数显示</summary>
+        public static string ToExchangeRateDisplay(this decimal value)
+        {
+            return value.ToString("F" + DigitConfig.GetRountDigit(DigitType.ExchangeRate));
+        }
+    }
+}
