@@ -90,14 +90,20 @@ namespace Carpa.Web.Script
         {
             using (DbCommand command = CreateCommand(procedureName, CommandType.StoredProcedure))
             {
-                List<DbParameter> parameters = DeriveParameters(command);
-                for (int i = 0; i < values.Length; i++)
-                {
-                    object value = values[i] == null ? DBNull.Value : values[i];
-                    if (parameters == null) command.Parameters.Add(CreateValueParameter("@p" + (i + 1), value));
-                    else parameters[i].Value = value;
-                }
+                BindValues(command, values);
                 return Fill(command);
+            }
+        }
+
+        /// <summary>按存储过程参数的次序绑定各值；取不到存储过程的参数时，依次名为 @p1、@p2……</summary>
+        private void BindValues(DbCommand command, object[] values)
+        {
+            List<DbParameter> parameters = DeriveParameters(command);
+            for (int i = 0; i < values.Length; i++)
+            {
+                object value = values[i] == null ? DBNull.Value : values[i];
+                if (parameters == null) command.Parameters.Add(CreateValueParameter("@p" + (i + 1), value));
+                else parameters[i].Value = value;
             }
         }
 
@@ -114,15 +120,38 @@ namespace Carpa.Web.Script
         public int ExecuteReturnValueProcedure(string procedureName)
         {
             using (DbCommand command = CreateCommand(procedureName, CommandType.StoredProcedure))
+                return ExecuteReturnValue(command);
+        }
+
+        /// <summary>以哈希中的值按名绑定参数，执行存储过程，返回其返回值</summary>
+        public int ExecuteReturnValueProcedure(string procedureName, IHashObject values)
+        {
+            using (DbCommand command = CreateCommand(procedureName, CommandType.StoredProcedure))
             {
-                DbParameter returnValue = factory.CreateParameter();
-                returnValue.ParameterName = "@RETURN_VALUE";
-                returnValue.DbType = DbType.Int32;
-                returnValue.Direction = ParameterDirection.ReturnValue;
-                command.Parameters.Add(returnValue);
-                command.ExecuteNonQuery();
-                return returnValue.Value == null || returnValue.Value is DBNull ? 0 : Convert.ToInt32(returnValue.Value);
+                BindProcedureParameters(command, values);
+                return ExecuteReturnValue(command);
             }
+        }
+
+        /// <summary>按存储过程参数的次序传入各值，执行，返回其返回值</summary>
+        public int ExecuteReturnValueProcedure(string procedureName, params object[] values)
+        {
+            using (DbCommand command = CreateCommand(procedureName, CommandType.StoredProcedure))
+            {
+                BindValues(command, values);
+                return ExecuteReturnValue(command);
+            }
+        }
+
+        private int ExecuteReturnValue(DbCommand command)
+        {
+            DbParameter returnValue = factory.CreateParameter();
+            returnValue.ParameterName = "@RETURN_VALUE";
+            returnValue.DbType = DbType.Int32;
+            returnValue.Direction = ParameterDirection.ReturnValue;
+            command.Parameters.Add(returnValue);
+            command.ExecuteNonQuery();
+            return returnValue.Value == null || returnValue.Value is DBNull ? 0 : Convert.ToInt32(returnValue.Value);
         }
 
         /// <summary>查询的第一行；没有行时为 null</summary>

@@ -13,6 +13,9 @@ namespace CarpaServer
         /// <summary>产品名称（V1、V3、A8、QP……），取自配置</summary>
         public static string productName = ConfigurationManager.AppSettings["productName"] ?? string.Empty;
 
+        /// <summary>QP 产品的版本，取自配置</summary>
+        public static string QPVer = ConfigurationManager.AppSettings["QPVer"] ?? string.Empty;
+
         /// <summary>当前账套数据库的连接串</summary>
         public static string ConnectionString
         {
@@ -53,6 +56,12 @@ namespace CarpaServer
         public static string GetLikeValue(object value)
         {
             return Convert.ToString(value).Replace("[", "[[]").Replace("%", "[%]").Replace("_", "[_]");
+        }
+
+        /// <summary>以逗号分隔的列表中是否有该值</summary>
+        public static bool ListContains(string list, string value)
+        {
+            return Array.IndexOf(list.Split(','), value) >= 0;
         }
 
         /// <summary>字符串左边的 length 个字符</summary>

@@ -24,6 +24,30 @@ namespace CarpaServer
             get { return GetValue("isforeigncurrency") == "1"; }
         }
 
+        /// <summary>是否启用发票</summary>
+        public static bool IsInvoice
+        {
+            get { return GetValue("isinvoice") == "1"; }
+        }
+
+        /// <summary>是否启用组合商品</summary>
+        public static bool CombinAtionProduct
+        {
+            get { return GetValue("combinationproduct") == "1"; }
+        }
+
+        /// <summary>是否启用分销或网店</summary>
+        public static bool FxOrNet
+        {
+            get { return GetValue("fxornet") == "1"; }
+        }
+
+        /// <summary>费用是否计入应收应付（1 为计入）</summary>
+        public static int expensetoar
+        {
+            get { int value; return int.TryParse(GetValue("expensetoar"), out value) ? value : 0; }
+        }
+
         /// <summary>当前日期（yyyy-MM-dd）</summary>
         public static string CruDate
         {

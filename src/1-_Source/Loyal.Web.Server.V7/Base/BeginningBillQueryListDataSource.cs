@@ -19,7 +19,7 @@ namespace CarpaServer.Base {
             queryParams["Beginbilltype"] = queryParams.GetValue<string>("Beginbilltype", "");//期初单类型IC 420 销售，421普通折扣，422品牌折扣
 
             queryParams["dealbtypeid"] = queryParams.GetValue<string>("dealbtypeid", ""); //经销商
-            queryParams["operatorid"] = this.UserInfo.UserID;//制单人
+            queryParams["operatorid"] = UserInfo.UserID;//制单人
 
             queryParams["dtypeid"] = queryParams.GetValue<string>("dtypeid", "");//往来单位
             queryParams["etypeid"] = queryParams.GetValue<string>("etypeid", "");//往来人员

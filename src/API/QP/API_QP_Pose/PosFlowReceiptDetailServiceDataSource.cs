@@ -22,7 +22,7 @@ namespace CarpaServer.QP.Pose
             this.queryParams = PageParams;
             queryParams["billnumberid"] = string.IsNullOrEmpty(PageParams["billnumberid"].ToString()) ? "" : PageParams["billnumberid"].ToString();
             queryParams["billcode"] = string.IsNullOrEmpty(PageParams["billcode"].ToString()) ? "" : PageParams["billcode"].ToString();
-            queryParams["OperatorID"] = this.UserInfo.UserID;
+            queryParams["OperatorID"] = UserInfo.UserID;
             queryParams["ptypeid"] = string.IsNullOrEmpty(PageParams.GetValue<string>("ptypeid")) ? "" : PageParams.GetValue<string>("ptypeid");
             queryParams["ptypecategoryid"] = string.IsNullOrEmpty(PageParams.GetValue<string>("ptypecategoryid")) ? "" : PageParams.GetValue<string>("ptypecategoryid");
             queryParams["vipcardid"] = string.IsNullOrEmpty(PageParams.GetValue<string>("vipcardid")) ? "" : PageParams.GetValue<string>("vipcardid");

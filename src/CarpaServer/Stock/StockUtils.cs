@@ -1,0 +1,42 @@
+using System;
+using Carpa.Web.Script;
+
+namespace CarpaServer.Stock
+{
+    /// <summary>
+    /// 库存公共方法
+    /// </summary>
+    public static class StockUtils
+    {
+        /// <summary>
+        /// 把基本单位的数量换算成“大单位+基本单位”的写法，如 25 个、换算率 12 写作“2箱1个”
+        /// </summary>
+        /// <param name="qty">基本单位的数量</param>
+        /// <param name="rate">一个大单位合多少基本单位</param>
+        /// <param name="baseUnit">基本单位</param>
+        /// <param name="unit">大单位</param>
+        public static string Translate(decimal qty, decimal rate, string baseUnit, string unit)
+        {
+            if (rate <= 1 || string.IsNullOrEmpty(unit)) return qty.ToString("0.########") + baseUnit;
+            string sign = qty < 0 ? "-" : string.Empty;
+            decimal units = Math.Floor(Math.Abs(qty) / rate);
+            decimal rest = Math.Abs(qty) - units * rate;
+            string text = units > 0 ? units.ToString("0") + unit : string.Empty;
+            if (rest > 0 || units == 0) text += rest.ToString("0.########") + baseUnit;
+            return sign + text;
+        }
+
+        /// <summary>实物库存的期初数量（iniqty），按页面的查询条件</summary>
+        public static IHashObject GetPhysicalInventoryIniQty(IHashObject pageParams)
+        {
+            using (DbHelper dbHelper = AppUtils.CreateDbHelper())
+            {
+                pageParams.CheckSetValue("operatorid", UserInfo.UserID);
+                IHashObject result = new HashObject();
+                System.Data.DataTable table = dbHelper.ExecuteProcedure("Web_GetPhysicalInventoryIniQty", pageParams);
+                result["iniqty"] = table.Rows.Count > 0 ? table.Rows[0][0] : 0;
+                return result;
+            }
+        }
+    }
+}
