@@ -29,9 +29,11 @@ namespace CarpaServer.Tests
         public static readonly List<string> Transactions = new List<string>();
         public static Func<RecordedCommand, DataTable> Answer;
 
+        /// <summary>A new database for the next test: the product's cache of the old one's settings goes too</summary>
         public static void Reset(Func<RecordedCommand, DataTable> answer = null)
         {
             lock (Commands) { Commands.Clear(); Transactions.Clear(); Answer = answer; }
+            SysData.InvalidateAllCache();
         }
 
         public static RecordedCommand[] Recorded

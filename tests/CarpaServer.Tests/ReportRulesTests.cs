@@ -1,0 +1,72 @@
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace CarpaServer.Tests
+{
+    /// <summary>The rules that the report data sources rest on: rounding by the digit settings, cost limits, unit translation, LIKE params</summary>
+    [Collection("host")]
+    public class ReportRulesTests
+    {
+        private readonly HostClient host;
+
+        public ReportRulesTests(HostFixture fixture)
+        {
+            host = fixture.Host;
+        }
+
+        [Fact]
+        public void SaleAnalysisRoundsByTheDigitSettingsAndMasksCostRowsWithoutTheCostLimit()
+        {
+            string[] limits = new string[0];
+            RecordingFactory.Reset(c =>
+                c.Text == "Web_PtypeSaleAnalysis" ? Tables.Of(new[] { "line_no", "item", "nyear", "nmonth" },
+                    new object[] { "1", "数量", "10.456", "3.14159" }, new object[] { "3", "成本", "99.96", "1.005" })
+                : c.Text.Contains("FROM SysData") ? Tables.Of(new[] { "SubName", "SubValue" }, new object[] { "QtyDigit", "2" }, new object[] { "TotalDigit", "1" })
+                : c.Text == "Gp_GetOperatorLimit" ? Tables.Of(new[] { "limit" }, limits.Select(l => new object[] { l }).ToArray())
+                : null);
+            host.Login("00002");
+            JToken rows = host.Call("CarpaServer.PtypeSaleAnalysis.PtypeSaleAnalysisDataSource/pager", new { ptypeid = "00001" })["rows"];
+            Assert.Equal(new[] { "10.46", "3.14" }, new[] { (string)rows[0]["nyeardata"], (string)rows[0]["nmontdata"] });
+            Assert.Equal(new[] { "****", "****", "成本" }, new[] { (string)rows[1]["nyeardata"], (string)rows[1]["nyear"], (string)rows[1]["item"] });
+
+            limits = new[] { "LIMIT_CHECKCOSTPRICE" };
+            host.Login("00002");
+            rows = host.Call("CarpaServer.PtypeSaleAnalysis.PtypeSaleAnalysisDataSource/pager", new { ptypeid = "00001" })["rows"];
+            Assert.Equal(new[] { "100.0", "1.0" }, new[] { (string)rows[1]["nyeardata"], (string)rows[1]["nmontdata"] });
+        }
+
+        [Fact]
+        public void CombinationStatTranslatesBaseQtyIntoUnitsAndSharesAndMarksStoppedTypes()
+        {
+            RecordingFactory.Reset(c => c.Text == "Web_CombinationStatTypeQuery" ? Tables.Of(
+                new[] { "typeid_fullname", "deleted", "baseqty", "jlunit", "basefullname", "ufullname", "sum_qty", "sum_total", "sum_maoli" },
+                new object[] { "套装A", "0", 25m, 12m, "个", "箱", 25m, 100m, 30m },
+                new object[] { "套装B", "1", 5m, 12m, "个", "箱", 5m, 0m, 0m }) : null);
+            host.Login("00002");
+
+            JToken rows = host.Call("QueryPTypeCombinStatLinePagerSource/pager", new { })["rows"];
+
+            Assert.Equal(new[] { "2箱1个", "5个" }, new[] { (string)rows[0]["fuzhuqty"], (string)rows[1]["fuzhuqty"] });
+            Assert.Equal(new[] { 1.2m, 0m }, new[] { (decimal)rows[0]["pjlirun"], (decimal)rows[1]["pjlirun"] });
+            Assert.Equal(100m, (decimal)rows[0]["total_qz"]);
+            Assert.Equal(new[] { "套装A", "套装B(已停用)" }, new[] { (string)rows[0]["typeid_fullname"], (string)rows[1]["typeid_fullname"] });
+        }
+
+        [Fact]
+        public void StockAlarmEscapesLikePatternsAndLimitsToTheOperatorsProducts()
+        {
+            RecordingFactory.Reset();
+            host.Login("00002&PublicManPty=00012");
+            host.Call("CarpaServer.Stock.StockAlermSetDataSource/pager", new { usercode = "A_1%", fullname = "[x]" });
+            RecordedCommand query = RecordingFactory.Recorded.Single();
+            Assert.Equal(new object[] { "%A[_]1[%]%", "%[[]x]%", "00012%", "00002" },
+                new[] { query["@usercode"], query["@fullname"], query["@ptypeid"], query["@operatorid"] });
+
+            RecordingFactory.Reset();
+            host.Login("00002&PublicManPty=00000");
+            host.Call("CarpaServer.Stock.StockAlermSetDataSource/pager", new { usercode = "", fullname = "" });
+            Assert.Equal("%", RecordingFactory.Recorded.Single()["@ptypeid"]);
+        }
+    }
+}
