@@ -45,7 +45,8 @@ namespace CarpaServer.Tests
             if (!Reached(status))
             {
                 JToken retried;
-                if (Reached(Run(type, new JObject(NamesIn(type).Select(name => new JProperty(name.Key, name.Value))), out retried))) return;
+                foreach (JToken untyped in new JToken[] { "", "0" })
+                    if (Reached(Run(type, new JObject(NamesIn(type, untyped).Select(name => new JProperty(name.Key, name.Value))), out retried))) return;
             }
             Assert.True(Reached(status), typeName + " answered " + (int)status + " before any database command: " + answer["type"] + ": " + answer["error"]);
         }
@@ -67,7 +68,7 @@ namespace CarpaServer.Tests
         /// The string literals of the class's own code that can be param names (ldstr in its IL), each with an empty
         /// value of the type that the code reads it as, where it is read through GetValue&lt;T&gt;
         /// </summary>
-        private static Dictionary<string, JToken> NamesIn(Type type)
+        private static Dictionary<string, JToken> NamesIn(Type type, JToken untyped)
         {
             const BindingFlags declared = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.DeclaredOnly;
             Dictionary<string, JToken> names = new Dictionary<string, JToken>(StringComparer.OrdinalIgnoreCase);
@@ -80,7 +81,7 @@ namespace CarpaServer.Tests
                     try
                     {
                         string literal = method.Module.ResolveString(BitConverter.ToInt32(il, i + 1));
-                        if (Regex.IsMatch(literal, "^[A-Za-z_][A-Za-z0-9_]*$") && !names.ContainsKey(literal)) names[literal] = EmptyValue(method, il, i + 5);
+                        if (Regex.IsMatch(literal, "^[A-Za-z_][A-Za-z0-9_]*$") && !names.ContainsKey(literal)) names[literal] = EmptyValue(method, il, i + 5) ?? untyped;
                     }
                     catch (ArgumentException) { }
                 }
@@ -88,7 +89,7 @@ namespace CarpaServer.Tests
             return names;
         }
 
-        /// <summary>An empty value of the T of a GetValue&lt;T&gt; called right after the literal; else an empty string</summary>
+        /// <summary>An empty value of the T of a GetValue&lt;T&gt; called right after the literal; else null</summary>
         private static JToken EmptyValue(MethodBase method, byte[] il, int next)
         {
             Type read = null;
@@ -102,7 +103,8 @@ namespace CarpaServer.Tests
                 }
                 catch (ArgumentException) { }
             }
-            if (read == null || read == typeof(string)) return "";
+            if (read == null) return null;
+            if (read == typeof(string)) return "";
             if (read.IsArray || read == typeof(Array)) return new JArray();
             if (read == typeof(bool)) return false;
             if (read == typeof(DateTime)) return DateTime.Today;
