@@ -107,6 +107,37 @@ namespace Carpa.Web.Script
             }
         }
 
+        /// <summary>执行 SQL 文本，返回影响的行数</summary>
+        public int ExecuteNonQuerySQL(string sql)
+        {
+            using (DbCommand command = CreateCommand(sql, CommandType.Text))
+                return command.ExecuteNonQuery();
+        }
+
+        /// <summary>执行存储过程，返回影响的行数</summary>
+        public int ExecuteNonQueryProcedure(string procedureName)
+        {
+            using (DbCommand command = CreateCommand(procedureName, CommandType.StoredProcedure))
+                return command.ExecuteNonQuery();
+        }
+
+        /// <summary>查询的第一行第一列；没有行时为 null</summary>
+        public object ExecuteScalerSQL(string sql)
+        {
+            using (DbCommand command = CreateCommand(sql, CommandType.Text))
+            {
+                object value = command.ExecuteScalar();
+                return value is DBNull ? null : value;
+            }
+        }
+
+        /// <summary>查询的第一行；没有行时为 null</summary>
+        public DataRow ExecuteFirstRowSQL(string sql)
+        {
+            DataTable table = ExecuteSQL(sql);
+            return table.Rows.Count == 0 ? null : table.Rows[0];
+        }
+
         /// <summary>查询的各行，每行一个哈希</summary>
         public IHashObjectList Select(string sql)
         {

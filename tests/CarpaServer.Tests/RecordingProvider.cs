@@ -34,6 +34,7 @@ namespace CarpaServer.Tests
         {
             lock (Commands) { Commands.Clear(); Transactions.Clear(); Answer = answer; }
             SysData.InvalidateAllCache();
+            UserConfig.InvalidateCache();
         }
 
         public static RecordedCommand[] Recorded

@@ -14,6 +14,24 @@ namespace CarpaServer.NewOA
     {
         public SetupPersonalDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_SetupPersonal") { }
     }
+
+    /// <summary>BBS_PersonalNoteDataSource 的查询</summary>
+    public class BBS_PersonalNoteDataSourceHelper : DataSourceHelper
+    {
+        public BBS_PersonalNoteDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_BBS_PersonalNote") { }
+    }
+
+    /// <summary>LoginCountCheckPagerSource 的查询</summary>
+    public class LoginCountCheckDataSourceHelper : DataSourceHelper
+    {
+        public LoginCountCheckDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_LoginCountCheck") { }
+    }
+
+    /// <summary>TemplateAddPagerSource 的查询</summary>
+    public class TemplateAddDataSourceHelper : DataSourceHelper
+    {
+        public TemplateAddDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_TemplateAdd") { }
+    }
 }
 
 namespace CarpaServer.LendBorrow
@@ -37,6 +55,12 @@ namespace CarpaServer.Account
     public class DepartDetailHelper : DataSourceHelper
     {
         public DepartDetailHelper(DbHelper dbHelper) : base(dbHelper, "Web_DepartDetail") { }
+    }
+
+    /// <summary>InExpDetailDataSource 的查询</summary>
+    public class InExpDetailHelper : DataSourceHelper
+    {
+        public InExpDetailHelper(DbHelper dbHelper) : base(dbHelper, "Web_InExpDetail") { }
     }
 }
 
@@ -74,6 +98,12 @@ namespace CarpaServer.Buy
     {
         public PtypeItemBuyDetailHelper(DbHelper dbHelper) : base(dbHelper, "Web_PtypeItemBuyDetail") { }
     }
+
+    /// <summary>BuyQueryDetailDataSource 的查询</summary>
+    public class BuyQueryDetailHelper : DataSourceHelper
+    {
+        public BuyQueryDetailHelper(DbHelper dbHelper) : base(dbHelper, "Web_BuyQueryDetail") { }
+    }
 }
 
 namespace CarpaServer.Common
@@ -82,6 +112,12 @@ namespace CarpaServer.Common
     public class SendNoteTelDataSourceHelper : DataSourceHelper
     {
         public SendNoteTelDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_SendNoteTel") { }
+    }
+
+    /// <summary>SearchExpOrComSingleDataSource 的查询</summary>
+    public class SearchExpOrComSingleDataSourceHelper : DataSourceHelper
+    {
+        public SearchExpOrComSingleDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_SearchExpOrComSingle") { }
     }
 }
 
@@ -92,6 +128,12 @@ namespace CarpaServer.Stock
     {
         public StockAlermAutoCaoGaoDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_StockAlermAutoCaoGao") { }
     }
+
+    /// <summary>ProduceModelDataSource 的查询</summary>
+    public class ProduceModelDataSourceHelper : DataSourceHelper
+    {
+        public ProduceModelDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_ProduceModel") { }
+    }
 }
 
 namespace CarpaServer.SETreferenceplan
@@ -100,5 +142,125 @@ namespace CarpaServer.SETreferenceplan
     public class SetReferencePlanCommissionHelper : DataSourceHelper
     {
         public SetReferencePlanCommissionHelper(DbHelper dbHelper) : base(dbHelper, "Web_SetReferencePlanCommission") { }
+    }
+}
+
+namespace CarpaServer.Base
+{
+    /// <summary>选择收款类型</summary>
+    public class ChooseReceiptTypePagerSourceHelper : DataSourceHelper
+    {
+        public ChooseReceiptTypePagerSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_ChooseReceiptType") { }
+    }
+
+    /// <summary>通用搜索</summary>
+    public class Currency_SearchDataSourceByAllHelper : DataSourceHelper
+    {
+        public Currency_SearchDataSourceByAllHelper(DbHelper dbHelper) : base(dbHelper, "Web_Currency_SearchDataByAll") { }
+    }
+
+    /// <summary>自定义项搜索：自定义内容</summary>
+    public class Custom_SearchCustomDataSourceHelper : DataSourceHelper
+    {
+        public Custom_SearchCustomDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_Custom_SearchCustom") { }
+    }
+
+    /// <summary>自定义项搜索：自定义项目</summary>
+    public class Custom_SearchItemDataSourceHelper : DataSourceHelper
+    {
+        public Custom_SearchItemDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_Custom_SearchItem") { }
+    }
+
+    /// <summary>自定义项：附加项目</summary>
+    public class Custom_PlusItemDataSourceHelper : DataSourceHelper
+    {
+        public Custom_PlusItemDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_Custom_PlusItem") { }
+    }
+
+    /// <summary>ChooseReceiptOneTypePagerSource 的查询</summary>
+    public class ChooseReceiptOneTypePagerSourceHelper : DataSourceHelper
+    {
+        public ChooseReceiptOneTypePagerSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_ChooseReceiptOneType") { }
+    }
+
+    /// <summary>Custom_SearchMultiItemBtypeDataSource 的查询</summary>
+    public class Custom_SearchMultiItemBtypeHelper : DataSourceHelper
+    {
+        public Custom_SearchMultiItemBtypeHelper(DbHelper dbHelper) : base(dbHelper, "Web_Custom_SearchMultiItemBtype") { }
+    }
+
+    /// <summary>VipCardType_SearchDataByAllSource 的查询</summary>
+    public class VipCardType_SearchDataByAllHelper : DataSourceHelper
+    {
+        public VipCardType_SearchDataByAllHelper(DbHelper dbHelper) : base(dbHelper, "Web_VipCardType_SearchDataByAll") { }
+    }
+}
+
+namespace CarpaServer.Stat
+{
+    /// <summary>LiftSubDataSource 的查询</summary>
+    public class LiftSubHelper : DataSourceHelper
+    {
+        public LiftSubHelper(DbHelper dbHelper) : base(dbHelper, "Web_LiftSub") { }
+    }
+}
+
+namespace CarpaServer.PriceProtect
+{
+    /// <summary>PriceProtectCxDataSource 的查询</summary>
+    public class PriceProtectCxDataSourceHelper : DataSourceHelper
+    {
+        public PriceProtectCxDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_PriceProtectCx") { }
+    }
+}
+
+namespace CarpaServer.QP.Nvip
+{
+    /// <summary>QpVipCardLxSetDataSource 的查询</summary>
+    public class QpVipCardLxSetDataSourceHelper : DataSourceHelper
+    {
+        public QpVipCardLxSetDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_QpVipCardLxSet") { }
+    }
+}
+
+namespace CarpaServer.QP.Repair
+{
+    /// <summary>RepairInterviewDataSource 的查询</summary>
+    public class RAlertDataSourceHelper : DataSourceHelper
+    {
+        public RAlertDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_RAlert") { }
+    }
+}
+
+namespace CarpaServer.Vch
+{
+    /// <summary>SearchDataSource 的查询</summary>
+    public class SearchHelper : DataSourceHelper
+    {
+        public SearchHelper(DbHelper dbHelper) : base(dbHelper, "Web_Search") { }
+    }
+}
+
+namespace CarpaServer.Advantage
+{
+    /// <summary>SelectAdvantageDataSource 的查询</summary>
+    public class SelectAdvantageDataSourceHelper : DataSourceHelper
+    {
+        public SelectAdvantageDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_SelectAdvantage") { }
+    }
+}
+
+namespace CarpaServer.Nvip
+{
+    /// <summary>VipConsumeMxDataSource 的查询</summary>
+    public class VipConsumeMxDataSourceHelper : DataSourceHelper
+    {
+        public VipConsumeMxDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_VipConsumeMx") { }
+    }
+
+    /// <summary>VipCzCxDataSource 的查询</summary>
+    public class VipCzCxDataSourceHelper : DataSourceHelper
+    {
+        public VipCzCxDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_VipCzCx") { }
     }
 }

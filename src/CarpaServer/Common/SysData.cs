@@ -1,16 +1,13 @@
 using System;
-using System.Collections.Generic;
-using System.Data;
-using Carpa.Web.Script;
 
 namespace CarpaServer
 {
     /// <summary>
-    /// 系统配置：账套数据库 SysData 表的 SubName/SubValue，按连接串缓存
+    /// 系统配置：账套数据库 SysData 表的 SubName/SubValue
     /// </summary>
     public static class SysData
     {
-        private static readonly Dictionary<string, Dictionary<string, string>> cache = new Dictionary<string, Dictionary<string, string>>();
+        private static readonly SettingTable table = new SettingTable("SELECT SubName, SubValue FROM SysData");
 
         /// <summary>是否启用分支机构</summary>
         public static bool IfSType
@@ -63,28 +60,13 @@ namespace CarpaServer
         /// <summary>配置改动后清空缓存</summary>
         public static void InvalidateAllCache()
         {
-            lock (cache) cache.Clear();
+            table.Invalidate();
         }
 
         /// <summary>SysData 表中该项的值；没有该项时为 null</summary>
         internal static string GetValue(string subName)
         {
-            Dictionary<string, string> values;
-            lock (cache)
-            {
-                if (!cache.TryGetValue(UserInfo.ConnectionString, out values))
-                {
-                    values = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-                    using (DbHelper dbHelper = AppUtils.CreateDbHelper())
-                    {
-                        foreach (DataRow row in dbHelper.ExecuteSQL("SELECT SubName, SubValue FROM SysData").Rows)
-                            values[row["SubName"].ToString().Trim()] = row["SubValue"].ToString().Trim();
-                    }
-                    cache[UserInfo.ConnectionString] = values;
-                }
-            }
-            string value;
-            return values.TryGetValue(subName, out value) ? value : null;
+            return table.GetValue(subName);
         }
     }
 }

@@ -13,6 +13,12 @@ namespace CarpaServer
             get { return GetSessionValue("UserID"); }
         }
 
+        /// <summary>操作员名称</summary>
+        public static string UserName
+        {
+            get { return GetSessionValue("UserName"); }
+        }
+
         /// <summary>当前账套数据库的连接串</summary>
         public static string ConnectionString
         {
