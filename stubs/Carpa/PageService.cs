@@ -1,4 +1,5 @@
-// 替身：Carpa 框架的页面服务 PageService 与其特性 WebMethod、NeedSyncProxy（Carpa.Web.Ajax），NeedLogin（Carpa.Web.Script）。
+// 替身：Carpa 框架的页面服务 PageService 与其特性 WebMethod、NeedSyncProxy（Carpa.Web.Ajax），
+// NeedLogin、NoNeedLogin、NeedSerialized、DelayQuery（Carpa.Web.Script）。
 // 框架建服务、设页面参数、调 Initialize，把 Context 交给页面；页面再以 [WebMethod] 的方法回调服务。
 using System;
 using Carpa.Web.Script;
@@ -41,6 +42,24 @@ namespace Carpa.Web.Script
     /// <summary>须登录才能使用</summary>
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Method)]
     public class NeedLoginAttribute : Attribute
+    {
+    }
+
+    /// <summary>不登录也能使用</summary>
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Method)]
+    public class NoNeedLoginAttribute : Attribute
+    {
+    }
+
+    /// <summary>数据源的字段在两次请求之间随数据源保存</summary>
+    [AttributeUsage(AttributeTargets.Field)]
+    public class NeedSerializedAttribute : Attribute
+    {
+    }
+
+    /// <summary>数据源不在页面打开时查询，待页面要数据时再查</summary>
+    [AttributeUsage(AttributeTargets.Class)]
+    public class DelayQueryAttribute : Attribute
     {
     }
 }

@@ -137,7 +137,7 @@ namespace CarpaHost
                 throw new HostException(404, "找不到类型：" + parts[0]);
             JObject body = ReadBody(request);
             if (typeof(PageService).IsAssignableFrom(type))
-                return CallPageService(type, parts[1], body);
+                return CallPageService(type, parts[1], body, request.QueryString);
             if (typeof(DbPagerDataSource).IsAssignableFrom(type) && parts[1] == "pager")
                 return LoadPager(type, body, request.QueryString);
             throw new HostException(404, "类型 " + type.FullName + " 没有路由 " + parts[1]);
@@ -161,10 +161,15 @@ namespace CarpaHost
             return new { user };
         }
 
-        private object CallPageService(Type type, string methodName, JObject body)
+        /// <summary>
+        /// 页面服务：建服务、设页面参数、调 Initialize，答其 Context，或再调其 WebMethod；
+        /// 查询页面服务（XWDbQueryPageService）的 pager 读其表格数据源的一页（query 为请求的查询串）
+        /// </summary>
+        private object CallPageService(Type type, string methodName, JObject body, System.Collections.Specialized.NameValueCollection query)
         {
             MethodInfo method = null;
-            if (methodName != "Initialize")
+            if (methodName != "pager" || !typeof(XWDbQueryPageService).IsAssignableFrom(type)) query = null;
+            if (methodName != "Initialize" && query == null)
             {
                 method = type.GetMethods(BindingFlags.Public | BindingFlags.Instance)
                     .FirstOrDefault(m => m.Name == methodName && m.IsDefined(typeof(WebMethodAttribute), true));
@@ -176,6 +181,9 @@ namespace CarpaHost
             PageService service = (PageService)Activator.CreateInstance(type);
             service.PageParams = ToHash(body["pageParams"] as JObject);
             service.Initialize();
+            if (query != null)
+                return ((XWDbQueryPageService)service).CreatePagerDataSource(HttpContext.Current.Session["ConnectionString"] as string)
+                    .LoadPage(int.Parse(query["pageIndex"] ?? "0"), int.Parse(query["pageSize"] ?? "20"), ((XWDbQueryPageService)service).PagerDataProcessor);
             if (method == null) return service.Context;
             JArray args = body["args"] as JArray ?? new JArray();
             ParameterInfo[] parameters = method.GetParameters();

@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Text.RegularExpressions;
 using Carpa.Web.Ajax;
 using Carpa.Web.Script;
+using Carpa.XiWa.Script;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -56,7 +57,8 @@ namespace CarpaServer.Tests
             RecordingFactory.Reset();
             host.Login("00001");
             bool pager = typeof(DbPagerDataSource).IsAssignableFrom(type);
-            return host.Post(type.FullName + (pager ? "/pager" : "/Initialize"), pager ? parameters : new JObject(new JProperty("pageParams", parameters)), out answer);
+            string route = pager || typeof(XWDbQueryPageService).IsAssignableFrom(type) ? "/pager" : "/Initialize";
+            return host.Post(type.FullName + route, pager ? parameters : new JObject(new JProperty("pageParams", parameters)), out answer);
         }
 
         private static bool Reached(HttpStatusCode status)

@@ -49,7 +49,7 @@ namespace CarpaServer.Account
             items.Add("nocompleteTotal");
             items.Add("allcosttotal");
             items.Add("chargeofftotal");
-            if (queryParams.GetValue<int>("cid", 0) != 0 || !Carpa.Utility.SysData.IsForeignCurrency)
+            if (queryParams.GetValue<int>("cid", 0) != 0 || !SysData.IsForeignCurrency)
             {
                 items.Add("ntotalmoney");
                 items.Add("npreferencemoney");

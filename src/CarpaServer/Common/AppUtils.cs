@@ -58,6 +58,12 @@ namespace CarpaServer
             return Convert.ToString(value).Replace("[", "[[]").Replace("%", "[%]").Replace("_", "[_]");
         }
 
+        /// <summary>产品是否为 A8</summary>
+        public static bool IsA8Version()
+        {
+            return productName.ToUpper() == "A8";
+        }
+
         /// <summary>以逗号分隔的列表中是否有该值</summary>
         public static bool ListContains(string list, string value)
         {

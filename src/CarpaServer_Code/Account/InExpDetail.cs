@@ -18,7 +18,7 @@ namespace CarpaServer.Account
         /// </summary>
         /// <param name="pageParams"></param>
         public InExpDetailDataSource(IHashObject pageParams)
-            : base(Carpa.XiWa.UserInfo.ConnectionString)
+            : base(UserInfo.ConnectionString)
         {
             queryParams = pageParams;
         }

@@ -18,7 +18,7 @@ namespace CarpaServer.Vch
         /// </summary>
         /// <param name="pageParams"></param>
         public SearchDataSource(IHashObject pageParams)
-            : base(Carpa.XiWa.UserInfo.ConnectionString)
+            : base(UserInfo.ConnectionString)
         {
             queryParams = pageParams;
         }

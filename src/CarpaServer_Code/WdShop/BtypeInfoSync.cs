@@ -63,7 +63,7 @@ namespace CarpaServer.WdShop
         /// </summary>
         /// <param name="qeryParams"></param>
         public BtypeInfoPagerDataSource(IHashObject qeryParams)
-            : base(Carpa.XiWa.UserInfo.ConnectionString)
+            : base(UserInfo.ConnectionString)
         {
 
         }

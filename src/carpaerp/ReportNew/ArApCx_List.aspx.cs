@@ -45,7 +45,7 @@ namespace CarpaServer.Account
 			items.Add("bqaddtotal");
 			items.Add("bqrectotal");
 			items.Add("qmtotal");
-            if (queryParams.GetValue<int>("cid", 0) != 0 || !Carpa.Utility.SysData.IsForeignCurrency)
+            if (queryParams.GetValue<int>("cid", 0) != 0 || !SysData.IsForeignCurrency)
             {
                 items.Add("ntotal00");
                 items.Add("nbqaddtotal");

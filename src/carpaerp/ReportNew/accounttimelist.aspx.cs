@@ -19,7 +19,7 @@ namespace CarpaServer.Account
             queryParams["chvFullName"] = "";
             queryParams["chvOrderBy"] = "";
             queryParams["chvEndDate"] = queryParams["enddate"];
-            queryParams["chvOperatorID"] = Carpa.Utility.UserInfo.UserID;
+            queryParams["chvOperatorID"] = UserInfo.UserID;
             queryParams["btypeid"] = queryParams["btypeid"].ToString() == "" ? "00000" : queryParams["btypeid"].ToString();
             queryParams["chvBTypeId"] = queryParams["btypeid"];
             AppUtils.setDefaultValue(queryParams, "etypeid", "");
