@@ -216,12 +216,29 @@ namespace CarpaHost
             return source.LoadPage(int.Parse(query["pageIndex"] ?? "0"), int.Parse(query["pageSize"] ?? "20"), processor);
         }
 
+        /// <summary>
+        /// 按构造函数的参数名从查询参数取值；查询参数中没有的：收哈希的参数得整个查询参数，连接串参数得会话的连接串，
+        /// 参数类得一个按字段名从查询参数填好的对象
+        /// </summary>
         private static object CreateFromParams(Type type, IHashObject queryParams)
         {
             ConstructorInfo constructor = type.GetConstructors().OrderByDescending(c => c.GetParameters().Count(p => queryParams.ContainsKey(p.Name))).FirstOrDefault();
             if (constructor == null) throw new HostException(404, type.FullName + " 没有公共构造函数");
-            return constructor.Invoke(constructor.GetParameters()
-                .Select(p => queryParams.ContainsKey(p.Name) ? HashObject.ConvertTo(queryParams[p.Name], p.ParameterType) : p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null).ToArray());
+            return constructor.Invoke(constructor.GetParameters().Select(p => ParameterValue(p, queryParams)).ToArray());
+        }
+
+        private static object ParameterValue(ParameterInfo parameter, IHashObject queryParams)
+        {
+            Type type = parameter.ParameterType;
+            if (queryParams.ContainsKey(parameter.Name)) return HashObject.ConvertTo(queryParams[parameter.Name], type);
+            if (type.IsAssignableFrom(typeof(HashObject))) return queryParams;
+            if (type == typeof(string)) return parameter.Name.IndexOf("conn", StringComparison.OrdinalIgnoreCase) >= 0 ? HttpContext.Current.Session["ConnectionString"] : null;
+            if (type.IsValueType) return Activator.CreateInstance(type);
+            if (type.GetConstructor(Type.EmptyTypes) == null) return null;
+            object value = Activator.CreateInstance(type);
+            foreach (FieldInfo field in type.GetFields())
+                if (queryParams.ContainsKey(field.Name)) field.SetValue(value, HashObject.ConvertTo(queryParams[field.Name], field.FieldType));
+            return value;
         }
 
         private static JObject ReadBody(HttpListenerRequest request)

@@ -91,7 +91,7 @@ namespace CarpaServer.Tests
             return names;
         }
 
-        /// <summary>An empty value of the T of a GetValue&lt;T&gt; called right after the literal; else null</summary>
+        /// <summary>An empty value of the T of a GetValue&lt;T&gt; called right after the literal, or of the type that an indexer's value is unboxed to; else null</summary>
         private static JToken EmptyValue(MethodBase method, byte[] il, int next)
         {
             Type read = null;
@@ -102,6 +102,7 @@ namespace CarpaServer.Tests
                 {
                     MethodBase called = method.Module.ResolveMethod(BitConverter.ToInt32(il, i + 1), method.DeclaringType.GetGenericArguments(), null);
                     if (called.Name == "GetValue" && called.IsGenericMethod) read = ((MethodInfo)called).GetGenericArguments()[0];
+                    else if (called.Name == "get_Item" && i + 9 < il.Length && il[i + 5] == 0xA5) read = method.Module.ResolveType(BitConverter.ToInt32(il, i + 6));
                 }
                 catch (ArgumentException) { }
             }

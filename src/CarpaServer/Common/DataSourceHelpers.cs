@@ -32,6 +32,78 @@ namespace CarpaServer.NewOA
     {
         public TemplateAddDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_TemplateAdd") { }
     }
+
+    /// <summary>ArticleRightListPagerSource 的查询</summary>
+    public class ArticleRightListDataSourceHelper : DataSourceHelper
+    {
+        public ArticleRightListDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_ArticleRightList") { }
+    }
+
+    /// <summary>CarpaServer/NewOA/BBS_ColRightPagerSource.cs 的查询</summary>
+    public class BBS_ColRightDataSourceHelper : DataSourceHelper
+    {
+        public BBS_ColRightDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_BBS_ColRight") { }
+    }
+
+    /// <summary>BBS_ColSinglePagerSource 的查询</summary>
+    public class BBS_ColSingleDataSourceHelper : DataSourceHelper
+    {
+        public BBS_ColSingleDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_BBS_ColSingle") { }
+    }
+
+    /// <summary>BBS_CopyRightPagerSource 的查询</summary>
+    public class BBS_CopyRightDataSourceHelper : DataSourceHelper
+    {
+        public BBS_CopyRightDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_BBS_CopyRight") { }
+    }
+
+    /// <summary>BBS_PersonalInboxDataSource 的查询</summary>
+    public class BBS_PersonalInboxDataSourceHelper : DataSourceHelper
+    {
+        public BBS_PersonalInboxDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_BBS_PersonalInbox") { }
+    }
+
+    /// <summary>BBS_PersonalMessageDataSource 的查询</summary>
+    public class BBS_PersonalMessageDataSourceHelper : DataSourceHelper
+    {
+        public BBS_PersonalMessageDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_BBS_PersonalMessage") { }
+    }
+
+    /// <summary>BBS_PersonalUserOnlineDataSource 的查询</summary>
+    public class BBS_PersonalUserOnlineDataSourceHelper : DataSourceHelper
+    {
+        public BBS_PersonalUserOnlineDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_BBS_PersonalUserOnline") { }
+    }
+
+    /// <summary>BBS_SelectDepartmentPagerSource 的查询</summary>
+    public class BBS_SelectDepartmentDataSourceHelper : DataSourceHelper
+    {
+        public BBS_SelectDepartmentDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_BBS_SelectDepartment") { }
+    }
+
+    /// <summary>BBS_SetupDesktopPagerSource 的查询</summary>
+    public class BBS_SetupDesktopDataSourceHelper : DataSourceHelper
+    {
+        public BBS_SetupDesktopDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_BBS_SetupDesktop") { }
+    }
+
+    /// <summary>CarpaServer/NewOA/PersonalListPagerSource.cs 的查询</summary>
+    public class PersonalListDataSourceHelper : DataSourceHelper
+    {
+        public PersonalListDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_PersonalList") { }
+    }
+
+    /// <summary>TemplateListPagerSource 的查询</summary>
+    public class TemplateListPagerSourceDataSourceHelper : DataSourceHelper
+    {
+        public TemplateListPagerSourceDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_TemplateListPagerSource") { }
+    }
+
+    /// <summary>TemplateViewPagerSource 的查询</summary>
+    public class TemplateViewDataSourceHelper : DataSourceHelper
+    {
+        public TemplateViewDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_TemplateView") { }
+    }
 }
 
 namespace CarpaServer.LendBorrow
@@ -47,6 +119,24 @@ namespace CarpaServer.LendBorrow
     {
         public LineProductQueryDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_LineProductQuery") { }
     }
+
+    /// <summary>BorrowLendBillDraftDataSource 的查询</summary>
+    public class BorrowLendBillDraftDataSourceHelper : DataSourceHelper
+    {
+        public BorrowLendBillDraftDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_BorrowLendBillDraft") { }
+    }
+
+    /// <summary>DetailProductQueryDataSource 的查询</summary>
+    public class DetailProductQueryDataSourceHelper : DataSourceHelper
+    {
+        public DetailProductQueryDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_DetailProductQuery") { }
+    }
+
+    /// <summary>ProductQueryListDataSource 的查询</summary>
+    public class ProductQueryListDataSourceHelper : DataSourceHelper
+    {
+        public ProductQueryListDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_ProductQueryList") { }
+    }
 }
 
 namespace CarpaServer.Account
@@ -61,6 +151,54 @@ namespace CarpaServer.Account
     public class InExpDetailHelper : DataSourceHelper
     {
         public InExpDetailHelper(DbHelper dbHelper) : base(dbHelper, "Web_InExpDetail") { }
+    }
+
+    /// <summary>AccountTimeDetailDataSource 的查询</summary>
+    public class AccountTimeDetailDataSourceHelper : DataSourceHelper
+    {
+        public AccountTimeDetailDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_AccountTimeDetail") { }
+    }
+
+    /// <summary>ArApAnsiDetailDataSource 的查询</summary>
+    public class ArApAnsiDetailDataSourceHelper : DataSourceHelper
+    {
+        public ArApAnsiDetailDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_ArApAnsiDetail") { }
+    }
+
+    /// <summary>ArApCx_DetailDataSource 的查询</summary>
+    public class ArApCx_DetailDataSourceHelper : DataSourceHelper
+    {
+        public ArApCx_DetailDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_ArApCx_Detail") { }
+    }
+
+    /// <summary>ArapCx_DetailQhDataSource 的查询</summary>
+    public class ArapCx_DetailQhDataSourceHelper : DataSourceHelper
+    {
+        public ArapCx_DetailQhDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_ArapCx_DetailQh") { }
+    }
+
+    /// <summary>CashBankDataSource 的查询</summary>
+    public class CashBankHelper : DataSourceHelper
+    {
+        public CashBankHelper(DbHelper dbHelper) : base(dbHelper, "Web_CashBank") { }
+    }
+
+    /// <summary>InExpLineDataSource 的查询</summary>
+    public class InExpLineHelper : DataSourceHelper
+    {
+        public InExpLineHelper(DbHelper dbHelper) : base(dbHelper, "Web_InExpLine") { }
+    }
+
+    /// <summary>InnerArQueryDetailDataSource 的查询</summary>
+    public class InnerArQueryDetailDataSourceHelper : DataSourceHelper
+    {
+        public InnerArQueryDetailDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_InnerArQueryDetail") { }
+    }
+
+    /// <summary>QueryPTypeSaleDetailDataSource 的查询</summary>
+    public class QueryPTypeSaleDetailHelper : DataSourceHelper
+    {
+        public QueryPTypeSaleDetailHelper(DbHelper dbHelper) : base(dbHelper, "Web_QueryPTypeSaleDetail") { }
     }
 }
 
@@ -79,6 +217,36 @@ namespace CarpaServer.QP.Stat
     public class ImportModelSource2Helper : DataSourceHelper
     {
         public ImportModelSource2Helper(DbHelper dbHelper) : base(dbHelper, "Web_ImportModelSource2") { }
+    }
+
+    /// <summary>ImportBillDataSource1 的查询</summary>
+    public class ImportBillDataSource1Helper : DataSourceHelper
+    {
+        public ImportBillDataSource1Helper(DbHelper dbHelper) : base(dbHelper, "Web_ImportBillDataSource1") { }
+    }
+
+    /// <summary>ImportBillDataSource1 的查询</summary>
+    public class ImportBillDataSource2Helper : DataSourceHelper
+    {
+        public ImportBillDataSource2Helper(DbHelper dbHelper) : base(dbHelper, "Web_ImportBillDataSource2") { }
+    }
+
+    /// <summary>ImportPickBillDataSource1 的查询</summary>
+    public class ImportPickBillDataSource1Helper : DataSourceHelper
+    {
+        public ImportPickBillDataSource1Helper(DbHelper dbHelper) : base(dbHelper, "Web_ImportPickBillDataSource1") { }
+    }
+
+    /// <summary>ImportPickBillDataSource1 的查询</summary>
+    public class ImportPickBillDataSource2Helper : DataSourceHelper
+    {
+        public ImportPickBillDataSource2Helper(DbHelper dbHelper) : base(dbHelper, "Web_ImportPickBillDataSource2") { }
+    }
+
+    /// <summary>IntercourseSettingPagerSource 的查询</summary>
+    public class IntercourseSettingPagerSourceHelper : DataSourceHelper
+    {
+        public IntercourseSettingPagerSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_IntercourseSetting") { }
     }
 }
 
@@ -119,6 +287,36 @@ namespace CarpaServer.Common
     {
         public SearchExpOrComSingleDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_SearchExpOrComSingle") { }
     }
+
+    /// <summary>AC_NewAtypeByParenetDataSource 的查询</summary>
+    public class AC_NewAtypeByParenetDataSourceHelper : DataSourceHelper
+    {
+        public AC_NewAtypeByParenetDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_AC_NewAtypeByParenet") { }
+    }
+
+    /// <summary>AC_NewAtypeDataSource 的查询</summary>
+    public class AC_NewAtypeDataSourceHelper : DataSourceHelper
+    {
+        public AC_NewAtypeDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_AC_NewAtype") { }
+    }
+
+    /// <summary>FillEmployeeMultiDataSource 的查询</summary>
+    public class FillEmployeeMultiDataSourceHelper : DataSourceHelper
+    {
+        public FillEmployeeMultiDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_FillEmployeeMulti") { }
+    }
+
+    /// <summary>FillStockDistributeDataSource 的查询</summary>
+    public class FillStockDistributeDataSourceHelper : DataSourceHelper
+    {
+        public FillStockDistributeDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_FillStockDistribute") { }
+    }
+
+    /// <summary>LogDataSource 的查询</summary>
+    public class LogDataSourceHelper : DataSourceHelper
+    {
+        public LogDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_Log") { }
+    }
 }
 
 namespace CarpaServer.Stock
@@ -133,6 +331,36 @@ namespace CarpaServer.Stock
     public class ProduceModelDataSourceHelper : DataSourceHelper
     {
         public ProduceModelDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_ProduceModel") { }
+    }
+
+    /// <summary>OnShelvesCaoGaoDataSource 的查询</summary>
+    public class OnShelvesCaoGaoDataSourceHelper : DataSourceHelper
+    {
+        public OnShelvesCaoGaoDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_OnShelvesCaoGao") { }
+    }
+
+    /// <summary>StockAlermDataSource 的查询</summary>
+    public class StockAlermDataSourceHelper : DataSourceHelper
+    {
+        public StockAlermDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_StockAlerm") { }
+    }
+
+    /// <summary>StockAlertSetDgDataSource 的查询</summary>
+    public class StockAlertSetDgDataSourceHelper : DataSourceHelper
+    {
+        public StockAlertSetDgDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_StockAlertSetDg") { }
+    }
+
+    /// <summary>StockTransportCaoGaoDataSource 的查询</summary>
+    public class StockTransportCaoGaoDataSourceHelper : DataSourceHelper
+    {
+        public StockTransportCaoGaoDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_StockTransportCaoGao") { }
+    }
+
+    /// <summary>StockTreeSingleAllDataSource 的查询</summary>
+    public class StockTreeSingleAllDataSourceHelper : DataSourceHelper
+    {
+        public StockTreeSingleAllDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_StockTreeSingleAll") { }
     }
 }
 
@@ -194,6 +422,36 @@ namespace CarpaServer.Base
     {
         public VipCardType_SearchDataByAllHelper(DbHelper dbHelper) : base(dbHelper, "Web_VipCardType_SearchDataByAll") { }
     }
+
+    /// <summary>PtypeMulInfoXWDbPagerDataProcessor 的查询</summary>
+    public class Custom_PtypeMulInfoBtypeHelper : DataSourceHelper
+    {
+        public Custom_PtypeMulInfoBtypeHelper(DbHelper dbHelper) : base(dbHelper, "Web_Custom_PtypeMulInfoBtype") { }
+    }
+
+    /// <summary>PTypeDbmSetLineDataSource 的查询</summary>
+    public class PTypeDbmSetLineDataSourceHelper : DataSourceHelper
+    {
+        public PTypeDbmSetLineDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_PTypeDbmSetLine") { }
+    }
+
+    /// <summary>PriceBaseDataInfo_SearchDataByAllSource 的查询</summary>
+    public class PriceBaseDataInfo_SearchDataByAllHelper : DataSourceHelper
+    {
+        public PriceBaseDataInfo_SearchDataByAllHelper(DbHelper dbHelper) : base(dbHelper, "Web_PriceBaseDataInfo_SearchDataByAll") { }
+    }
+
+    /// <summary>SearchSmsUserSource 的查询</summary>
+    public class SearchSmsUserSourceHelper : DataSourceHelper
+    {
+        public SearchSmsUserSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_SearchSmsUser") { }
+    }
+
+    /// <summary>UpdateCustom_PlusItemDataSource 的查询</summary>
+    public class UpdateCustom_PlusItemDataSourceHelper : DataSourceHelper
+    {
+        public UpdateCustom_PlusItemDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_UpdateCustom_PlusItem") { }
+    }
 }
 
 namespace CarpaServer.Stat
@@ -202,6 +460,54 @@ namespace CarpaServer.Stat
     public class LiftSubHelper : DataSourceHelper
     {
         public LiftSubHelper(DbHelper dbHelper) : base(dbHelper, "Web_LiftSub") { }
+    }
+
+    /// <summary>EmpLiftBillDataSource 的查询</summary>
+    public class EmpLiftBillHelper : DataSourceHelper
+    {
+        public EmpLiftBillHelper(DbHelper dbHelper) : base(dbHelper, "Web_EmpLiftBill") { }
+    }
+
+    /// <summary>EmpLiftDataSource 的查询</summary>
+    public class EmpLiftHelper : DataSourceHelper
+    {
+        public EmpLiftHelper(DbHelper dbHelper) : base(dbHelper, "Web_EmpLift") { }
+    }
+
+    /// <summary>EmpLiftPtypeDataSource 的查询</summary>
+    public class EmpLiftPtypeHelper : DataSourceHelper
+    {
+        public EmpLiftPtypeHelper(DbHelper dbHelper) : base(dbHelper, "Web_EmpLiftPtype") { }
+    }
+
+    /// <summary>EmpLiftRuleDataSource 的查询</summary>
+    public class EmpLiftRuleHelper : DataSourceHelper
+    {
+        public EmpLiftRuleHelper(DbHelper dbHelper) : base(dbHelper, "Web_EmpLiftRule") { }
+    }
+
+    /// <summary>EmpLiftSetDataSource 的查询</summary>
+    public class EmpLiftSetHelper : DataSourceHelper
+    {
+        public EmpLiftSetHelper(DbHelper dbHelper) : base(dbHelper, "Web_EmpLiftSet") { }
+    }
+
+    /// <summary>StaffCommissionDetailDataSource 的查询</summary>
+    public class StaffCommissionDetailHelper : DataSourceHelper
+    {
+        public StaffCommissionDetailHelper(DbHelper dbHelper) : base(dbHelper, "Web_StaffCommissionDetail") { }
+    }
+
+    /// <summary>StaffCommissionDataSource 的查询</summary>
+    public class StaffCommissionHelper : DataSourceHelper
+    {
+        public StaffCommissionHelper(DbHelper dbHelper) : base(dbHelper, "Web_StaffCommission") { }
+    }
+
+    /// <summary>StaffCommissionPtypeDataSource 的查询</summary>
+    public class StaffCommissionPtypeHelper : DataSourceHelper
+    {
+        public StaffCommissionPtypeHelper(DbHelper dbHelper) : base(dbHelper, "Web_StaffCommissionPtype") { }
     }
 }
 
@@ -212,6 +518,36 @@ namespace CarpaServer.PriceProtect
     {
         public PriceProtectCxDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_PriceProtectCx") { }
     }
+
+    /// <summary>PTypeDbmSetDataSource 的查询</summary>
+    public class PTypeDbmSetDataSourceHelper : DataSourceHelper
+    {
+        public PTypeDbmSetDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_PTypeDbmSet") { }
+    }
+
+    /// <summary>PriceProtectCxMxDataSource 的查询</summary>
+    public class PriceProtectCxMxDataSourceHelper : DataSourceHelper
+    {
+        public PriceProtectCxMxDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_PriceProtectCxMx") { }
+    }
+
+    /// <summary>PriceProtectSetDataSource 的查询</summary>
+    public class PriceProtectSetDataSourceHelper : DataSourceHelper
+    {
+        public PriceProtectSetDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_PriceProtectSet") { }
+    }
+
+    /// <summary>RemotePriceDataSource 的查询</summary>
+    public class RemotePriceDataSourceHelper : DataSourceHelper
+    {
+        public RemotePriceDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_RemotePrice") { }
+    }
+
+    /// <summary>SelectPriceProtectDataSource 的查询</summary>
+    public class SelectPriceProtectDataSourceHelper : DataSourceHelper
+    {
+        public SelectPriceProtectDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_SelectPriceProtect") { }
+    }
 }
 
 namespace CarpaServer.QP.Nvip
@@ -220,6 +556,24 @@ namespace CarpaServer.QP.Nvip
     public class QpVipCardLxSetDataSourceHelper : DataSourceHelper
     {
         public QpVipCardLxSetDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_QpVipCardLxSet") { }
+    }
+
+    /// <summary>EALertBaseSource 的查询</summary>
+    public class EALertDataSourceHelper : DataSourceHelper
+    {
+        public EALertDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_EALert") { }
+    }
+
+    /// <summary>VipCardChooseCustomSetDataSource 的查询</summary>
+    public class VipCardChooseCustomSetDataSourceHelper : DataSourceHelper
+    {
+        public VipCardChooseCustomSetDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_VipCardChooseCustomSet") { }
+    }
+
+    /// <summary>VipCardLxSetDataSource 的查询</summary>
+    public class VipCardLxSetDataSourceHelper : DataSourceHelper
+    {
+        public VipCardLxSetDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_VipCardLxSet") { }
     }
 }
 
@@ -230,6 +584,30 @@ namespace CarpaServer.QP.Repair
     {
         public RAlertDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_RAlert") { }
     }
+
+    /// <summary>CentChangeLineBaseSource 的查询</summary>
+    public class CentChangeLineDataSourceHelper : DataSourceHelper
+    {
+        public CentChangeLineDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_CentChangeLine") { }
+    }
+
+    /// <summary>CentChangeListBaseSource 的查询</summary>
+    public class CentChangeListDataSourceHelper : DataSourceHelper
+    {
+        public CentChangeListDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_CentChangeList") { }
+    }
+
+    /// <summary>CentDetailBaseSource 的查询</summary>
+    public class CentDetailDataSourceHelper : DataSourceHelper
+    {
+        public CentDetailDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_CentDetail") { }
+    }
+
+    /// <summary>RepairItemsAnsiDetailDataSource 的查询</summary>
+    public class RepairItemsAnsiDetailDataSourceHelper : DataSourceHelper
+    {
+        public RepairItemsAnsiDetailDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_RepairItemsAnsiDetail") { }
+    }
 }
 
 namespace CarpaServer.Vch
@@ -239,6 +617,30 @@ namespace CarpaServer.Vch
     {
         public SearchHelper(DbHelper dbHelper) : base(dbHelper, "Web_Search") { }
     }
+
+    /// <summary>BillIndexStatReportLineDataSource 的查询</summary>
+    public class BillIndexStatReportLineDataSourceHelper : DataSourceHelper
+    {
+        public BillIndexStatReportLineDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_BillIndexStatReportLine") { }
+    }
+
+    /// <summary>BillIndexStatReportListDataSource 的查询</summary>
+    public class BillIndexStatReportListDataSourceHelper : DataSourceHelper
+    {
+        public BillIndexStatReportListDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_BillIndexStatReportList") { }
+    }
+
+    /// <summary>CouponListDataSource 的查询</summary>
+    public class CouponListHelper : DataSourceHelper
+    {
+        public CouponListHelper(DbHelper dbHelper) : base(dbHelper, "Web_CouponList") { }
+    }
+
+    /// <summary>SearchGatherDataSource 的查询</summary>
+    public class SearchGatherHelper : DataSourceHelper
+    {
+        public SearchGatherHelper(DbHelper dbHelper) : base(dbHelper, "Web_SearchGather") { }
+    }
 }
 
 namespace CarpaServer.Advantage
@@ -247,6 +649,30 @@ namespace CarpaServer.Advantage
     public class SelectAdvantageDataSourceHelper : DataSourceHelper
     {
         public SelectAdvantageDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_SelectAdvantage") { }
+    }
+
+    /// <summary>AdvantageSetDataSource 的查询</summary>
+    public class AdvantageSetDataSourceHelper : DataSourceHelper
+    {
+        public AdvantageSetDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_AdvantageSet") { }
+    }
+
+    /// <summary>AdvantageSetEditDataSource 的查询</summary>
+    public class AdvantageSetEditDataSourceHelper : DataSourceHelper
+    {
+        public AdvantageSetEditDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_AdvantageSetEdit") { }
+    }
+
+    /// <summary>FlHlCxDataSourceDataSource 的查询</summary>
+    public class FlHlCxDataSourceDataSourceHelper : DataSourceHelper
+    {
+        public FlHlCxDataSourceDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_FlHlCxDataSource") { }
+    }
+
+    /// <summary>FlHlCxMxDataSource 的查询</summary>
+    public class FlHlCxMxDataSourceHelper : DataSourceHelper
+    {
+        public FlHlCxMxDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_FlHlCxMx") { }
     }
 }
 
@@ -262,5 +688,110 @@ namespace CarpaServer.Nvip
     public class VipCzCxDataSourceHelper : DataSourceHelper
     {
         public VipCzCxDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_VipCzCx") { }
+    }
+
+    /// <summary>VipConsumeDataSource 的查询</summary>
+    public class VipConsumeDataSourceHelper : DataSourceHelper
+    {
+        public VipConsumeDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_VipConsume") { }
+    }
+
+    /// <summary>VipSpXxSetListDataSource 的查询</summary>
+    public class VipSpXxSetListDataSourceHelper : DataSourceHelper
+    {
+        public VipSpXxSetListDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_VipSpXxSetList") { }
+    }
+}
+
+namespace CarpaServer.Serial
+{
+    /// <summary>FactSerialDealDataSource 的查询</summary>
+    public class FactSerialDealDataSourceHelper : DataSourceHelper
+    {
+        public FactSerialDealDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_FactSerialDeal") { }
+    }
+
+    /// <summary>LendSerialDealDataSource 的查询</summary>
+    public class LendSerialDealDataSourceHelper : DataSourceHelper
+    {
+        public LendSerialDealDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_LendSerialDeal") { }
+    }
+
+    /// <summary>SerialDealDataSource 的查询</summary>
+    public class SerialDealDataSourceHelper : DataSourceHelper
+    {
+        public SerialDealDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_SerialDeal") { }
+    }
+}
+
+namespace CarpaServer.Sale
+{
+    /// <summary>PtypeItemSaleDetailDataSource 的查询</summary>
+    public class PtypeItemSaleDetailHelper : DataSourceHelper
+    {
+        public PtypeItemSaleDetailHelper(DbHelper dbHelper) : base(dbHelper, "Web_PtypeItemSaleDetail") { }
+    }
+
+    /// <summary>SaleCostCxMxDataSource 的查询</summary>
+    public class SaleCostCxMxDataSourceHelper : DataSourceHelper
+    {
+        public SaleCostCxMxDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_SaleCostCxMx") { }
+    }
+
+    /// <summary>SaleQueryDetailDataSource 的查询</summary>
+    public class SaleQueryDetailHelper : DataSourceHelper
+    {
+        public SaleQueryDetailHelper(DbHelper dbHelper) : base(dbHelper, "Web_SaleQueryDetail") { }
+    }
+}
+
+namespace CarpaServer.QP.Base
+{
+    /// <summary>RMListDataSource 的查询</summary>
+    public class RMListDataSourceHelper : DataSourceHelper
+    {
+        public RMListDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_RMList") { }
+    }
+
+    /// <summary>RMListDataSource 的查询</summary>
+    public class RepairCombQueryListDataSourceHelper : DataSourceHelper
+    {
+        public RepairCombQueryListDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_RepairCombQueryList") { }
+    }
+}
+
+namespace CarpaServer.Vch.Combination
+{
+    /// <summary>SearchOrderDataSource 的查询</summary>
+    public class SearchOrderHelper : DataSourceHelper
+    {
+        public SearchOrderHelper(DbHelper dbHelper) : base(dbHelper, "Web_SearchOrder") { }
+    }
+}
+
+namespace CarpaServer.AdvancedCommission
+{
+    /// <summary>SetCommissionRuleDataSource 的查询</summary>
+    public class SetCommissionRuleHelper : DataSourceHelper
+    {
+        public SetCommissionRuleHelper(DbHelper dbHelper) : base(dbHelper, "Web_SetCommissionRule") { }
+    }
+}
+
+namespace CarpaServer.Service
+{
+    /// <summary>StockFingerStarBaseSource 的查询</summary>
+    public class StockFingerStarBaseDataSourceHelper : DataSourceHelper
+    {
+        public StockFingerStarBaseDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_StockFingerStarBase") { }
+    }
+}
+
+namespace CarpaServer.QP.Vch
+{
+    /// <summary>WorkGroupDataSource 的查询</summary>
+    public class WorkGroupDataSourceHelper : DataSourceHelper
+    {
+        public WorkGroupDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_WorkGroup") { }
     }
 }

@@ -1,8 +1,8 @@
 using System;
 using System.Data;
-using Galbenia.Web.Script;
-using Galbenia.XiWa;
-using Galbenia.XiWa.Script;
+using Carpa.Web.Script;
+using Carpa.XiWa;
+using Carpa.XiWa.Script;
 
 namespace ZalmeZa.Account
 {

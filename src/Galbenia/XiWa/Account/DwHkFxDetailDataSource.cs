@@ -3,9 +3,9 @@ using System.Text;
 using System.Data;
 
 
-using Galbenia.Web.Script;
-using Galbenia.XiWa;
-using Galbenia.XiWa.Script;
+using Carpa.Web.Script;
+using Carpa.XiWa;
+using Carpa.XiWa.Script;
 namespace ZalmeZa.Account
 {
     [Serializable]

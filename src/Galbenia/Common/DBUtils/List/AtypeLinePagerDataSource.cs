@@ -1,12 +1,12 @@
 using System;
 using System.Data;
 using ZalmeZa.Utils;
-using Galbenia.ComBase;
-using Galbenia.Web;
-using Galbenia.Web.Script;
-using Galbenia.Core;
+using Carpa.ComBase;
+using Carpa.Web;
+using Carpa.Web.Script;
+using Carpa.Core;
 using ZalmeZa.Base;
-using Galbenia.WoSon;
+using Carpa.WoSon;
 using PmWoSon;
 using ZalmeZa.DataModel;
 
@@ -16,7 +16,7 @@ namespace ZalmeZa.Base
     /// 框架基础类型查询
     /// </summary>
     [Serializable]
-    public class AtypeLinePagerDataSource : Galbenia.XiWa.Script.XWDbPagerDataSource
+    public class AtypeLinePagerDataSource : Carpa.XiWa.Script.XWDbPagerDataSource
     {
         public AtypeLinePagerDataSource(IHashObject qeryParams)
             : base(UserInfo.ConnectionString)
