@@ -41,6 +41,15 @@ namespace Carpa.Web.Script
             return parameter;
         }
 
+        /// <summary>为下一条命令加一个输出参数（同时以 value 为输入）</summary>
+        public DbParameter AddOutputParameter(string name, object value)
+        {
+            DbParameter parameter = AddParameter(name, value);
+            parameter.Direction = ParameterDirection.InputOutput;
+            if (value is string) parameter.Size = 4000;
+            return parameter;
+        }
+
         public void BeginTransaction()
         {
             Open();
@@ -65,59 +74,10 @@ namespace Carpa.Web.Script
                 return Fill(command);
         }
 
-        public DataTable ExecuteProcedure(string procedureName)
-        {
-            using (DbCommand command = CreateCommand(procedureName, CommandType.StoredProcedure))
-                return Fill(command);
-        }
-
-        /// <summary>以哈希中的值按名绑定存储过程的参数；执行后输出参数的值写回哈希</summary>
-        public DataTable ExecuteProcedure(string procedureName, IHashObject values)
-        {
-            using (DbCommand command = CreateCommand(procedureName, CommandType.StoredProcedure))
-            {
-                BindProcedureParameters(command, values);
-                DataTable table = Fill(command);
-                foreach (DbParameter parameter in command.Parameters)
-                    if (parameter.Direction == ParameterDirection.Output || parameter.Direction == ParameterDirection.InputOutput)
-                        values[parameter.ParameterName.TrimStart('@')] = parameter.Value;
-                return table;
-            }
-        }
-
-        /// <summary>按存储过程参数的次序传入各值</summary>
-        public DataTable ExecuteProcedure(string procedureName, params object[] values)
-        {
-            using (DbCommand command = CreateCommand(procedureName, CommandType.StoredProcedure))
-            {
-                BindValues(command, values);
-                return Fill(command);
-            }
-        }
-
-        /// <summary>按存储过程参数的次序绑定各值；取不到存储过程的参数时，依次名为 @p1、@p2……</summary>
-        private void BindValues(DbCommand command, object[] values)
-        {
-            List<DbParameter> parameters = DeriveParameters(command);
-            for (int i = 0; i < values.Length; i++)
-            {
-                object value = values[i] == null ? DBNull.Value : values[i];
-                if (parameters == null) command.Parameters.Add(CreateValueParameter("@p" + (i + 1), value));
-                else parameters[i].Value = value;
-            }
-        }
-
         /// <summary>执行 SQL 文本，返回影响的行数</summary>
         public int ExecuteNonQuerySQL(string sql)
         {
             using (DbCommand command = CreateCommand(sql, CommandType.Text))
-                return command.ExecuteNonQuery();
-        }
-
-        /// <summary>执行存储过程，返回影响的行数</summary>
-        public int ExecuteNonQueryProcedure(string procedureName)
-        {
-            using (DbCommand command = CreateCommand(procedureName, CommandType.StoredProcedure))
                 return command.ExecuteNonQuery();
         }
 
@@ -131,58 +91,18 @@ namespace Carpa.Web.Script
             }
         }
 
+        /// <summary>查询的第一行第一列转成整数；没有行时为 0</summary>
+        public int ExecuteIntSQL(string sql)
+        {
+            object value = ExecuteScalerSQL(sql);
+            return value == null ? 0 : Convert.ToInt32(value);
+        }
+
         /// <summary>查询的第一行；没有行时为 null</summary>
         public DataRow ExecuteFirstRowSQL(string sql)
         {
             DataTable table = ExecuteSQL(sql);
             return table.Rows.Count == 0 ? null : table.Rows[0];
-        }
-
-        /// <summary>查询的各行，每行一个哈希</summary>
-        public IHashObjectList Select(string sql)
-        {
-            HashObjectList list = new HashObjectList();
-            foreach (DataRow row in ExecuteSQL(sql).Rows)
-                list.Add(ToHash(row));
-            return list;
-        }
-
-        /// <summary>执行存储过程，返回其返回值</summary>
-        public int ExecuteReturnValueProcedure(string procedureName)
-        {
-            using (DbCommand command = CreateCommand(procedureName, CommandType.StoredProcedure))
-                return ExecuteReturnValue(command);
-        }
-
-        /// <summary>以哈希中的值按名绑定参数，执行存储过程，返回其返回值</summary>
-        public int ExecuteReturnValueProcedure(string procedureName, IHashObject values)
-        {
-            using (DbCommand command = CreateCommand(procedureName, CommandType.StoredProcedure))
-            {
-                BindProcedureParameters(command, values);
-                return ExecuteReturnValue(command);
-            }
-        }
-
-        /// <summary>按存储过程参数的次序传入各值，执行，返回其返回值</summary>
-        public int ExecuteReturnValueProcedure(string procedureName, params object[] values)
-        {
-            using (DbCommand command = CreateCommand(procedureName, CommandType.StoredProcedure))
-            {
-                BindValues(command, values);
-                return ExecuteReturnValue(command);
-            }
-        }
-
-        private int ExecuteReturnValue(DbCommand command)
-        {
-            DbParameter returnValue = factory.CreateParameter();
-            returnValue.ParameterName = "@RETURN_VALUE";
-            returnValue.DbType = DbType.Int32;
-            returnValue.Direction = ParameterDirection.ReturnValue;
-            command.Parameters.Add(returnValue);
-            command.ExecuteNonQuery();
-            return returnValue.Value == null || returnValue.Value is DBNull ? 0 : Convert.ToInt32(returnValue.Value);
         }
 
         /// <summary>查询的第一行；没有行时为 null</summary>
@@ -192,18 +112,166 @@ namespace Carpa.Web.Script
             return table.Rows.Count == 0 ? null : ToHash(table.Rows[0]);
         }
 
-        private static IHashObject ToHash(DataRow row)
+        /// <summary>查询的各行，每行一个哈希</summary>
+        public IHashObjectList Select(string sql)
         {
-            HashObject hash = new HashObject();
-            foreach (DataColumn column in row.Table.Columns)
-                hash[column.ColumnName] = row[column];
-            return hash;
+            return ToList(ExecuteSQL(sql));
+        }
+
+        public DataTable ExecuteProcedure(string procedureName)
+        {
+            return RunProcedure(procedureName, null, null, true).Table;
+        }
+
+        /// <summary>以哈希中的值按名绑定存储过程的参数；执行后输出参数的值写回哈希</summary>
+        public DataTable ExecuteProcedure(string procedureName, IHashObject values)
+        {
+            return RunProcedure(procedureName, values, null, true).Table;
+        }
+
+        /// <summary>按存储过程参数的次序传入各值</summary>
+        public DataTable ExecuteProcedure(string procedureName, params object[] values)
+        {
+            return RunProcedure(procedureName, null, values, true).Table;
+        }
+
+        /// <summary>执行存储过程，返回影响的行数</summary>
+        public int ExecuteNonQueryProcedure(string procedureName)
+        {
+            return RunProcedure(procedureName, null, null, false).RowsAffected;
+        }
+
+        /// <summary>存储过程结果的各行，每行一个哈希</summary>
+        public IHashObjectList ProcedureSelect(string procedureName)
+        {
+            return ToList(ExecuteProcedure(procedureName));
+        }
+
+        /// <summary>存储过程结果的各行，每行一个哈希；参数取自哈希</summary>
+        public IHashObjectList ProcedureSelect(string procedureName, IHashObject values)
+        {
+            return ToList(ExecuteProcedure(procedureName, values));
+        }
+
+        /// <summary>执行存储过程，返回其返回值</summary>
+        public int ExecuteReturnValueProcedure(string procedureName)
+        {
+            return RunProcedure(procedureName, null, null, false).ReturnValue;
+        }
+
+        /// <summary>以哈希中的值按名绑定参数，执行存储过程，返回其返回值</summary>
+        public int ExecuteReturnValueProcedure(string procedureName, IHashObject values)
+        {
+            return RunProcedure(procedureName, values, null, false).ReturnValue;
+        }
+
+        /// <summary>按存储过程参数的次序传入各值，执行，返回其返回值</summary>
+        public int ExecuteReturnValueProcedure(string procedureName, params object[] values)
+        {
+            return RunProcedure(procedureName, null, values, false).ReturnValue;
+        }
+
+        /// <summary>执行存储过程，返回其输出参数（键不带 @）</summary>
+        public IHashObject ExecuteOutputParameterProcedure(string procedureName)
+        {
+            return RunProcedure(procedureName, null, null, false).Outputs;
+        }
+
+        /// <summary>以哈希中的值绑定参数，执行存储过程，返回其输出参数</summary>
+        public IHashObject ExecuteOutputParameterProcedure(string procedureName, IHashObject values)
+        {
+            return RunProcedure(procedureName, values, null, false).Outputs;
+        }
+
+        /// <summary>执行存储过程，取出输出参数，返回其返回值</summary>
+        public int ExecuteOutputParameterProcedureAndReturnValue(string procedureName, out IHashObject outputs)
+        {
+            Result result = RunProcedure(procedureName, null, null, false);
+            outputs = result.Outputs;
+            return result.ReturnValue;
+        }
+
+        /// <summary>以哈希中的值绑定参数，执行存储过程，取出输出参数，返回其返回值</summary>
+        public int ExecuteOutputParameterProcedureAndReturnValue(string procedureName, out IHashObject outputs, IHashObject values)
+        {
+            Result result = RunProcedure(procedureName, values, null, false);
+            outputs = result.Outputs;
+            return result.ReturnValue;
+        }
+
+        /// <summary>按次序传入各值，执行存储过程，取出返回值，返回结果的行</summary>
+        public DataTable ExecuteProcedureAndReturnValue(string procedureName, out int returnValue, params object[] values)
+        {
+            Result result = RunProcedure(procedureName, null, values, true);
+            returnValue = result.ReturnValue;
+            return result.Table;
+        }
+
+        /// <summary>执行存储过程，取出输出参数，返回结果的行</summary>
+        public DataTable ExecuteProcedureAndOutputParameter(string procedureName, out IHashObject outputs)
+        {
+            Result result = RunProcedure(procedureName, null, null, true);
+            outputs = result.Outputs;
+            return result.Table;
+        }
+
+        /// <summary>以哈希中的值绑定参数，执行存储过程，取出输出参数，返回结果的行</summary>
+        public DataTable ExecuteProcedureAndOutputParameter(string procedureName, out IHashObject outputs, IHashObject values)
+        {
+            Result result = RunProcedure(procedureName, values, null, true);
+            outputs = result.Outputs;
+            return result.Table;
         }
 
         public void Dispose()
         {
             if (transaction != null) transaction.Dispose();
             connection.Dispose();
+        }
+
+        /// <summary>一次存储过程执行的结果</summary>
+        private class Result
+        {
+            public DataTable Table;
+            public int RowsAffected;
+            public int ReturnValue;
+            public IHashObject Outputs = new HashObject();
+        }
+
+        /// <summary>
+        /// 执行存储过程：参数为先加入的参数，加上哈希中按名的值或按次序的值；取回结果的行（withTable 时）、
+        /// 返回值与输出参数，输出参数的值也写回哈希
+        /// </summary>
+        private Result RunProcedure(string procedureName, IHashObject values, object[] positional, bool withTable)
+        {
+            using (DbCommand command = CreateCommand(procedureName, CommandType.StoredProcedure))
+            {
+                if (values != null) BindProcedureParameters(command, values);
+                if (positional != null) BindValues(command, positional);
+                DbParameter returnValue = null;
+                foreach (DbParameter parameter in command.Parameters)
+                    if (parameter.Direction == ParameterDirection.ReturnValue) returnValue = parameter;
+                if (returnValue == null)
+                {
+                    returnValue = factory.CreateParameter();
+                    returnValue.ParameterName = "@RETURN_VALUE";
+                    returnValue.DbType = DbType.Int32;
+                    returnValue.Direction = ParameterDirection.ReturnValue;
+                    command.Parameters.Add(returnValue);
+                }
+                Result result = new Result();
+                if (withTable) result.Table = Fill(command);
+                else result.RowsAffected = command.ExecuteNonQuery();
+                result.ReturnValue = returnValue.Value == null || returnValue.Value is DBNull ? 0 : Convert.ToInt32(returnValue.Value);
+                foreach (DbParameter parameter in command.Parameters)
+                {
+                    if (parameter.Direction != ParameterDirection.Output && parameter.Direction != ParameterDirection.InputOutput) continue;
+                    string name = parameter.ParameterName.TrimStart('@');
+                    result.Outputs[name] = parameter.Value;
+                    if (values != null) values[name] = parameter.Value;
+                }
+                return result;
+            }
         }
 
         private void Open()
@@ -229,19 +297,31 @@ namespace Carpa.Web.Script
         {
             List<DbParameter> added = new List<DbParameter>();
             foreach (DbParameter parameter in command.Parameters) added.Add(parameter);
-            List<DbParameter> parameters = DeriveParameters(command);
-            if (parameters == null)
+            List<DbParameter> derived = DeriveParameters(command);
+            if (derived == null)
             {
                 foreach (KeyValuePair<string, object> value in values)
                     if (!command.Parameters.Contains("@" + value.Key))
                         command.Parameters.Add(CreateValueParameter("@" + value.Key, value.Value));
                 return;
             }
-            foreach (DbParameter parameter in parameters)
+            foreach (DbParameter parameter in derived)
             {
                 DbParameter given = added.Find(p => string.Equals(p.ParameterName, parameter.ParameterName, StringComparison.OrdinalIgnoreCase));
                 object value = given != null ? given.Value : values[parameter.ParameterName.TrimStart('@')];
                 parameter.Value = value == null ? DBNull.Value : value;
+            }
+        }
+
+        /// <summary>按存储过程参数的次序绑定各值；取不到存储过程的参数时，依次名为 @p1、@p2……</summary>
+        private void BindValues(DbCommand command, object[] values)
+        {
+            List<DbParameter> derived = DeriveParameters(command);
+            for (int i = 0; i < values.Length; i++)
+            {
+                object value = values[i] == null ? DBNull.Value : values[i];
+                if (derived == null) command.Parameters.Add(CreateValueParameter("@p" + (i + 1), value));
+                else derived[i].Value = value;
             }
         }
 
@@ -255,10 +335,10 @@ namespace Carpa.Web.Script
                 BindingFlags.Public | BindingFlags.Static, null, new Type[] { command.GetType() }, null);
             if (derive == null) return null;
             derive.Invoke(null, new object[] { command });
-            List<DbParameter> parameters = new List<DbParameter>();
+            List<DbParameter> derived = new List<DbParameter>();
             foreach (DbParameter parameter in command.Parameters)
-                if (parameter.Direction != ParameterDirection.ReturnValue) parameters.Add(parameter);
-            return parameters;
+                if (parameter.Direction != ParameterDirection.ReturnValue) derived.Add(parameter);
+            return derived;
         }
 
         private DbParameter CreateValueParameter(string name, object value)
@@ -269,12 +349,28 @@ namespace Carpa.Web.Script
             return parameter;
         }
 
-        private DataTable Fill(DbCommand command)
+        private static DataTable Fill(DbCommand command)
         {
             DataTable table = new DataTable();
             using (DbDataReader reader = command.ExecuteReader())
                 table.Load(reader);
             return table;
+        }
+
+        private static IHashObject ToHash(DataRow row)
+        {
+            HashObject hash = new HashObject();
+            foreach (DataColumn column in row.Table.Columns)
+                hash[column.ColumnName] = row[column];
+            return hash;
+        }
+
+        private static IHashObjectList ToList(DataTable table)
+        {
+            HashObjectList list = new HashObjectList();
+            foreach (DataRow row in table.Rows)
+                list.Add(ToHash(row));
+            return list;
         }
     }
 }

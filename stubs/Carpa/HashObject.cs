@@ -10,6 +10,9 @@ namespace Carpa.Web.Script
         T GetValue<T>(string key);
         T GetValue<T>(string key, T defaultValue);
         void CheckSetValue(string key, object value);
+
+        /// <summary>浅拷贝</summary>
+        IHashObject Clone();
     }
 
     /// <summary>哈希的列表，如查询结果的各行</summary>
@@ -55,6 +58,11 @@ namespace Carpa.Web.Script
             object value = this[key];
             if (value == null || value is DBNull) return defaultValue;
             return (T)ConvertTo(value, typeof(T));
+        }
+
+        public IHashObject Clone()
+        {
+            return new HashObject(this);
         }
 
         /// <summary>没有该键时才设值</summary>

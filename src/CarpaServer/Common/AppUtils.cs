@@ -64,6 +64,36 @@ namespace CarpaServer
             return productName.ToUpper() == "A8";
         }
 
+        /// <summary>产品是否为 V1</summary>
+        public static bool IsV1Version()
+        {
+            return productName.ToUpper() == "V1";
+        }
+
+        /// <summary>数值保留 digits 位小数，去掉末尾的 0；空值为 0</summary>
+        public static string FormatNumberZero(object value, int digits)
+        {
+            decimal number = value == null || value is DBNull || Convert.ToString(value) == string.Empty ? 0 : Convert.ToDecimal(value);
+            return Math.Round(number, digits, MidpointRounding.AwayFromZero).ToString("0." + new string('#', digits));
+        }
+
+        /// <summary>数量保留 digits 位小数，去掉末尾的 0</summary>
+        public static string FormatNumberZeroQty(object value, int digits)
+        {
+            return FormatNumberZero(value, digits);
+        }
+
+        /// <summary>基本信息（ptype、stype、stock……表）中该编号的全名</summary>
+        public static string GetBaseFullName(string baseType, string typeId)
+        {
+            using (DbHelper dbHelper = CreateDbHelper())
+            {
+                dbHelper.AddParameter("@typeid", typeId);
+                object fullName = dbHelper.ExecuteScalerSQL("SELECT FullName FROM [" + baseType.Replace("]", "]]") + "] WHERE typeid = @typeid");
+                return fullName == null ? string.Empty : fullName.ToString();
+            }
+        }
+
         /// <summary>以逗号分隔的列表中是否有该值</summary>
         public static bool ListContains(string list, string value)
         {

@@ -31,6 +31,12 @@ namespace CarpaServer
             get { return GetValue(OperatorLimit.LIMIT_CHECKCOSTPRICE); }
         }
 
+        /// <summary>权限改动后清空会话中缓存的权限</summary>
+        public static void InvalidateCache()
+        {
+            HttpContext.Current.Session.Remove(SessionKey);
+        }
+
         /// <summary>操作员是否有该权限</summary>
         private static bool GetValue(string limit)
         {

@@ -42,7 +42,31 @@ namespace CarpaServer
         /// <summary>费用是否计入应收应付（1 为计入）</summary>
         public static int expensetoar
         {
-            get { int value; return int.TryParse(GetValue("expensetoar"), out value) ? value : 0; }
+            get { return GetInt("expensetoar"); }
+        }
+
+        /// <summary>成本计算方式</summary>
+        public static int Costing
+        {
+            get { return GetInt("costing"); }
+        }
+
+        /// <summary>固定资产的启用状态</summary>
+        public static int Assets
+        {
+            get { return GetInt("assets"); }
+        }
+
+        /// <summary>是否启用财务系统</summary>
+        public static bool isuseacsystem
+        {
+            get { return GetValue("isuseacsystem") == "1"; }
+        }
+
+        /// <summary>月结日期</summary>
+        public static string MonthProcDate
+        {
+            get { return GetValue("monthprocdate"); }
         }
 
         /// <summary>当前日期（yyyy-MM-dd）</summary>
@@ -63,10 +87,41 @@ namespace CarpaServer
             table.Invalidate();
         }
 
+        /// <summary>配置改动后清空缓存</summary>
+        public static void InvalidateCache()
+        {
+            table.Invalidate();
+        }
+
+        private static int GetInt(string subName)
+        {
+            int value;
+            return int.TryParse(GetValue(subName), out value) ? value : 0;
+        }
+
         /// <summary>SysData 表中该项的值；没有该项时为 null</summary>
         internal static string GetValue(string subName)
         {
             return table.GetValue(subName);
+        }
+    }
+}
+
+namespace CarpaServer
+{
+    /// <summary>
+    /// R1 版本的系统配置缓存：即 SysData
+    /// </summary>
+    public static class SysData1
+    {
+        public static void InvalidateAllCache()
+        {
+            SysData.InvalidateAllCache();
+        }
+
+        public static void InvalidateCache()
+        {
+            SysData.InvalidateCache();
         }
     }
 }

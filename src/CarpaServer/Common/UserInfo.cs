@@ -85,6 +85,11 @@ namespace CarpaServer
             get { return GetSessionValue("DataOperateServerConnectionString"); }
         }
 
+        /// <summary>操作员资料改动后清空缓存：这里的值直接读自会话，没有缓存</summary>
+        public static void InvalidateCache()
+        {
+        }
+
         private static string GetSessionValue(string name)
         {
             HttpContext context = HttpContext.Current;
