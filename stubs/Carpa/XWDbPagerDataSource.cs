@@ -23,7 +23,7 @@ namespace Carpa.Web.Script
         }
 
         /// <summary>DoQuery 取得的全部行</summary>
-        public DataTable QueryData { get; private set; }
+        public DataTable QueryData { get; internal set; }
 
         /// <summary>框架缓存的查询结果，即 QueryData</summary>
         public DataTable QueryCache
@@ -59,12 +59,12 @@ namespace Carpa.Web.Script
         {
             using (DbHelper dbHelper = new DbHelper(connectionString))
             {
-                DataTable table = DoQuery(dbHelper) ?? new DataTable();
-                table.CaseSensitive = !FieldNameIgnoreCase;
-                QueryData = table;
-                DoAfterJoin(dbHelper, table);
-                if (processor != null) processor.DoAfterJoin(dbHelper, table);
                 HashObject result = new HashObject();
+                int rowCount;
+                IHashObject summary;
+                result["rows"] = LoadRows(dbHelper, IsReporting ? 0 : pageIndex * pageSize, IsReporting ? int.MaxValue : pageSize, processor, out rowCount, out summary);
+                result["rowCount"] = rowCount;
+                result["summary"] = summary;
                 IPagerDataColumnExpand expand = this as IPagerDataColumnExpand;
                 if (expand != null)
                 {
@@ -72,18 +72,28 @@ namespace Carpa.Web.Script
                     expand.ExpandColumn(info);
                     result["columnExpand"] = info;
                 }
-                DataTable page = table.Clone();
-                int first = IsReporting ? 0 : pageIndex * pageSize;
-                for (int i = first; i < table.Rows.Count && (IsReporting || i < first + pageSize); i++)
-                    page.ImportRow(table.Rows[i]);
-                result["rows"] = page;
-                result["rowCount"] = table.Rows.Count;
-                result["summary"] = Summarize(table);
                 return result;
             }
         }
 
-        private IHashObject Summarize(DataTable table)
+        /// <summary>取全部行，整理后取出从 first 起的 count 行，并对全部行求合计</summary>
+        internal virtual DataTable LoadRows(DbHelper dbHelper, int first, int count, XWDbPagerDataProcessor processor, out int rowCount, out IHashObject summary)
+        {
+            DataTable table = DoQuery(dbHelper) ?? new DataTable();
+            table.CaseSensitive = !FieldNameIgnoreCase;
+            QueryData = table;
+            DoAfterJoin(dbHelper, table);
+            if (processor != null) processor.DoAfterJoin(dbHelper, table);
+            DataTable page = table.Clone();
+            for (int i = first; i < table.Rows.Count && i - first < count; i++)
+                page.ImportRow(table.Rows[i]);
+            rowCount = table.Rows.Count;
+            summary = Summarize(table);
+            return page;
+        }
+
+        /// <summary>按合计项对各行求和；给定了值的合计项取其值</summary>
+        internal IHashObject Summarize(DataTable table)
         {
             SummaryItemCollection items = new SummaryItemCollection();
             AddSummaryItems(items);
@@ -113,6 +123,46 @@ namespace Carpa.XiWa.Script
     {
         protected XWDbPagerDataSource(string connectionString) : base(connectionString)
         {
+        }
+    }
+
+    /// <summary>
+    /// 由存储过程分页的数据源：DoQuery 只取从 first 起的 count 行，DoSum 给出总行数与合计
+    /// </summary>
+    [Serializable]
+    public abstract class XWSpPagerDataSource : DbPagerDataSource
+    {
+        protected XWSpPagerDataSource(string connectionString) : base(connectionString)
+        {
+        }
+
+        protected abstract DataTable DoQuery(DbHelper dbHelper, int first, int count);
+
+        /// <summary>总行数与合计；默认总行数即取到的行数，合计为空</summary>
+        protected virtual IHashObject DoSum(DbHelper dbHelper, out int itemCount)
+        {
+            itemCount = -1;
+            return new HashObject();
+        }
+
+        protected override DataTable DoQuery(DbHelper dbHelper)
+        {
+            return DoQuery(dbHelper, 0, int.MaxValue);
+        }
+
+        internal override DataTable LoadRows(DbHelper dbHelper, int first, int count, XWDbPagerDataProcessor processor, out int rowCount, out IHashObject summary)
+        {
+            DataTable page = DoQuery(dbHelper, first, count) ?? new DataTable();
+            page.CaseSensitive = !FieldNameIgnoreCase;
+            QueryData = page;
+            DoAfterJoin(dbHelper, page);
+            if (processor != null) processor.DoAfterJoin(dbHelper, page);
+            int itemCount;
+            summary = DoSum(dbHelper, out itemCount) ?? new HashObject();
+            rowCount = itemCount < 0 ? page.Rows.Count : itemCount;
+            foreach (KeyValuePair<string, object> item in Summarize(page))
+                summary.CheckSetValue(item.Key, item.Value);
+            return page;
         }
     }
 

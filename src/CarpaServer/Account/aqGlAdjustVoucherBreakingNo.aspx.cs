@@ -4,7 +4,7 @@ using System.Data.SqlClient;
 using Carpa;
 using Carpa.XiWa.Design;
 using Carpa.XiWa.Script;
-using AppUtils = Enterprise.General.AppUtils;
+using AppUtils = CarpaServer.AppUtils;
 
 namespace CarpaServer.Account
 {

@@ -11,7 +11,7 @@ using Carpa;
 using Carpa.XiWa.WebForms;
 using Carpa.XiWa.Design;
 using Carpa.XiWa.Script;
-using AppUtils = Enterprise.General.AppUtils;
+using AppUtils = CarpaServer.AppUtils;
 
 namespace CarpaServer.Account
 {

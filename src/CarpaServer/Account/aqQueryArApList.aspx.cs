@@ -13,7 +13,7 @@ using Carpa.XiWa.WebForms;
 using Carpa.XiWa.Design;
 using Carpa.XiWa.Script;
 using AppUtilsFunction = Enterprise.General.AppUtilsFunction;
-using AppUtils = Enterprise.General.AppUtils;
+using AppUtils = CarpaServer.AppUtils;
 using SysData = Enterprise.General.SysData;
 
 namespace CarpaServer.Account

@@ -1,4 +1,5 @@
 using System;
+using CarpaServer.Help;
 using Carpa.XiWa.Script;
 using System.Data;
 using Carpa.Web.Script;

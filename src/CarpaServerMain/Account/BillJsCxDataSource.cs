@@ -21,7 +21,7 @@ namespace CarpaServer.Account
             if (queryParams["cxfs"].ToString() == "0")
             {
                 ls_BillType = "11,45,141,148,149,93,85,160,167,168,172,178,186,195,196,200,179,181,312,182,450,115,116,424,426";
-                if (Help.AppUtils.productName == "V1")
+                if (AppUtils.productName == "V1")
                     ls_BillType = "11,45,141,93,85,160,178,186,195,196,200,179,181,312,182,450,115,116,424,426";
                 if (SysData.Assets == 1)
                 {
@@ -112,35 +112,35 @@ namespace CarpaServer.Account
             foreach (DataRow dr in dt.Rows)
             {
                 li_billtype = Convert.ToInt32(dr["billtype"]);
-                if (Help.AppUtils.ListContains("34,6,145,161,157,404", li_billtype.ToString()))
+                if (AppUtils.ListContains("34,6,145,161,157,404", li_billtype.ToString()))
                 {
                     if (is_cbk == "1")
                     {
                         if (li_billtype == 6)
                         {
-                            dr["fs"] = Help.AppUtils.FormatNumberZero(-1 * Convert.ToDecimal(dr["TotalMoney"]), RountFsDigit);
-                            dr["nfs"] = Help.AppUtils.FormatNumberZero(-1 * Convert.ToDecimal(dr["NTotalMoney"]), RountFsDigit);
-                            dr["yjs"] = Help.AppUtils.FormatNumberZero(-1 * Convert.ToDecimal(dr["TotalJsMoney"]), RountFsDigit);
-                            dr["nyjs"] = Help.AppUtils.FormatNumberZero(-1 * Convert.ToDecimal(dr["NTotalJsMoney"]), RountFsDigit);
-                            dr["wjs"] = Help.AppUtils.FormatNumberZero(-1 * Convert.ToDecimal(dr["TotalWjsMoney"]), RountFsDigit);
-                            dr["nwjs"] = Help.AppUtils.FormatNumberZero(-1 * Convert.ToDecimal(dr["NTotalWjsMoney"]), RountFsDigit);
-                            dr["yh"] = Help.AppUtils.FormatNumberZero(-1 * Convert.ToDecimal(dr["preferencemoney"]), RountFsDigit);
-                            dr["nyh"] = Help.AppUtils.FormatNumberZero(-1 * Convert.ToDecimal(dr["npreferencemoney"]), RountFsDigit);
-                            dr["yhx"] = Help.AppUtils.FormatNumberZero(-1 * Convert.ToDecimal(dr["chargeofftotal"]), RountFsDigit);
-                            dr["nyhx"] = Help.AppUtils.FormatNumberZero(-1 * Convert.ToDecimal(dr["nchargeofftotal"]), RountFsDigit);
+                            dr["fs"] = AppUtils.FormatNumberZero(-1 * Convert.ToDecimal(dr["TotalMoney"]), RountFsDigit);
+                            dr["nfs"] = AppUtils.FormatNumberZero(-1 * Convert.ToDecimal(dr["NTotalMoney"]), RountFsDigit);
+                            dr["yjs"] = AppUtils.FormatNumberZero(-1 * Convert.ToDecimal(dr["TotalJsMoney"]), RountFsDigit);
+                            dr["nyjs"] = AppUtils.FormatNumberZero(-1 * Convert.ToDecimal(dr["NTotalJsMoney"]), RountFsDigit);
+                            dr["wjs"] = AppUtils.FormatNumberZero(-1 * Convert.ToDecimal(dr["TotalWjsMoney"]), RountFsDigit);
+                            dr["nwjs"] = AppUtils.FormatNumberZero(-1 * Convert.ToDecimal(dr["NTotalWjsMoney"]), RountFsDigit);
+                            dr["yh"] = AppUtils.FormatNumberZero(-1 * Convert.ToDecimal(dr["preferencemoney"]), RountFsDigit);
+                            dr["nyh"] = AppUtils.FormatNumberZero(-1 * Convert.ToDecimal(dr["npreferencemoney"]), RountFsDigit);
+                            dr["yhx"] = AppUtils.FormatNumberZero(-1 * Convert.ToDecimal(dr["chargeofftotal"]), RountFsDigit);
+                            dr["nyhx"] = AppUtils.FormatNumberZero(-1 * Convert.ToDecimal(dr["nchargeofftotal"]), RountFsDigit);
                         }
                         else
                         {
-                            dr["fs"] = Help.AppUtils.FormatNumberZero(Convert.ToDecimal(dr["TotalMoney"]), RountFsDigit);
-                            dr["nfs"] = Help.AppUtils.FormatNumberZero(Convert.ToDecimal(dr["NTotalMoney"]), RountFsDigit);
-                            dr["yjs"] = Help.AppUtils.FormatNumberZero(Convert.ToDecimal(dr["TotalJsMoney"]), RountFsDigit);
-                            dr["nyjs"] = Help.AppUtils.FormatNumberZero(Convert.ToDecimal(dr["NTotalJsMoney"]), RountFsDigit);
-                            dr["wjs"] = Help.AppUtils.FormatNumberZero(Convert.ToDecimal(dr["TotalWjsMoney"]), RountFsDigit);
-                            dr["nwjs"] = Help.AppUtils.FormatNumberZero(Convert.ToDecimal(dr["NTotalWjsMoney"]), RountFsDigit);
-                            dr["yh"] = Help.AppUtils.FormatNumberZero(Convert.ToDecimal(dr["preferencemoney"]), RountFsDigit);
-                            dr["nyh"] = Help.AppUtils.FormatNumberZero(Convert.ToDecimal(dr["npreferencemoney"]), RountFsDigit);
-                            dr["yhx"] = Help.AppUtils.FormatNumberZero(Convert.ToDecimal(dr["chargeofftotal"]), RountFsDigit);
-                            dr["nyhx"] = Help.AppUtils.FormatNumberZero(Convert.ToDecimal(dr["nchargeofftotal"]), RountFsDigit);
+                            dr["fs"] = AppUtils.FormatNumberZero(Convert.ToDecimal(dr["TotalMoney"]), RountFsDigit);
+                            dr["nfs"] = AppUtils.FormatNumberZero(Convert.ToDecimal(dr["NTotalMoney"]), RountFsDigit);
+                            dr["yjs"] = AppUtils.FormatNumberZero(Convert.ToDecimal(dr["TotalJsMoney"]), RountFsDigit);
+                            dr["nyjs"] = AppUtils.FormatNumberZero(Convert.ToDecimal(dr["NTotalJsMoney"]), RountFsDigit);
+                            dr["wjs"] = AppUtils.FormatNumberZero(Convert.ToDecimal(dr["TotalWjsMoney"]), RountFsDigit);
+                            dr["nwjs"] = AppUtils.FormatNumberZero(Convert.ToDecimal(dr["NTotalWjsMoney"]), RountFsDigit);
+                            dr["yh"] = AppUtils.FormatNumberZero(Convert.ToDecimal(dr["preferencemoney"]), RountFsDigit);
+                            dr["nyh"] = AppUtils.FormatNumberZero(Convert.ToDecimal(dr["npreferencemoney"]), RountFsDigit);
+                            dr["yhx"] = AppUtils.FormatNumberZero(Convert.ToDecimal(dr["chargeofftotal"]), RountFsDigit);
+                            dr["nyhx"] = AppUtils.FormatNumberZero(Convert.ToDecimal(dr["nchargeofftotal"]), RountFsDigit);
 
                         }
                     }
@@ -156,48 +156,48 @@ namespace CarpaServer.Account
                         if (li_billtype == 6)
                         {
 
-                            dr["yh"] = Help.AppUtils.FormatNumberZero(-1 * Convert.ToDecimal(dr["preferencemoney"]), RountFsDigit);
-                            dr["nyh"] = Help.AppUtils.FormatNumberZero(-1 * Convert.ToDecimal(dr["npreferencemoney"]), RountFsDigit);
-                            dr["yhx"] = Help.AppUtils.FormatNumberZero(-1 * Convert.ToDecimal(dr["chargeofftotal"]), RountFsDigit);
-                            dr["nyhx"] = Help.AppUtils.FormatNumberZero(-1 * Convert.ToDecimal(dr["nchargeofftotal"]), RountFsDigit);
+                            dr["yh"] = AppUtils.FormatNumberZero(-1 * Convert.ToDecimal(dr["preferencemoney"]), RountFsDigit);
+                            dr["nyh"] = AppUtils.FormatNumberZero(-1 * Convert.ToDecimal(dr["npreferencemoney"]), RountFsDigit);
+                            dr["yhx"] = AppUtils.FormatNumberZero(-1 * Convert.ToDecimal(dr["chargeofftotal"]), RountFsDigit);
+                            dr["nyhx"] = AppUtils.FormatNumberZero(-1 * Convert.ToDecimal(dr["nchargeofftotal"]), RountFsDigit);
                         }
                         else
                         {
-                            dr["yh"] = Help.AppUtils.FormatNumberZero(Convert.ToDecimal(dr["preferencemoney"]), RountFsDigit);
-                            dr["nyh"] = Help.AppUtils.FormatNumberZero(Convert.ToDecimal(dr["npreferencemoney"]), RountFsDigit);
-                            dr["yhx"] = Help.AppUtils.FormatNumberZero(Convert.ToDecimal(dr["chargeofftotal"]), RountFsDigit);
-                            dr["nyhx"] = Help.AppUtils.FormatNumberZero(Convert.ToDecimal(dr["nchargeofftotal"]), RountFsDigit);
+                            dr["yh"] = AppUtils.FormatNumberZero(Convert.ToDecimal(dr["preferencemoney"]), RountFsDigit);
+                            dr["nyh"] = AppUtils.FormatNumberZero(Convert.ToDecimal(dr["npreferencemoney"]), RountFsDigit);
+                            dr["yhx"] = AppUtils.FormatNumberZero(Convert.ToDecimal(dr["chargeofftotal"]), RountFsDigit);
+                            dr["nyhx"] = AppUtils.FormatNumberZero(Convert.ToDecimal(dr["nchargeofftotal"]), RountFsDigit);
                         }
                     }
                     continue;
                 }
-                if (Help.AppUtils.ListContains("45,149,148,115,129,150,151,46", li_billtype.ToString()))
+                if (AppUtils.ListContains("45,149,148,115,129,150,151,46", li_billtype.ToString()))
                 {
-                    dr["fs"] = Help.AppUtils.FormatNumberZero(-1 * Convert.ToDecimal(dr["TotalMoney"]), RountFsDigit);
-                    dr["yjs"] = Help.AppUtils.FormatNumberZero(-1 * Convert.ToDecimal(dr["TotalJsMoney"]), RountFsDigit);
-                    dr["wjs"] = Help.AppUtils.FormatNumberZero(-1 * Convert.ToDecimal(dr["TotalWjsMoney"]), RountFsDigit);
-                    dr["yh"] = Help.AppUtils.FormatNumberZero(-1 * Convert.ToDecimal(dr["preferencemoney"]), RountFsDigit);
+                    dr["fs"] = AppUtils.FormatNumberZero(-1 * Convert.ToDecimal(dr["TotalMoney"]), RountFsDigit);
+                    dr["yjs"] = AppUtils.FormatNumberZero(-1 * Convert.ToDecimal(dr["TotalJsMoney"]), RountFsDigit);
+                    dr["wjs"] = AppUtils.FormatNumberZero(-1 * Convert.ToDecimal(dr["TotalWjsMoney"]), RountFsDigit);
+                    dr["yh"] = AppUtils.FormatNumberZero(-1 * Convert.ToDecimal(dr["preferencemoney"]), RountFsDigit);
 
-                    dr["nfs"] = Help.AppUtils.FormatNumberZero(-1 * Convert.ToDecimal(dr["NTotalMoney"]), RountFsDigit);
-                    dr["nyjs"] = Help.AppUtils.FormatNumberZero(-1 * Convert.ToDecimal(dr["NTotalJsMoney"]), RountFsDigit);
-                    dr["nwjs"] = Help.AppUtils.FormatNumberZero(-1 * Convert.ToDecimal(dr["NTotalWjsMoney"]), RountFsDigit);
-                    dr["nyh"] = Help.AppUtils.FormatNumberZero(-1 * Convert.ToDecimal(dr["npreferencemoney"]), RountFsDigit);
-                    dr["yhx"] = Help.AppUtils.FormatNumberZero(-1 * Convert.ToDecimal(dr["chargeofftotal"]), RountFsDigit);
-                    dr["nyhx"] = Help.AppUtils.FormatNumberZero(-1 * Convert.ToDecimal(dr["nchargeofftotal"]), RountFsDigit);
+                    dr["nfs"] = AppUtils.FormatNumberZero(-1 * Convert.ToDecimal(dr["NTotalMoney"]), RountFsDigit);
+                    dr["nyjs"] = AppUtils.FormatNumberZero(-1 * Convert.ToDecimal(dr["NTotalJsMoney"]), RountFsDigit);
+                    dr["nwjs"] = AppUtils.FormatNumberZero(-1 * Convert.ToDecimal(dr["NTotalWjsMoney"]), RountFsDigit);
+                    dr["nyh"] = AppUtils.FormatNumberZero(-1 * Convert.ToDecimal(dr["npreferencemoney"]), RountFsDigit);
+                    dr["yhx"] = AppUtils.FormatNumberZero(-1 * Convert.ToDecimal(dr["chargeofftotal"]), RountFsDigit);
+                    dr["nyhx"] = AppUtils.FormatNumberZero(-1 * Convert.ToDecimal(dr["nchargeofftotal"]), RountFsDigit);
                 }
                 else
                 {
-                    dr["fs"] = Help.AppUtils.FormatNumberZero(Convert.ToDecimal(dr["TotalMoney"]), RountFsDigit);
-                    dr["yjs"] = Help.AppUtils.FormatNumberZero(Convert.ToDecimal(dr["TotalJsMoney"]), RountFsDigit);
-                    dr["wjs"] = Help.AppUtils.FormatNumberZero(Convert.ToDecimal(dr["TotalWjsMoney"]), RountFsDigit);
-                    dr["yh"] = Help.AppUtils.FormatNumberZero(Convert.ToDecimal(dr["preferencemoney"]), RountFsDigit);
+                    dr["fs"] = AppUtils.FormatNumberZero(Convert.ToDecimal(dr["TotalMoney"]), RountFsDigit);
+                    dr["yjs"] = AppUtils.FormatNumberZero(Convert.ToDecimal(dr["TotalJsMoney"]), RountFsDigit);
+                    dr["wjs"] = AppUtils.FormatNumberZero(Convert.ToDecimal(dr["TotalWjsMoney"]), RountFsDigit);
+                    dr["yh"] = AppUtils.FormatNumberZero(Convert.ToDecimal(dr["preferencemoney"]), RountFsDigit);
 
-                    dr["nfs"] = Help.AppUtils.FormatNumberZero(Convert.ToDecimal(dr["NTotalMoney"]), RountFsDigit);
-                    dr["nyjs"] = Help.AppUtils.FormatNumberZero(Convert.ToDecimal(dr["NTotalJsMoney"]), RountFsDigit);
-                    dr["nwjs"] = Help.AppUtils.FormatNumberZero(Convert.ToDecimal(dr["NTotalWjsMoney"]), RountFsDigit);
-                    dr["nyh"] = Help.AppUtils.FormatNumberZero(Convert.ToDecimal(dr["npreferencemoney"]), RountFsDigit);
-                    dr["yhx"] = Help.AppUtils.FormatNumberZero(Convert.ToDecimal(dr["chargeofftotal"]), RountFsDigit);
-                    dr["nyhx"] = Help.AppUtils.FormatNumberZero(Convert.ToDecimal(dr["nchargeofftotal"]), RountFsDigit);
+                    dr["nfs"] = AppUtils.FormatNumberZero(Convert.ToDecimal(dr["NTotalMoney"]), RountFsDigit);
+                    dr["nyjs"] = AppUtils.FormatNumberZero(Convert.ToDecimal(dr["NTotalJsMoney"]), RountFsDigit);
+                    dr["nwjs"] = AppUtils.FormatNumberZero(Convert.ToDecimal(dr["NTotalWjsMoney"]), RountFsDigit);
+                    dr["nyh"] = AppUtils.FormatNumberZero(Convert.ToDecimal(dr["npreferencemoney"]), RountFsDigit);
+                    dr["yhx"] = AppUtils.FormatNumberZero(Convert.ToDecimal(dr["chargeofftotal"]), RountFsDigit);
+                    dr["nyhx"] = AppUtils.FormatNumberZero(Convert.ToDecimal(dr["nchargeofftotal"]), RountFsDigit);
 
                 }
 

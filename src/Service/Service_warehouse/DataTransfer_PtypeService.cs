@@ -313,7 +313,7 @@ namespace CarpaServer.Service
                 catch (Exception ex)
                 {
                     dbHelper.RollbackTransaction();
-                    CarpaServer.QP.Base.BaseUtils.CheckError(ret <= 0, ex.Message);
+                    CarpaServer.BaseUtils.CheckError(ret <= 0, ex.Message);
                     return ret;
                 }
                 finally

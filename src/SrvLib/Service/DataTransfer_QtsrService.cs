@@ -311,7 +311,7 @@ namespace CarpaServer.Service
                 catch (System.Exception err)
                 {
                     dbHelper.RollbackTransaction();  
-                    CarpaServer.QP.Base.BaseUtils.CheckError(ret <= 0, err.Message);
+                    CarpaServer.BaseUtils.CheckError(ret <= 0, err.Message);
                     return ret;
                 }
                 finally

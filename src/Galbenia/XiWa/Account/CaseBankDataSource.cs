@@ -1,4 +1,5 @@
 using System;
+using CarpaServer.Help;
 using System.Data;
 using Carpa.Web.Script;
 using Carpa.XiWa;

@@ -299,7 +299,7 @@ namespace CarpaServer.Service
                 catch (Exception err)
                 {
                     dbHelper.RollbackTransaction();
-                    QP.Base.BaseUtils.CheckError(returnValue <= 0, err.Message);
+                    BaseUtils.CheckError(returnValue <= 0, err.Message);
 
                     return returnValue;
                 }

@@ -7,7 +7,7 @@ using Carpa.XiWa.Script;
 using Carpa.Web.Script;
 using Carpa.XiWa.WebForms;
 using NPOI.SS.UserModel;
-using AppUtils = Enterprise.General.AppUtils;
+using AppUtils = CarpaServer.AppUtils;
 using SysData = Enterprise.General.SysData;
 using AppUtilsImportExport = Enterprise.General.AppUtilsImportExport;
 using Enterprise.General;

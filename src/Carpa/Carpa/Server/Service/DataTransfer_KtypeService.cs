@@ -299,7 +299,7 @@ namespace CarpaServer.Service
                 catch (Exception ex)
                 {
                     this.dbHelper.RollbackTransaction();
-                    CarpaServer.QP.Base.BaseUtils.CheckError(ret <= 0, ex.Message);
+                    CarpaServer.BaseUtils.CheckError(ret <= 0, ex.Message);
                     return ret;
                 }
                 finally

@@ -1,4 +1,5 @@
 using System;
+using CarpaServer.Help;
 using System.Collections.Generic;
 using Carpa.XiWa.Script;
 using Carpa.Web.Script;
