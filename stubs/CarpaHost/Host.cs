@@ -140,6 +140,8 @@ namespace CarpaHost
                 return CallPageService(type, parts[1], body, request.QueryString);
             if (typeof(DbPagerDataSource).IsAssignableFrom(type) && parts[1] == "pager")
                 return LoadPager(type, body, request.QueryString);
+            if (typeof(ChartDataSource).IsAssignableFrom(type) && parts[1] == "chart")
+                return LoadChart(type, body);
             throw new HostException(404, "类型 " + type.FullName + " 没有路由 " + parts[1]);
         }
 
@@ -214,6 +216,19 @@ namespace CarpaHost
             DbPagerDataSource source = (DbPagerDataSource)(constructor != null ? constructor.Invoke(new object[] { queryParams })
                 : CreateFromParams(type, queryParams));
             return source.LoadPage(int.Parse(query["pageIndex"] ?? "0"), int.Parse(query["pageSize"] ?? "20"), processor);
+        }
+
+        /// <summary>照框架的方式建图表数据源（查询参数交给构造函数），重取各序列，答其序列与图表参数</summary>
+        private object LoadChart(Type type, JObject body)
+        {
+            IHashObject queryParams = ToHash(body);
+            ConstructorInfo constructor = type.GetConstructor(new[] { typeof(IHashObject) });
+            ChartDataSource chart = (ChartDataSource)(constructor != null ? constructor.Invoke(new object[] { queryParams }) : CreateFromParams(type, queryParams));
+            chart.Refresh();
+            ChartParams chartParams = new ChartParams();
+            IChartParamsInit init = chart as IChartParamsInit;
+            if (init != null) init.SetChartParams(chartParams);
+            return new { items = chart.Items, chartParams };
         }
 
         /// <summary>

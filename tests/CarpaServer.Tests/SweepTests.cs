@@ -12,7 +12,7 @@ using Xunit;
 
 namespace CarpaServer.Tests
 {
-    /// <summary>Every data source and page service in the built product, through the host's route for its kind</summary>
+    /// <summary>Every data source, chart and page service in the built product, through the host's route for its kind</summary>
     [Collection("host")]
     public class SweepTests
     {
@@ -27,7 +27,7 @@ namespace CarpaServer.Tests
         {
             return typeof(UserInfo).Assembly.GetTypes()
                 .Where(t => (t.IsPublic || t.IsNestedPublic) && !t.IsAbstract
-                    && (typeof(DbPagerDataSource).IsAssignableFrom(t) || typeof(PageService).IsAssignableFrom(t)))
+                    && (typeof(DbPagerDataSource).IsAssignableFrom(t) || typeof(PageService).IsAssignableFrom(t) || typeof(ChartDataSource).IsAssignableFrom(t)))
                 .Select(t => new object[] { t.FullName }).OrderBy(c => (string)c[0]);
         }
 
@@ -56,9 +56,10 @@ namespace CarpaServer.Tests
         {
             RecordingFactory.Reset();
             host.Login("00001");
-            bool pager = typeof(DbPagerDataSource).IsAssignableFrom(type);
-            string route = pager || typeof(XWDbQueryPageService).IsAssignableFrom(type) ? "/pager" : "/Initialize";
-            return host.Post(type.FullName + route, pager ? parameters : new JObject(new JProperty("pageParams", parameters)), out answer);
+            bool service = typeof(PageService).IsAssignableFrom(type);
+            string route = typeof(ChartDataSource).IsAssignableFrom(type) ? "/chart"
+                : !service || typeof(XWDbQueryPageService).IsAssignableFrom(type) ? "/pager" : "/Initialize";
+            return host.Post(type.FullName + route, service ? new JObject(new JProperty("pageParams", parameters)) : parameters, out answer);
         }
 
         private static bool Reached(HttpStatusCode status)
