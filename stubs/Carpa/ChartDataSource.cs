@@ -13,6 +13,15 @@ namespace Carpa.Web.Script
 
         protected IHashObject queryParams = new HashObject();
 
+        protected ChartDataSource()
+        {
+        }
+
+        /// <summary>带一个开关建数据源（其含义文件中没有留下，这里不用）</summary>
+        protected ChartDataSource(bool flag)
+        {
+        }
+
         /// <summary>图表的各序列</summary>
         public IList<ChartItem> Items
         {
@@ -68,6 +77,11 @@ namespace Carpa.Web.Script
         public void AddCoordinate(string x, double y)
         {
             coordinates.Add(new KeyValuePair<string, double>(x, y));
+        }
+
+        public void AddCoordinate(string x, decimal y)
+        {
+            AddCoordinate(x, (double)y);
         }
     }
 
