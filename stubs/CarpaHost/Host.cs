@@ -267,19 +267,14 @@ namespace CarpaHost
 
         private static HashObject ToHash(JObject json)
         {
-            HashObject hash = new HashObject();
-            if (json != null)
-                foreach (JProperty property in json.Properties())
-                    hash[property.Name] = ToValue(property.Value, typeof(object));
-            return hash;
+            return json == null ? new HashObject() : (HashObject)JavaScriptSerializer.ToValue(json);
         }
 
+        /// <summary>按 WebMethod 参数的类型取值：哈希参数照框架读成 HashObject</summary>
         private static object ToValue(JToken token, Type type)
         {
             if (token.Type == JTokenType.Null) return type.IsValueType ? Activator.CreateInstance(type) : null;
-            if (token is JObject && (type == typeof(object) || type.IsAssignableFrom(typeof(HashObject)))) return ToHash((JObject)token);
-            if (type == typeof(object) && token is JArray) return ((JArray)token).Select(t => ToValue(t, typeof(object))).ToArray();
-            if (type == typeof(object)) return token.Type == JTokenType.Integer && (long)token >= int.MinValue && (long)token <= int.MaxValue ? (int)token : ((JValue)token).Value;
+            if (type == typeof(object) || (token is JObject && type.IsAssignableFrom(typeof(HashObject)))) return JavaScriptSerializer.ToValue(token);
             return token.ToObject(type);
         }
     }

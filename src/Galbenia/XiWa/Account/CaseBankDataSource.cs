@@ -1,4 +1,5 @@
 using System;
+using CarpaServer;
 using CarpaServer.Help;
 using System.Data;
 using Carpa.Web.Script;

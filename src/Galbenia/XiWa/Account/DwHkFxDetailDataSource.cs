@@ -1,4 +1,5 @@
 using System;
+using CarpaServer;
 using System.Text;
 using System.Data;
 

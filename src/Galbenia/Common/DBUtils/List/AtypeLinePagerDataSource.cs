@@ -1,4 +1,5 @@
 using System;
+using CarpaServer;
 using System.Data;
 using ZalmeZa.Utils;
 using Carpa.ComBase;

@@ -1,0 +1,43 @@
+// 替身：Carpa 框架的日志 Log（Carpa.Logging）：各级日志写到标准错误，即宿主的日志。
+using System;
+
+namespace Carpa.Logging
+{
+    public static class Log
+    {
+        public static void Error(object message)
+        {
+            Write("ERROR", Convert.ToString(message));
+        }
+
+        public static void ErrorFormat(string format, params object[] args)
+        {
+            Write("ERROR", string.Format(format, args));
+        }
+
+        public static void Warn(object message)
+        {
+            Write("WARN", Convert.ToString(message));
+        }
+
+        public static void Info(object message)
+        {
+            Write("INFO", Convert.ToString(message));
+        }
+
+        public static void InfoFormat(string format, params object[] args)
+        {
+            Write("INFO", string.Format(format, args));
+        }
+
+        public static void DebugFormat(string format, params object[] args)
+        {
+            Write("DEBUG", string.Format(format, args));
+        }
+
+        private static void Write(string level, string message)
+        {
+            Console.Error.WriteLine("{0:yyyy-MM-dd HH:mm:ss} {1} {2}", DateTime.Now, level, message);
+        }
+    }
+}
