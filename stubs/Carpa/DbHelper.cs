@@ -25,6 +25,18 @@ namespace Carpa.Web.Script
             connection.ConnectionString = connectionString;
         }
 
+        /// <summary>数据库连接</summary>
+        public DbConnection Connection
+        {
+            get { return connection; }
+        }
+
+        /// <summary>结果的列名是否转成小写</summary>
+        public bool FieldNameToLower { get; set; }
+
+        /// <summary>上一个存储过程的输出参数（键带 @）</summary>
+        public IHashObject OutputParameters { get; private set; }
+
         /// <summary>命令的超时秒数；0 为提供程序的默认值</summary>
         public int CommandTimeout { get; set; }
 
@@ -48,6 +60,12 @@ namespace Carpa.Web.Script
             parameter.Direction = ParameterDirection.InputOutput;
             if (value is string) parameter.Size = 4000;
             return parameter;
+        }
+
+        /// <summary>同 AddOutputParameter：既是输入也是输出的参数</summary>
+        public DbParameter AddInputOutputParameter(string name, object value)
+        {
+            return AddOutputParameter(name, value);
         }
 
         public void BeginTransaction()
@@ -106,6 +124,18 @@ namespace Carpa.Web.Script
         }
 
         /// <summary>查询的第一行；没有行时为 null</summary>
+        public DataRow ExecuteSingleRowSQL(string sql)
+        {
+            return ExecuteFirstRowSQL(sql);
+        }
+
+        /// <summary>查询的第一行；没有行时为 null</summary>
+        public IHashObject SelectSingleRow(string sql)
+        {
+            return SelectFirstRow(sql);
+        }
+
+        /// <summary>查询的第一行；没有行时为 null</summary>
         public IHashObject SelectFirstRow(string sql)
         {
             DataTable table = ExecuteSQL(sql);
@@ -133,6 +163,32 @@ namespace Carpa.Web.Script
         public DataTable ExecuteProcedure(string procedureName, params object[] values)
         {
             return RunProcedure(procedureName, null, values, true).Table;
+        }
+
+        /// <summary>执行存储过程，返回其全部结果集</summary>
+        public DataTable[] ExecuteProcedureEx(string procedureName)
+        {
+            using (DbCommand command = CreateCommand(procedureName, CommandType.StoredProcedure))
+            {
+                List<DataTable> tables = new List<DataTable>();
+                using (DbDataReader reader = command.ExecuteReader())
+                {
+                    while (!reader.IsClosed)
+                    {
+                        DataTable table = new DataTable();
+                        table.Load(reader);
+                        tables.Add(Lower(table));
+                    }
+                }
+                return tables.ToArray();
+            }
+        }
+
+        /// <summary>执行存储过程，返回第一行第一列；没有行时为 null</summary>
+        public object ExecuteScalerProcedure(string procedureName)
+        {
+            DataTable table = ExecuteProcedure(procedureName);
+            return table.Rows.Count == 0 || table.Rows[0][0] is DBNull ? null : table.Rows[0][0];
         }
 
         /// <summary>执行存储过程，返回影响的行数</summary>
@@ -263,11 +319,13 @@ namespace Carpa.Web.Script
                 if (withTable) result.Table = Fill(command);
                 else result.RowsAffected = command.ExecuteNonQuery();
                 result.ReturnValue = returnValue.Value == null || returnValue.Value is DBNull ? 0 : Convert.ToInt32(returnValue.Value);
+                OutputParameters = new HashObject();
                 foreach (DbParameter parameter in command.Parameters)
                 {
                     if (parameter.Direction != ParameterDirection.Output && parameter.Direction != ParameterDirection.InputOutput) continue;
                     string name = parameter.ParameterName.TrimStart('@');
                     result.Outputs[name] = parameter.Value;
+                    OutputParameters["@" + name] = parameter.Value;
                     if (values != null) values[name] = parameter.Value;
                 }
                 return result;
@@ -349,11 +407,19 @@ namespace Carpa.Web.Script
             return parameter;
         }
 
-        private static DataTable Fill(DbCommand command)
+        private DataTable Fill(DbCommand command)
         {
             DataTable table = new DataTable();
             using (DbDataReader reader = command.ExecuteReader())
                 table.Load(reader);
+            return Lower(table);
+        }
+
+        /// <summary>FieldNameToLower 时把列名转成小写</summary>
+        private DataTable Lower(DataTable table)
+        {
+            if (FieldNameToLower)
+                foreach (DataColumn column in table.Columns) column.ColumnName = column.ColumnName.ToLower();
             return table;
         }
 

@@ -50,10 +50,57 @@ namespace CarpaServer.Utils
             return DigitConfig.FormaDigit(value, DigitType.Total);
         }
 
+        /// <summary>按单价的位数舍入</summary>
+        public static decimal ToPrice(this decimal value)
+        {
+            return DigitConfig.FormaDigit(value, DigitType.Price);
+        }
+
+        /// <summary>按优惠的位数舍入</summary>
+        public static decimal ToDiscount(this decimal value)
+        {
+            return DigitConfig.FormaDigit(value, DigitType.Discount);
+        }
+
+        /// <summary>按税额的位数舍入</summary>
+        public static decimal ToTax(this decimal value)
+        {
+            return DigitConfig.FormaDigit(value, DigitType.Tax);
+        }
+
+        /// <summary>按换算率的位数舍入</summary>
+        public static decimal ToTranslateRatee(this decimal value)
+        {
+            return DigitConfig.FormaDigit(value, DigitType.TranslateRate);
+        }
+
+        /// <summary>按数量的位数显示</summary>
+        public static string ToQtyDisplay(this decimal value)
+        {
+            return Display(value, DigitType.Qty);
+        }
+
+        /// <summary>按金额的位数显示</summary>
+        public static string ToTotalDiaplay(this decimal value)
+        {
+            return Display(value, DigitType.Total);
+        }
+
+        /// <summary>按优惠的位数显示</summary>
+        public static string ToDiscountDisplay(this decimal value)
+        {
+            return Display(value, DigitType.Discount);
+        }
+
         /// <summary>按汇率的位数显示</summary>
         public static string ToExchangeRateDisplay(this decimal value)
         {
-            return value.ToString("F" + DigitConfig.GetRountDigit(DigitType.ExchangeRate));
+            return Display(value, DigitType.ExchangeRate);
+        }
+
+        private static string Display(decimal value, DigitType type)
+        {
+            return DigitConfig.FormaDigit(value, type).ToString("F" + DigitConfig.GetRountDigit(type));
         }
     }
 }

@@ -94,6 +94,25 @@ namespace CarpaServer
             }
         }
 
+        /// <summary>四舍五入到 digits 位小数</summary>
+        public static decimal Round(decimal value, int digits)
+        {
+            return Math.Round(value, digits, MidpointRounding.AwayFromZero);
+        }
+
+        /// <summary>以逗号分隔的列表中是否有该值</summary>
+        public static bool CheckExists(string value, string list)
+        {
+            return ListContains(list, value);
+        }
+
+        /// <summary>字符串的 MD5（32 位小写十六进制）</summary>
+        public static string Md5Encrypt(string text)
+        {
+            using (System.Security.Cryptography.MD5 md5 = System.Security.Cryptography.MD5.Create())
+                return BitConverter.ToString(md5.ComputeHash(System.Text.Encoding.UTF8.GetBytes(text))).Replace("-", string.Empty).ToLower();
+        }
+
         /// <summary>以逗号分隔的列表中是否有该值</summary>
         public static bool ListContains(string list, string value)
         {

@@ -81,6 +81,160 @@ namespace CarpaServer
             get { return DateTime.Today.ToString("yyyy-MM-01"); }
         }
 
+        #region 其他设置：SysData 中同名（小写）的项
+
+        /// <summary>SysData 的 voucherdatetype 项</summary>
+        public static int voucherdatetype
+        {
+            get { return GetInt("voucherdatetype"); }
+        }
+
+        /// <summary>SysData 的 lanvatocontrollineofcredit 项</summary>
+        public static int LanvatoControlLineOfCredit
+        {
+            get { return GetInt("lanvatocontrollineofcredit"); }
+        }
+
+        /// <summary>SysData 的 template 项</summary>
+        public static int template
+        {
+            get { return GetInt("template"); }
+        }
+
+        /// <summary>SysData 的 hyyunsms_usercode 项</summary>
+        public static string hyyunsms_usercode
+        {
+            get { return GetValue("hyyunsms_usercode"); }
+        }
+
+        /// <summary>SysData 的 hyyunsms_appkey 项</summary>
+        public static string hyyunsms_appkey
+        {
+            get { return GetValue("hyyunsms_appkey"); }
+        }
+
+        /// <summary>SysData 的 wms_username 项</summary>
+        public static string wms_username
+        {
+            get { return GetValue("wms_username"); }
+        }
+
+        /// <summary>SysData 的 wms_password 项</summary>
+        public static string wms_password
+        {
+            get { return GetValue("wms_password"); }
+        }
+
+        /// <summary>SysData 的 wms_companyname 项</summary>
+        public static string wms_companyname
+        {
+            get { return GetValue("wms_companyname"); }
+        }
+
+        /// <summary>SysData 的 wmsloginurl 项</summary>
+        public static string WMSLoginUrl
+        {
+            get { return GetValue("wmsloginurl"); }
+        }
+
+        /// <summary>SysData 的 useatypefrom 项</summary>
+        public static string UseAtypeFrom
+        {
+            get { return GetValue("useatypefrom"); }
+        }
+
+        /// <summary>SysData 的 sysstartdate 项</summary>
+        public static string SysStartDate
+        {
+            get { return GetValue("sysstartdate"); }
+        }
+
+        /// <summary>SysData 的 usepickgoods 项为 1</summary>
+        public static bool UsePickGoods
+        {
+            get { return GetValue("usepickgoods") == "1"; }
+        }
+
+        /// <summary>SysData 的 useonshelves 项为 1</summary>
+        public static bool UseOnShelves
+        {
+            get { return GetValue("useonshelves") == "1"; }
+        }
+
+        /// <summary>SysData 的 stypeindependentopen 项为 1</summary>
+        public static bool StypeIndependentOpen
+        {
+            get { return GetValue("stypeindependentopen") == "1"; }
+        }
+
+        /// <summary>SysData 的 showbillcalculatetax 项为 1</summary>
+        public static bool ShowBillCalculateTax
+        {
+            get { return GetValue("showbillcalculatetax") == "1"; }
+        }
+
+        /// <summary>SysData 的 isphysicalsstock 项为 1</summary>
+        public static bool IsPhysicalsStock
+        {
+            get { return GetValue("isphysicalsstock") == "1"; }
+        }
+
+        /// <summary>SysData 的 kdbirdaccountforuser 项为 1</summary>
+        public static bool kdbirdaccountforuser
+        {
+            get { return GetValue("kdbirdaccountforuser") == "1"; }
+        }
+
+        /// <summary>SysData 的 limit_menu_vip 项为 1</summary>
+        public static bool LIMIT_MENU_VIP
+        {
+            get { return GetValue("limit_menu_vip") == "1"; }
+        }
+
+        /// <summary>SysData 的 limit_menu_stock 项为 1</summary>
+        public static bool LIMIT_MENU_STOCK
+        {
+            get { return GetValue("limit_menu_stock") == "1"; }
+        }
+
+        /// <summary>SysData 的 limit_menu_sale 项为 1</summary>
+        public static bool LIMIT_MENU_SALE
+        {
+            get { return GetValue("limit_menu_sale") == "1"; }
+        }
+
+        /// <summary>SysData 的 limit_menu_repair 项为 1</summary>
+        public static bool LIMIT_MENU_REPAIR
+        {
+            get { return GetValue("limit_menu_repair") == "1"; }
+        }
+
+        /// <summary>SysData 的 limit_menu_finance 项为 1</summary>
+        public static bool LIMIT_MENU_FINANCE
+        {
+            get { return GetValue("limit_menu_finance") == "1"; }
+        }
+
+        /// <summary>SysData 的 limit_menu_come 项为 1</summary>
+        public static bool LIMIT_MENU_COME
+        {
+            get { return GetValue("limit_menu_come") == "1"; }
+        }
+
+        /// <summary>SysData 的 limit_menu_buy 项为 1</summary>
+        public static bool LIMIT_MENU_BUY
+        {
+            get { return GetValue("limit_menu_buy") == "1"; }
+        }
+
+        /// <summary>SysData 的 limit_menu_ac 项为 1</summary>
+        public static bool LIMIT_MENU_AC
+        {
+            get { return GetValue("limit_menu_ac") == "1"; }
+        }
+
+        #endregion
+
         /// <summary>配置改动后清空缓存</summary>
         public static void InvalidateAllCache()
         {

@@ -85,6 +85,30 @@ namespace CarpaServer
             get { return GetSessionValue("DataOperateServerConnectionString"); }
         }
 
+        /// <summary>账套数据库名</summary>
+        public static string Database
+        {
+            get { return GetSessionValue("Database"); }
+        }
+
+        /// <summary>操作员可管理的账户（typeid）</summary>
+        public static string PublicManAty
+        {
+            get { return GetSessionValue("PublicManAty"); }
+        }
+
+        /// <summary>操作员所属部门名称</summary>
+        public static string DepartmentName
+        {
+            get { return GetSessionValue("DepartmentName"); }
+        }
+
+        /// <summary>操作员所属部门ID</summary>
+        public static string DepartmentID
+        {
+            get { return GetSessionValue("DepartmentID"); }
+        }
+
         /// <summary>操作员资料改动后清空缓存：这里的值直接读自会话，没有缓存</summary>
         public static void InvalidateCache()
         {
