@@ -13,6 +13,9 @@ namespace Carpa.Web.Script
 
         /// <summary>浅拷贝</summary>
         IHashObject Clone();
+
+        /// <summary>把各项复制到另一个哈希（同名的覆盖）</summary>
+        void CopyTo(IHashObject target);
     }
 
     /// <summary>哈希的列表，如查询结果的各行</summary>
@@ -63,6 +66,11 @@ namespace Carpa.Web.Script
         public IHashObject Clone()
         {
             return new HashObject(this);
+        }
+
+        public void CopyTo(IHashObject target)
+        {
+            foreach (KeyValuePair<string, object> item in this) target[item.Key] = item.Value;
         }
 
         /// <summary>没有该键时才设值</summary>

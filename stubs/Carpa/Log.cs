@@ -10,6 +10,11 @@ namespace Carpa.Logging
             Write("ERROR", Convert.ToString(message));
         }
 
+        public static void Error(object message, Exception exception)
+        {
+            Write("ERROR", Convert.ToString(message) + Environment.NewLine + exception);
+        }
+
         public static void ErrorFormat(string format, params object[] args)
         {
             Write("ERROR", string.Format(format, args));

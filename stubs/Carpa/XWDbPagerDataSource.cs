@@ -76,14 +76,51 @@ namespace Carpa.Web.Script
             }
         }
 
+        /// <summary>数据源在当前会话中的标识</summary>
+        public string PagerId
+        {
+            get { return GetType().FullName; }
+        }
+
+        /// <summary>框架把页面的查询参数交给数据源</summary>
+        public virtual void SetQueryParams(IHashObject queryParams)
+        {
+            foreach (KeyValuePair<string, object> item in queryParams)
+                this.queryParams[item.Key] = item.Value;
+        }
+
+        /// <summary>页面送来的状态命令（如展开树、排序）；默认不处理</summary>
+        public virtual void SetState(object state)
+        {
+        }
+
+        /// <summary>使数据源的缓存失效；默认没有缓存</summary>
+        public virtual void InvalidateCache()
+        {
+        }
+
+        /// <summary>查询得到、整理好的全部行</summary>
+        protected virtual DataTable GetQueryData()
+        {
+            DataTable table = DoQuery(currentDbHelper) ?? new DataTable();
+            table.CaseSensitive = !FieldNameIgnoreCase;
+            QueryData = table;
+            DoAfterJoin(currentDbHelper, table);
+            return table;
+        }
+
+        [NonSerialized]
+        private DbHelper currentDbHelper;
+
         /// <summary>取全部行，整理后取出从 first 起的 count 行，并对全部行求合计</summary>
         internal virtual DataTable LoadRows(DbHelper dbHelper, int first, int count, XWDbPagerDataProcessor processor, out int rowCount, out IHashObject summary)
         {
-            DataTable table = DoQuery(dbHelper) ?? new DataTable();
-            table.CaseSensitive = !FieldNameIgnoreCase;
-            QueryData = table;
-            DoAfterJoin(dbHelper, table);
+            currentDbHelper = dbHelper;
+            DataTable table = GetQueryData();
+            if (QueryData == null) QueryData = table;
             if (processor != null) processor.DoAfterJoin(dbHelper, table);
+            IPagerDataAfterLoad afterLoad = this as IPagerDataAfterLoad;
+            if (afterLoad != null) table = afterLoad.AfterLoad(dbHelper, table);
             DataTable page = table.Clone();
             for (int i = first; i < table.Rows.Count && i - first < count; i++)
                 page.ImportRow(table.Rows[i]);
@@ -189,6 +226,33 @@ namespace Carpa.XiWa.Script
 
 namespace Carpa.Web.Script
 {
+    /// <summary>数据源取得行之后再整理，返回交给页面的行</summary>
+    public interface IPagerDataAfterLoad
+    {
+        DataTable AfterLoad(DbHelper dbHelper, DataTable table);
+    }
+
+    /// <summary>数据源自己处理页面送来的状态命令</summary>
+    public interface IPagerDataState
+    {
+        void SetState(object state);
+    }
+
+    /// <summary>数据源自己排序</summary>
+    public interface IPagerDataSort
+    {
+    }
+
+    /// <summary>数据源自己求合计</summary>
+    public interface IPagerDataInternalSummary
+    {
+    }
+
+    /// <summary>数据源能一次给出全部行</summary>
+    public interface IPagerDataSourceSupportsShowAll
+    {
+    }
+
     /// <summary>按查询结果扩展出的列（如每个仓库一组列）</summary>
     public interface IPagerDataColumnExpand
     {

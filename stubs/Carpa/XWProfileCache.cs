@@ -27,6 +27,13 @@ namespace Carpa.XiWa.Script
             return baseInfoCache;
         }
 
+        /// <summary>该名的基本信息缓存；没有时为 null</summary>
+        public object GetBaseInfoCache(string name)
+        {
+            object value;
+            return baseInfoCache.TryGetValue(name, out value) ? value : null;
+        }
+
         /// <summary>清除该名的基本信息缓存</summary>
         public void ClearBaseInfoCache(string name)
         {

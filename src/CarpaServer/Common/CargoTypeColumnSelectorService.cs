@@ -44,7 +44,7 @@ namespace CarpaServer.Common
     public class CargoTypeColumnSelector : XWDbPagerDataSource
     {
         public CargoTypeColumnSelector(IHashObject pageParams)
-            : base(CarpaServer.Session.UserInfo.ConnectionString)
+            : base(CarpaServer.UserInfo.ConnectionString)
         {
             queryParams = pageParams;
         }

@@ -23,6 +23,7 @@ namespace CarpaServer
         public static string ConnectionString
         {
             get { return GetSessionValue("ConnectionString"); }
+            set { HttpContext.Current.Session["ConnectionString"] = value; }
         }
 
         /// <summary>操作员所属分支机构ID</summary>

@@ -24,15 +24,15 @@ namespace CarpaServer.Nvip
     public class NVipStoredConsumeDataSource : Carpa.XiWa.Script.XWDbPagerDataSource
     {
         public NVipStoredConsumeDataSource(IHashObject pageParams)
-            : base(CarpaServer.Session.UserInfo.ConnectionString)
+            : base(CarpaServer.UserInfo.ConnectionString)
         {
             queryParams = pageParams;
-            queryParams["operatorid"] = CarpaServer.Session.UserInfo.UserID;
+            queryParams["operatorid"] = CarpaServer.UserInfo.UserID;
         }
 
         protected override DataTable DoQuery(DbHelper dbHelper)
         {
-            queryParams["operatorid"] = CarpaServer.Session.UserInfo.UserID;
+            queryParams["operatorid"] = CarpaServer.UserInfo.UserID;
             return dbHelper.ExecuteProcedure("Web_QueryNVipStoredConsumeList", queryParams);
         }
 
