@@ -94,6 +94,14 @@ namespace CarpaServer
             }
         }
 
+        /// <summary>
+        /// 往来单位的类别：客户、供应商不分开时为 "3"（全部），否则采购（"cg"）为 "2"（供应商），其他为 "1"（客户）
+        /// </summary>
+        public static string GetBtypeAll(string businessType)
+        {
+            return UserConfig.BtypeAll ? "3" : businessType == "cg" ? "2" : "1";
+        }
+
         /// <summary>四舍五入到 digits 位小数</summary>
         public static decimal Round(decimal value, int digits)
         {
