@@ -54,6 +54,20 @@ namespace CarpaServer.Tests
         }
 
         [Fact]
+        public void CommissionListTakesCustomersOrSuppliersUnlessTheyAreKeptTogether()
+        {
+            host.Login("00002");
+            System.Func<string, string, string, object> dealBtype = (btypeAll, type, given) =>
+            {
+                RecordingFactory.Reset(c => c.Text.Contains("FROM Userconfig") ? Tables.Of(new[] { "ConfigName", "Value" }, new object[] { "btypeall", btypeAll }) : null);
+                host.Call("CarpaServer.Commission.BCommissionListDataSource/pager", new { dealbtypeid = given, type });
+                return RecordingFactory.Recorded.Single(c => c.Text == "Web_BCommissionListQuery")["@dealbtypeid"];
+            };
+            Assert.Equal(new object[] { "00001", "00002", "00000", "00012" },
+                new[] { dealBtype("0", "WB", ""), dealBtype("0", "CG", ""), dealBtype("1", "CG", ""), dealBtype("1", "CG", "00012") });
+        }
+
+        [Fact]
         public void StockAlarmEscapesLikePatternsAndLimitsToTheOperatorsProducts()
         {
             RecordingFactory.Reset();
