@@ -121,6 +121,12 @@ namespace CarpaServer
                 return BitConverter.ToString(md5.ComputeHash(System.Text.Encoding.UTF8.GetBytes(text))).Replace("-", string.Empty).ToLower();
         }
 
+        /// <summary>所选基本信息（employee、stock……表）中该编号的全名</summary>
+        public static string GetUserSelectNameFromId(string typeId, string baseType)
+        {
+            return GetBaseFullName(baseType, typeId);
+        }
+
         /// <summary>以逗号分隔的列表中是否有该值</summary>
         public static bool ListContains(string list, string value)
         {

@@ -26,6 +26,12 @@ namespace CarpaServer.Stock
             return sign + text;
         }
 
+        /// <summary>同 Translate：基本单位的数量写成“大单位+基本单位”</summary>
+        public static string Translating(decimal qty, decimal rate, string baseUnit, string unit)
+        {
+            return Translate(qty, rate, baseUnit, unit);
+        }
+
         /// <summary>实物库存的期初数量（iniqty），按页面的查询条件</summary>
         public static IHashObject GetPhysicalInventoryIniQty(IHashObject pageParams)
         {
