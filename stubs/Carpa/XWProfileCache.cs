@@ -1,5 +1,5 @@
-// 替身：Carpa 框架 XiWa 的用户缓存 XWProfileCache（Carpa.XiWa.Script）：框架按名缓存的基本信息（商品、往来单位……），
-// 基本信息改动后按名清除。每个会话一份。
+// 替身：Carpa 框架 XiWa 的用户缓存 XWProfileCache（Carpa.XiWa.Script）：按名缓存的基本信息（商品、往来单位……），
+// 由登记的基本信息配置取数建出，基本信息改动后按名清除。每个会话一份。
 using System.Collections.Generic;
 using System.Web;
 
@@ -7,7 +7,7 @@ namespace Carpa.XiWa.Script
 {
     public class XWProfileCache
     {
-        private readonly Dictionary<string, object> baseInfoCache = new Dictionary<string, object>(System.StringComparer.OrdinalIgnoreCase);
+        private readonly Dictionary<string, XWBaseInfoCache> baseInfoCache = new Dictionary<string, XWBaseInfoCache>(System.StringComparer.OrdinalIgnoreCase);
 
         /// <summary>当前会话的缓存</summary>
         public static XWProfileCache Current
@@ -22,16 +22,16 @@ namespace Carpa.XiWa.Script
         }
 
         /// <summary>按名缓存的基本信息</summary>
-        public IDictionary<string, object> GetBaseInfoCache()
+        public IDictionary<string, XWBaseInfoCache> GetBaseInfoCache()
         {
             return baseInfoCache;
         }
 
         /// <summary>该名的基本信息缓存；没有时为 null</summary>
-        public object GetBaseInfoCache(string name)
+        public XWBaseInfoCache GetBaseInfoCache(string name)
         {
-            object value;
-            return baseInfoCache.TryGetValue(name, out value) ? value : null;
+            XWBaseInfoCache cache;
+            return baseInfoCache.TryGetValue(name, out cache) ? cache : null;
         }
 
         /// <summary>清除该名的基本信息缓存</summary>
@@ -44,6 +44,15 @@ namespace Carpa.XiWa.Script
         public void InvalidateBaseInfoCache()
         {
             baseInfoCache.Clear();
+        }
+
+        /// <summary>按登记的配置重取该名的基本信息</summary>
+        public void InvalidateBaseInfoCache(string name)
+        {
+            baseInfoCache.Remove(name);
+            XWBaseInfoConfig config = XWBaseInfoConfig.Create(name);
+            IXWBaseInfoCacheDataProvider provider = config == null ? null : config.GetCacheDataProvider();
+            if (provider != null) baseInfoCache[name] = new XWBaseInfoCache(config, provider.GetDelta(0));
         }
     }
 }

@@ -56,6 +56,7 @@ namespace CarpaHost
 
         public void Start()
         {
+            RegisterBaseInfoConfigs();
             listener.Start();
             new Thread(() =>
             {
@@ -142,6 +143,8 @@ namespace CarpaHost
                 return LoadPager(type, body, request.QueryString);
             if (typeof(ChartDataSource).IsAssignableFrom(type) && parts[1] == "chart")
                 return LoadChart(type, body);
+            if (typeof(XWBaseInfoConfig).IsAssignableFrom(type) && parts[1] == "baseinfo")
+                return LoadBaseInfo(type, body);
             throw new HostException(404, "类型 " + type.FullName + " 没有路由 " + parts[1]);
         }
 
@@ -216,6 +219,42 @@ namespace CarpaHost
             DbPagerDataSource source = (DbPagerDataSource)(constructor != null ? constructor.Invoke(new object[] { queryParams })
                 : CreateFromParams(type, queryParams));
             return source.LoadPage(int.Parse(query["pageIndex"] ?? "0"), int.Parse(query["pageSize"] ?? "20"), processor);
+        }
+
+        /// <summary>
+        /// 框架从其配置读出各基本信息配置的名字并登记（配置不在文件中）：这里登记产品中的每个配置，名字为类名去掉
+        /// BaseInfoConfig/CacheData 后的小写（如 PtypeBaseInfoConfig 为 ptype）
+        /// </summary>
+        private void RegisterBaseInfoConfigs()
+        {
+            foreach (Type type in product.GetTypes().Where(t => !t.IsAbstract && typeof(XWBaseInfoConfig).IsAssignableFrom(t)))
+                XWBaseInfoConfig.Register(BaseInfoName(type), type);
+        }
+
+        private static string BaseInfoName(Type type)
+        {
+            return type.Name.Replace("BaseInfoConfig", string.Empty).Replace("CacheData", string.Empty).ToLower();
+        }
+
+        /// <summary>
+        /// 基本信息配置：建配置，答其键、显示列（去掉产品的列权限不许当前操作员看的列）与版本号不小于 body 中 version 的行
+        /// </summary>
+        private object LoadBaseInfo(Type type, JObject body)
+        {
+            XWBaseInfoConfig config = (XWBaseInfoConfig)Activator.CreateInstance(type);
+            Type permitType = product.GetTypes().FirstOrDefault(t => !t.IsAbstract && typeof(IXWColumnPermitProvider).IsAssignableFrom(t));
+            string[] disallowed = permitType == null ? new string[0]
+                : ((IXWColumnPermitProvider)Activator.CreateInstance(permitType)).GetDisallowFields(BaseInfoName(type));
+            IXWBaseInfoCacheDataProvider provider = config.GetCacheDataProvider();
+            return new
+            {
+                name = BaseInfoName(type),
+                config.DisplayName,
+                config.KeyField,
+                config.DisplayField,
+                fields = config.DisplayFields.Where(f => !disallowed.Contains(f.Name, StringComparer.OrdinalIgnoreCase)),
+                rows = provider == null ? null : provider.GetDelta(body.Value<int?>("version") ?? 0),
+            };
         }
 
         /// <summary>照框架的方式建图表数据源（查询参数交给构造函数），重取各序列，答其序列与图表参数</summary>

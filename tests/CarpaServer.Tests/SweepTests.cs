@@ -12,7 +12,7 @@ using Xunit;
 
 namespace CarpaServer.Tests
 {
-    /// <summary>Every data source, chart and page service in the built product, through the host's route for its kind</summary>
+    /// <summary>Every data source, chart, base-info config and page service in the built product, through the host's route for its kind</summary>
     [Collection("host")]
     public class SweepTests
     {
@@ -26,8 +26,8 @@ namespace CarpaServer.Tests
         public static IEnumerable<object[]> Classes()
         {
             return typeof(UserInfo).Assembly.GetTypes()
-                .Where(t => (t.IsPublic || t.IsNestedPublic) && !t.IsAbstract
-                    && (typeof(DbPagerDataSource).IsAssignableFrom(t) || typeof(PageService).IsAssignableFrom(t) || typeof(ChartDataSource).IsAssignableFrom(t)))
+                .Where(t => (t.IsPublic || (t.IsNestedPublic && t.DeclaringType.IsPublic)) && !t.IsAbstract
+                    && (typeof(DbPagerDataSource).IsAssignableFrom(t) || typeof(PageService).IsAssignableFrom(t) || typeof(ChartDataSource).IsAssignableFrom(t) || typeof(XWBaseInfoConfig).IsAssignableFrom(t)))
                 .Select(t => new object[] { t.FullName }).OrderBy(c => (string)c[0]);
         }
 
@@ -58,6 +58,7 @@ namespace CarpaServer.Tests
             host.Login("00001");
             bool service = typeof(PageService).IsAssignableFrom(type);
             string route = typeof(ChartDataSource).IsAssignableFrom(type) ? "/chart"
+                : typeof(XWBaseInfoConfig).IsAssignableFrom(type) ? "/baseinfo"
                 : !service || typeof(XWDbQueryPageService).IsAssignableFrom(type) ? "/pager" : "/Initialize";
             return host.Post(type.FullName + route, service ? new JObject(new JProperty("pageParams", parameters)) : parameters, out answer);
         }

@@ -16,6 +16,9 @@ namespace CarpaServer
         /// <summary>QP 产品的版本，取自配置</summary>
         public static string QPVer = ConfigurationManager.AppSettings["QPVer"] ?? string.Empty;
 
+        /// <summary>当前的产品版本（如 A8_Jc），取自配置</summary>
+        public static string CruVer = ConfigurationManager.AppSettings["CruVer"] ?? string.Empty;
+
         /// <summary>当前账套数据库的连接串</summary>
         public static string ConnectionString
         {
@@ -137,6 +140,12 @@ namespace CarpaServer
         public static string Left(string value, int length)
         {
             return value.Length <= length ? value : value.Substring(0, length);
+        }
+
+        /// <summary>写一条日志</summary>
+        public static void writeLogInfo(string message)
+        {
+            Carpa.Logging.Log.Info(message);
         }
 
         /// <summary>条件成立时以该提示中止操作</summary>

@@ -233,6 +233,24 @@ namespace CarpaServer
             get { return GetValue("limit_menu_ac") == "1"; }
         }
 
+        /// <summary>SysData 的 usetransport 项为 1</summary>
+        public static bool UseTransport
+        {
+            get { return GetValue("usetransport") == "1"; }
+        }
+
+        /// <summary>SysData 的 uselanvatotype 项为 1</summary>
+        public static bool useLanvatoType
+        {
+            get { return GetValue("uselanvatotype") == "1"; }
+        }
+
+        /// <summary>SysData 的 writebilldatechangelog 项为 1</summary>
+        public static bool writebilldatechangelog
+        {
+            get { return GetValue("writebilldatechangelog") == "1"; }
+        }
+
         #endregion
 
         /// <summary>配置改动后清空缓存</summary>
