@@ -28,6 +28,12 @@ namespace CarpaServer
         {
             return FormaDigit(value, type);
         }
+
+        /// <summary>按该类数值的位数舍入</summary>
+        public static double FormattingData(double value, DigitType type)
+        {
+            return Math.Round(value, GetRountDigit(type), MidpointRounding.AwayFromZero);
+        }
     }
 }
 

@@ -124,6 +124,17 @@ namespace CarpaServer
                 return BitConverter.ToString(md5.ComputeHash(System.Text.Encoding.UTF8.GetBytes(text))).Replace("-", string.Empty).ToLower();
         }
 
+        /// <summary>往来单位的下级个数（btype 表的 sonnum）</summary>
+        public static int GetSonnumbyTypeId(string typeId)
+        {
+            using (DbHelper dbHelper = CreateDbHelper())
+            {
+                dbHelper.AddParameter("@typeid", typeId);
+                object sonnum = dbHelper.ExecuteScalerSQL("SELECT sonnum FROM btype WHERE typeid = @typeid");
+                return sonnum == null ? 0 : Convert.ToInt32(sonnum);
+            }
+        }
+
         /// <summary>所选基本信息（employee、stock……表）中该编号的全名</summary>
         public static string GetUserSelectNameFromId(string typeId, string baseType)
         {

@@ -20,6 +20,12 @@ namespace CarpaServer
             return AppUtilsFunction.ExecuteProcedure("QP_SelE", queryParams);
         }
 
+        /// <summary>把操作员设定的每页行数交给页面</summary>
+        public static void InitPageRows(IHashObject context)
+        {
+            context["userDeRowCount"] = UserInfo.UserDeRowCount;
+        }
+
         /// <summary>条件成立时以该提示中止操作</summary>
         public static void CheckError(bool condition, string message)
         {

@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Data;
 using Carpa.Web.Script;
 
@@ -23,12 +25,27 @@ namespace CarpaServer
             return dbHelper.ExecuteProcedure(procedureName, queryParams);
         }
 
-        /// <summary>同上，并取出存储过程输出的合计 total</summary>
-        public DataTable DoQuery(IHashObject queryParams, out decimal total)
+        /// <summary>同上，并取出存储过程的输出参数（如合计）</summary>
+        public DataTable DoQuery(IHashObject queryParams, out decimal output)
         {
             DataTable table = DoQuery(queryParams);
-            total = queryParams.GetValue<decimal>("total", 0);
+            output = Convert.ToDecimal(FirstOutput() ?? 0);
             return table;
+        }
+
+        /// <summary>同上，并取出存储过程的输出参数（如是否显示合计）</summary>
+        public DataTable DoQuery(IHashObject queryParams, out int output)
+        {
+            DataTable table = DoQuery(queryParams);
+            output = Convert.ToInt32(FirstOutput() ?? 0);
+            return table;
+        }
+
+        private object FirstOutput()
+        {
+            foreach (KeyValuePair<string, object> item in dbHelper.OutputParameters)
+                if (!(item.Value is DBNull)) return item.Value;
+            return null;
         }
     }
 }

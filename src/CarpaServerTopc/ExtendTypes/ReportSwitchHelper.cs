@@ -23,5 +23,14 @@ namespace CarpaServer.Help
                 return dbHelper.ExecuteProcedure(procedureName, queryParams);
             }
         }
+
+        /// <summary>同上，并取出存储过程的输出参数</summary>
+        public static DataTable Exec(string reportCode, string procedureName, out IHashObject outputs, IHashObject queryParams, bool flag)
+        {
+            using (DbHelper dbHelper = new DbHelper(UserInfo.DataOperateServerConnectionString))
+            {
+                return dbHelper.ExecuteProcedureAndOutputParameter(procedureName, out outputs, queryParams);
+            }
+        }
     }
 }
