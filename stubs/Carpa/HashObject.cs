@@ -11,6 +11,9 @@ namespace Carpa.Web.Script
         T GetValue<T>(string key, T defaultValue);
         void CheckSetValue(string key, object value);
 
+        /// <summary>没有该键时才设值</summary>
+        void CheckSetValue<T>(string key, T value);
+
         /// <summary>浅拷贝</summary>
         IHashObject Clone();
 
@@ -77,6 +80,11 @@ namespace Carpa.Web.Script
         public void CheckSetValue(string key, object value)
         {
             if (!ContainsKey(key)) this[key] = value;
+        }
+
+        public void CheckSetValue<T>(string key, T value)
+        {
+            CheckSetValue(key, (object)value);
         }
 
         /// <summary>把值转换成给定的类型（框架绑定参数时所用）</summary>
