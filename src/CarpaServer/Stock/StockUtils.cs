@@ -32,6 +32,29 @@ namespace CarpaServer.Stock
             return Translate(qty, rate, baseUnit, unit);
         }
 
+        /// <summary>同 Translate：数量写成“大单位+基本单位”（unit1 为基本单位，unit2 为大单位）</summary>
+        public static string convertMethod(decimal qty, decimal rate, string unit1, string unit2)
+        {
+            return Translate(qty, rate, unit1, unit2);
+        }
+
+        /// <summary>辅助数量：类（有下级）的行没有；否则按辅助单位 1 的换算率写成“大单位+基本单位”</summary>
+        public static string GetQtyAssistant(decimal qty, int sonnum, string unit1, string unit2, decimal unitRate1)
+        {
+            return sonnum > 0 ? string.Empty : Translate(qty, unitRate1, unit1, unit2);
+        }
+
+        /// <summary>该基本信息（ptype、stock……表）的这一项是否有下级</summary>
+        public static bool CheckBaseIsParent(string baseType, string typeId)
+        {
+            using (DbHelper dbHelper = AppUtils.CreateDbHelper())
+            {
+                dbHelper.AddParameter("@typeid", typeId);
+                object sonnum = dbHelper.ExecuteScalerSQL("SELECT sonnum FROM [" + baseType.Replace("]", "]]") + "] WHERE typeid = @typeid");
+                return sonnum != null && Convert.ToInt32(sonnum) > 0;
+            }
+        }
+
         /// <summary>实物库存的期初数量（iniqty），按页面的查询条件</summary>
         public static IHashObject GetPhysicalInventoryIniQty(IHashObject pageParams)
         {
