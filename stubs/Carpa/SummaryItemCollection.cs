@@ -3,6 +3,13 @@ using System.Collections.Generic;
 
 namespace Carpa.Web.Script
 {
+    /// <summary>合计项的显示方式</summary>
+    public enum SummaryKind
+    {
+        /// <summary>显示在从右数的列上</summary>
+        ColumnFromRight
+    }
+
     public class SummaryItem
     {
         /// <summary>合计的列</summary>
@@ -13,6 +20,9 @@ namespace Carpa.Web.Script
 
         /// <summary>合计显示在哪一列，默认即 Name</summary>
         public string DisplayColumn { get; set; }
+
+        /// <summary>显示方式</summary>
+        public SummaryKind? Kind { get; set; }
 
         public SummaryItem(string name, object value)
         {
@@ -32,6 +42,13 @@ namespace Carpa.Web.Script
         {
             SummaryItem item = new SummaryItem(name, value);
             Add(item);
+            return item;
+        }
+
+        public SummaryItem Add(string name, object value, SummaryKind kind)
+        {
+            SummaryItem item = Add(name, value);
+            item.Kind = kind;
             return item;
         }
     }

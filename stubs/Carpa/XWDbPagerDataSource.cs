@@ -203,6 +203,12 @@ namespace Carpa.XiWa.Script
         }
     }
 
+    /// <summary>分页数据源的类型化查询参数的基类</summary>
+    [Serializable]
+    public abstract class XWDbPagerQueryParams
+    {
+    }
+
     /// <summary>查询参数为类型 T 的分页数据源：框架先建一个空的 T</summary>
     [Serializable]
     public abstract class XWDbPagerDataSource<T> : DbPagerDataSource where T : new()

@@ -1,0 +1,17 @@
+using System.Data;
+using Carpa.Web.Script;
+
+namespace CarpaServer
+{
+    /// <summary>
+    /// 仓库页面的数据
+    /// </summary>
+    public static class StockPageHelper
+    {
+        /// <summary>按 DbName 取基本信息列表，同 BaseUtils.SelE</summary>
+        public static DataTable List(IHashObject queryParams)
+        {
+            return BaseUtils.SelE(queryParams);
+        }
+    }
+}
