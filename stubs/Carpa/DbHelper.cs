@@ -92,6 +92,13 @@ namespace Carpa.Web.Script
                 return Fill(command);
         }
 
+        /// <summary>执行 SQL 文本，哈希中的每一项作为 @名 的参数</summary>
+        public DataTable ExecuteSQL(string sql, IHashObject values)
+        {
+            foreach (KeyValuePair<string, object> value in values) AddParameter(value.Key, value.Value);
+            return ExecuteSQL(sql);
+        }
+
         /// <summary>执行 SQL 文本，返回影响的行数</summary>
         public int ExecuteNonQuerySQL(string sql)
         {
@@ -195,6 +202,12 @@ namespace Carpa.Web.Script
         public int ExecuteNonQueryProcedure(string procedureName)
         {
             return RunProcedure(procedureName, null, null, false).RowsAffected;
+        }
+
+        /// <summary>以哈希中的值绑定参数，执行存储过程，返回影响的行数</summary>
+        public int ExecuteNonQueryProcedure(string procedureName, IHashObject values)
+        {
+            return RunProcedure(procedureName, values, null, false).RowsAffected;
         }
 
         /// <summary>存储过程结果的各行，每行一个哈希</summary>

@@ -12,9 +12,9 @@ using Carpa.Web.Script;
 using Carpa.XiWa.WebForms;
 using Carpa.XiWa.Design;
 using Carpa.XiWa.Script;
-using AppUtilsFunction = Enterprise.General.AppUtilsFunction;
+using AppUtilsFunction = CarpaServer.AppUtilsFunction;
 using AppUtils = CarpaServer.AppUtils;
-using SysData = Enterprise.General.SysData;
+using SysData = CarpaServer.SysData;
 
 namespace CarpaServer.Account
 {

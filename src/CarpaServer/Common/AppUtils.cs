@@ -164,5 +164,11 @@ namespace CarpaServer
         {
             if (condition) throw new Exception(message);
         }
+
+        /// <summary>条件成立时以格式化的提示中止操作</summary>
+        public static void CheckError(bool condition, string format, params object[] args)
+        {
+            CheckError(condition, string.Format(format, args));
+        }
     }
 }

@@ -35,7 +35,7 @@ namespace CarpaServer
         /// <summary>条件成立时以格式化的提示中止操作</summary>
         public static void CheckError(bool condition, string format, params object[] args)
         {
-            AppUtils.CheckError(condition, string.Format(format, args));
+            AppUtils.CheckError(condition, format, args);
         }
     }
 }

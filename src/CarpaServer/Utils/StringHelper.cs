@@ -10,7 +10,13 @@ namespace CarpaServer.Utils
         /// <summary>日期写成 yyyy-MM-dd；空值为空串</summary>
         public static string DateToStr(object value)
         {
-            if (value == null || value is DBNull || Convert.ToString(value) == string.Empty) return string.Empty;
+            return DateToStr(value, string.Empty);
+        }
+
+        /// <summary>日期写成 yyyy-MM-dd；空值为 defaultValue</summary>
+        public static string DateToStr(object value, string defaultValue)
+        {
+            if (value == null || value is DBNull || Convert.ToString(value) == string.Empty) return defaultValue;
             return Convert.ToDateTime(value).ToString("yyyy-MM-dd");
         }
     }

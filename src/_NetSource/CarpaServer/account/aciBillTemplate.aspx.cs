@@ -8,7 +8,7 @@ using Carpa.Web.Script;
 using Carpa.XiWa.WebForms;
 using NPOI.SS.UserModel;
 using AppUtils = CarpaServer.AppUtils;
-using SysData = Enterprise.General.SysData;
+using SysData = CarpaServer.SysData;
 using AppUtilsImportExport = Enterprise.General.AppUtilsImportExport;
 using Enterprise.General;
 using ProductManage.ProductDispatch;

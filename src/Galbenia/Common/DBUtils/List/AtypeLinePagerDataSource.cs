@@ -1,4 +1,5 @@
 using System;
+using CarpaServer.Base;
 using CarpaServer;
 using System.Data;
 using ZalmeZa.Utils;
