@@ -7,7 +7,10 @@ namespace Carpa.Web.Script
     public enum SummaryKind
     {
         /// <summary>显示在从右数的列上</summary>
-        ColumnFromRight
+        ColumnFromRight,
+
+        /// <summary>取平均值</summary>
+        Average
     }
 
     public class SummaryItem
@@ -42,6 +45,14 @@ namespace Carpa.Web.Script
         {
             SummaryItem item = new SummaryItem(name, value);
             Add(item);
+            return item;
+        }
+
+        /// <summary>按 kind 合计该列（如取平均值）</summary>
+        public SummaryItem Add(string name, SummaryKind kind)
+        {
+            SummaryItem item = Add(name, null);
+            item.Kind = kind;
             return item;
         }
 

@@ -1,5 +1,5 @@
 // 替身：Carpa 框架 XiWa 的基本信息（Carpa.XiWa.Script）：基本信息配置 XWBaseInfoConfig 描述一种基本信息（商品、往来单位……）
-// 的键、显示列与层级，并给出取数的 IXWBaseInfoCacheDataProvider；框架按名登记各配置（宿主启动时登记），
+// 的键、显示列与层级，并给出取数的 IXWBaseInfoCacheDataProvider；XWSettings 按名登记各配置（宿主启动时登记），
 // 用户缓存 XWProfileCache 按名建出 XWBaseInfoCache（取自数据提供者的全部行）。
 // 另有列权限 IXWColumnPermitProvider 与数值格式的存取 IXWNumberTypeConfigStoreProvider。
 using System;
@@ -67,7 +67,6 @@ namespace Carpa.XiWa.Script
 
     public abstract class XWBaseInfoConfig
     {
-        private static readonly Dictionary<string, Type> registered = new Dictionary<string, Type>(StringComparer.OrdinalIgnoreCase);
         private readonly List<XWDisplayField> displayFields = new List<XWDisplayField>();
         private readonly List<string> fixedCacheFields = new List<string>();
 
@@ -130,15 +129,33 @@ namespace Carpa.XiWa.Script
             return null;
         }
 
+    }
+
+    /// <summary>XiWa 的设置：按名登记的基本信息配置</summary>
+    public static class XWSettings
+    {
+        private static readonly Dictionary<string, Type> registered = new Dictionary<string, Type>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>会话中存放用户缓存（XWProfileCache）的变量名</summary>
+        public const string ProfileKeySessionVarName = "XWProfileCache";
+
         /// <summary>框架按名登记配置（取自框架的配置；这里由宿主启动时登记）</summary>
-        public static void Register(string name, Type configType)
+        public static void RegisterBaseInfo(string name, Type configType)
         {
             lock (registered) registered[name] = configType;
         }
 
-        /// <summary>按名建出登记的配置；没有登记时为 null</summary>
-        public static XWBaseInfoConfig Create(string name)
+        /// <summary>为当前用户登记该名的配置（优先于框架登记的）</summary>
+        public static void RegisterProfileBaseInfo(string name, XWBaseInfoConfig config)
         {
+            XWProfileCache.Current.ProfileBaseInfo[name] = config;
+        }
+
+        /// <summary>按名找配置：先找当前用户登记的，再按框架登记的建出；都没有时为 null</summary>
+        public static XWBaseInfoConfig FindBaseInfo(string name)
+        {
+            XWBaseInfoConfig config;
+            if (System.Web.HttpContext.Current != null && XWProfileCache.Current.ProfileBaseInfo.TryGetValue(name, out config)) return config;
             Type type;
             lock (registered)
                 if (!registered.TryGetValue(name, out type)) return null;

@@ -99,11 +99,24 @@ namespace Carpa.Web.Script
         {
         }
 
+        /// <summary>框架取出页面的查询参数</summary>
+        public virtual object GetQueryParams()
+        {
+            return queryParams;
+        }
+
+        /// <summary>取得行之后、整理之前调用，返回交给整理的行</summary>
+        protected virtual DataTable DoBeforeJoin(DbHelper dbHelper, DataTable table)
+        {
+            return table;
+        }
+
         /// <summary>查询得到、整理好的全部行</summary>
         protected virtual DataTable GetQueryData()
         {
             DataTable table = DoQuery(currentDbHelper) ?? new DataTable();
             table.CaseSensitive = !FieldNameIgnoreCase;
+            table = DoBeforeJoin(currentDbHelper, table) ?? table;
             QueryData = table;
             DoAfterJoin(currentDbHelper, table);
             return table;
@@ -141,10 +154,11 @@ namespace Carpa.Web.Script
                 if (value == null)
                 {
                     decimal total = 0;
+                    int count = 0;
                     if (table.Columns.Contains(item.Name))
                         foreach (DataRow row in table.Rows)
-                            if (!(row[item.Name] is DBNull)) total += Convert.ToDecimal(row[item.Name]);
-                    value = total;
+                            if (!(row[item.Name] is DBNull)) { total += Convert.ToDecimal(row[item.Name]); count++; }
+                    value = item.Kind == SummaryKind.Average ? (count == 0 ? 0 : total / count) : total;
                 }
                 summary[item.DisplayColumn ?? item.Name] = value;
             }
@@ -155,8 +169,17 @@ namespace Carpa.Web.Script
 
 namespace Carpa.XiWa.Script
 {
+    /// <summary>XiWa 分页数据源的基类</summary>
     [Serializable]
-    public abstract class XWDbPagerDataSource : DbPagerDataSource
+    public abstract class XWDbPagerDataSourceBase : DbPagerDataSource
+    {
+        protected XWDbPagerDataSourceBase(string connectionString) : base(connectionString)
+        {
+        }
+    }
+
+    [Serializable]
+    public abstract class XWDbPagerDataSource : XWDbPagerDataSourceBase
     {
         protected XWDbPagerDataSource(string connectionString) : base(connectionString)
         {

@@ -8,6 +8,13 @@ namespace Carpa.XiWa.Script
     public class XWProfileCache
     {
         private readonly Dictionary<string, XWBaseInfoCache> baseInfoCache = new Dictionary<string, XWBaseInfoCache>(System.StringComparer.OrdinalIgnoreCase);
+        private readonly Dictionary<string, XWBaseInfoConfig> profileBaseInfo = new Dictionary<string, XWBaseInfoConfig>(System.StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>当前用户登记的基本信息配置</summary>
+        public IDictionary<string, XWBaseInfoConfig> ProfileBaseInfo
+        {
+            get { return profileBaseInfo; }
+        }
 
         /// <summary>当前会话的缓存</summary>
         public static XWProfileCache Current
@@ -15,8 +22,8 @@ namespace Carpa.XiWa.Script
             get
             {
                 HttpContext context = HttpContext.Current;
-                XWProfileCache cache = context.Session["XWProfileCache"] as XWProfileCache;
-                if (cache == null) context.Session["XWProfileCache"] = cache = new XWProfileCache();
+                XWProfileCache cache = context.Session[XWSettings.ProfileKeySessionVarName] as XWProfileCache;
+                if (cache == null) context.Session[XWSettings.ProfileKeySessionVarName] = cache = new XWProfileCache();
                 return cache;
             }
         }
@@ -50,7 +57,7 @@ namespace Carpa.XiWa.Script
         public void InvalidateBaseInfoCache(string name)
         {
             baseInfoCache.Remove(name);
-            XWBaseInfoConfig config = XWBaseInfoConfig.Create(name);
+            XWBaseInfoConfig config = XWSettings.FindBaseInfo(name);
             IXWBaseInfoCacheDataProvider provider = config == null ? null : config.GetCacheDataProvider();
             if (provider != null) baseInfoCache[name] = new XWBaseInfoCache(config, provider.GetDelta(0));
         }

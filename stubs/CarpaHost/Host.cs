@@ -228,7 +228,7 @@ namespace CarpaHost
         private void RegisterBaseInfoConfigs()
         {
             foreach (Type type in product.GetTypes().Where(t => !t.IsAbstract && typeof(XWBaseInfoConfig).IsAssignableFrom(t)))
-                XWBaseInfoConfig.Register(BaseInfoName(type), type);
+                XWSettings.RegisterBaseInfo(BaseInfoName(type), type);
         }
 
         private static string BaseInfoName(Type type)

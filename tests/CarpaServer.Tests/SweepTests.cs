@@ -23,11 +23,17 @@ namespace CarpaServer.Tests
             host = fixture.Host;
         }
 
+        /// <summary>
+        /// The public classes of each kind; a base class that only its subclasses set up (other classes derive from it and no
+        /// constructor of it takes the page's params) is walked through those subclasses
+        /// </summary>
         public static IEnumerable<object[]> Classes()
         {
-            return typeof(UserInfo).Assembly.GetTypes()
+            Type[] types = typeof(UserInfo).Assembly.GetTypes();
+            return types
                 .Where(t => (t.IsPublic || (t.IsNestedPublic && t.DeclaringType.IsPublic)) && !t.IsAbstract
-                    && (typeof(DbPagerDataSource).IsAssignableFrom(t) || typeof(PageService).IsAssignableFrom(t) || typeof(ChartDataSource).IsAssignableFrom(t) || typeof(XWBaseInfoConfig).IsAssignableFrom(t)))
+                    && (typeof(DbPagerDataSource).IsAssignableFrom(t) || typeof(PageService).IsAssignableFrom(t) || typeof(ChartDataSource).IsAssignableFrom(t) || typeof(XWBaseInfoConfig).IsAssignableFrom(t))
+                    && !(types.Any(sub => sub.BaseType == t) && t.GetConstructor(new[] { typeof(IHashObject) }) == null && t.GetConstructor(Type.EmptyTypes) == null))
                 .Select(t => new object[] { t.FullName }).OrderBy(c => (string)c[0]);
         }
 
