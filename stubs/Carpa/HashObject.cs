@@ -14,6 +14,9 @@ namespace Carpa.Web.Script
         /// <summary>没有该键时才设值</summary>
         void CheckSetValue<T>(string key, T value);
 
+        /// <summary>没有该项或为空时设为默认值</summary>
+        void setDefaultValue(string key, object defaultValue);
+
         /// <summary>浅拷贝</summary>
         IHashObject Clone();
 
@@ -64,6 +67,11 @@ namespace Carpa.Web.Script
             object value = this[key];
             if (value == null || value is DBNull) return defaultValue;
             return (T)ConvertTo(value, typeof(T));
+        }
+
+        public void setDefaultValue(string key, object defaultValue)
+        {
+            if (string.IsNullOrEmpty(Convert.ToString(this[key]))) this[key] = defaultValue;
         }
 
         public IHashObject Clone()

@@ -76,7 +76,8 @@ namespace CarpaServer.Tests
 
         /// <summary>
         /// The string literals of the class's own code that can be param names (ldstr in its IL), each with an empty
-        /// value of the type that the code reads it as, where it is read through GetValue&lt;T&gt;
+        /// value of the type that the code reads it as, where it is read through GetValue&lt;T&gt;; and the names of its
+        /// constructors' parameters, which the host binds by name
         /// </summary>
         private static Dictionary<string, JToken> NamesIn(Type type, JToken untyped)
         {
@@ -96,6 +97,9 @@ namespace CarpaServer.Tests
                     catch (ArgumentException) { }
                 }
             }
+            foreach (ParameterInfo parameter in type.GetConstructors().SelectMany(c => c.GetParameters()))
+                if (!names.ContainsKey(parameter.Name) && parameter.ParameterType != typeof(IHashObject))
+                    names[parameter.Name] = EmptyOf(parameter.ParameterType) ?? untyped;
             return names;
         }
 
@@ -114,6 +118,12 @@ namespace CarpaServer.Tests
                 }
                 catch (ArgumentException) { }
             }
+            return EmptyOf(read);
+        }
+
+        /// <summary>An empty JSON value of a type; null for no type</summary>
+        private static JToken EmptyOf(Type read)
+        {
             if (read == null) return null;
             if (read == typeof(string)) return "";
             if (read.IsArray || read == typeof(Array)) return new JArray();

@@ -19,7 +19,7 @@ namespace CarpaServer.Account
 
         protected override System.Data.DataTable DoQuery(DbHelper dbHelper)
         {
-            DataTable dt = this.AppUtilsFunction.ExecuteProcedure("Web_QueryPayRecDetails", queryParams);
+            DataTable dt = AppUtilsFunction.ExecuteProcedure("Web_QueryPayRecDetails", queryParams);
             return GetResultData(dt);
         }
 

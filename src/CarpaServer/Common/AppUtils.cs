@@ -46,7 +46,7 @@ namespace CarpaServer
         /// <summary>参数中没有该项或为空时设为默认值</summary>
         public static void setDefaultValue(IHashObject parameters, string key, object defaultValue)
         {
-            if (string.IsNullOrEmpty(parameters.GetValue<string>(key))) parameters[key] = defaultValue;
+            parameters.setDefaultValue(key, defaultValue);
         }
 
         /// <summary>两端模糊匹配的 LIKE 串：%值%，值中的通配符转义</summary>

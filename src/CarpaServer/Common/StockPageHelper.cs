@@ -38,4 +38,16 @@ namespace CarpaServer
             return BaseUtils.SelE(queryParams);
         }
     }
+
+    /// <summary>
+    /// 借出借入序列号期初页面的数据
+    /// </summary>
+    public static class LendSerialStartPageHelper
+    {
+        /// <summary>按 DbName 取基本信息列表，同 BaseUtils.SelE</summary>
+        public static DataTable List(IHashObject queryParams)
+        {
+            return BaseUtils.SelE(queryParams);
+        }
+    }
 }

@@ -18,7 +18,7 @@ namespace CarpaServer.Stock
             this.queryParams["fullname"] = "";
             this.queryParams["flag"] = "1";
 
-            this.queryParams.CheckSetValue("stypeid", this.UserInfo.StypeID);
+            this.queryParams.CheckSetValue("stypeid", UserInfo.StypeID);
         }
 
         protected override DataTable DoQuery(DbHelper dbHelper)

@@ -19,7 +19,7 @@ namespace CarpaServer.Stock
             AppUtils.setDefaultValue(queryParams, "ptypeid", UserInfo.PublicManPty);
             AppUtils.setDefaultValue(queryParams, "ktypeid", UserInfo.PublicManKty);
             queryParams["OperatorId"] = UserInfo.UserID;
-            this.queryParams.CheckSetValue("stypeid", this.UserInfo.StypeID);
+            this.queryParams.CheckSetValue("stypeid", UserInfo.StypeID);
 
             queryParams["isLoginHit"] = 0;
 
