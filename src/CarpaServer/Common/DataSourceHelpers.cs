@@ -202,14 +202,6 @@ namespace CarpaServer.Account
     }
 }
 
-namespace CarpaServer.AC
-{
-    /// <summary>业务明细（销售列表报表）</summary>
-    public class SaleListReportHelper : DataSourceHelper
-    {
-        public SaleListReportHelper(DbHelper dbHelper) : base(dbHelper, "Web_SaleListReport") { }
-    }
-}
 
 namespace CarpaServer.QP.Stat
 {
@@ -760,14 +752,6 @@ namespace CarpaServer.QP.Base
     }
 }
 
-namespace CarpaServer.Vch.Combination
-{
-    /// <summary>SearchOrderDataSource 的查询</summary>
-    public class SearchOrderHelper : DataSourceHelper
-    {
-        public SearchOrderHelper(DbHelper dbHelper) : base(dbHelper, "Web_SearchOrder") { }
-    }
-}
 
 namespace CarpaServer.AdvancedCommission
 {
@@ -793,5 +777,23 @@ namespace CarpaServer.QP.Vch
     public class WorkGroupDataSourceHelper : DataSourceHelper
     {
         public WorkGroupDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_WorkGroup") { }
+    }
+}
+
+namespace CarpaServer
+{
+    /// <summary>业务明细（销售列表报表）</summary>
+    public class SaleListReportHelper : DataSourceHelper
+    {
+        public SaleListReportHelper(DbHelper dbHelper) : base(dbHelper, "Web_SaleListReport") { }
+    }
+}
+
+namespace CarpaServer.Vch
+{
+    /// <summary>SearchOrderDataSource 的查询</summary>
+    public class SearchOrderHelper : DataSourceHelper
+    {
+        public SearchOrderHelper(DbHelper dbHelper) : base(dbHelper, "Web_SearchOrder") { }
     }
 }

@@ -62,7 +62,6 @@ namespace CarpaServer.Model.QP.REPAIR.TB { internal static class NamespaceMarker
 namespace CarpaServer.MySafeCenter { internal static class NamespaceMarker { } }
 namespace CarpaServer.NavUrl.A8StartModel { internal static class NamespaceMarker { } }
 namespace CarpaServer.Oa { internal static class NamespaceMarker { } }
-namespace CarpaServer.Page { internal static class NamespaceMarker { } }
 namespace CarpaServer.Pager { internal static class NamespaceMarker { } }
 namespace CarpaServer.Printing { internal static class NamespaceMarker { } }
 namespace CarpaServer.Products { internal static class NamespaceMarker { } }

@@ -44,10 +44,25 @@ namespace CarpaServer
     /// </summary>
     public static class LendSerialStartPageHelper
     {
-        /// <summary>按 DbName 取基本信息列表，同 BaseUtils.SelE</summary>
+        /// <summary>以 Web_LendSerialStart 取期初的序列号，参数取自页面的查询参数</summary>
         public static DataTable List(IHashObject queryParams)
         {
-            return BaseUtils.SelE(queryParams);
+            return AppUtilsFunction.ExecuteProcedure("Web_LendSerialStart", queryParams);
+        }
+    }
+}
+
+namespace CarpaServer.Page
+{
+    /// <summary>
+    /// 序列号期初页面的数据
+    /// </summary>
+    public static class SerialStartPageDataSourceHelper
+    {
+        /// <summary>以 Web_SerialStartPage 取期初的序列号，参数取自页面的查询参数</summary>
+        public static DataTable List(IHashObject queryParams)
+        {
+            return AppUtilsFunction.ExecuteProcedure("Web_SerialStartPage", queryParams);
         }
     }
 }
