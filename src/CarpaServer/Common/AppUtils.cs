@@ -153,6 +153,24 @@ namespace CarpaServer
             return value.Length <= length ? value : value.Substring(0, length);
         }
 
+        /// <summary>单据类型列表（BillName 表中本产品与所启用功能的单据，加期初、期末），同往来账余额查询</summary>
+        public static IHashObjectList GetBillTypeList()
+        {
+            return CarpaServer.Account.ArApAuditAccountDetail_ptypeService.GetBillTypeList();
+        }
+
+        /// <summary>产品的版本号：SysData 的 edition 项</summary>
+        public static string GetEdition()
+        {
+            return SysData.GetValue("edition");
+        }
+
+        /// <summary>本版本能否使用序列号：SysData 的 serialversion 项为 1</summary>
+        public static bool CheckCanSerial()
+        {
+            return SysData.GetValue("serialversion") == "1";
+        }
+
         /// <summary>写一条日志</summary>
         public static void writeLogInfo(string message)
         {

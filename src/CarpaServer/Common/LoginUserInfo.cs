@@ -1,7 +1,7 @@
 namespace CarpaServer
 {
     /// <summary>
-    /// 登录的操作员：办公（论坛版块）权限的判断
+    /// 登录的操作员：办公（论坛版块）权限的判断与权限串
     /// </summary>
     public class LoginUserInfo
     {
@@ -15,6 +15,17 @@ namespace CarpaServer
         public bool OA_IsRightCatalog(int right, string rightString)
         {
             return OA_IsRight(right, rightString);
+        }
+
+        /// <summary>操作员在该版块上的权限串，由 Gp_OA_GetRightString 给出</summary>
+        public string OA_GetRightString(string catalogId, string userId)
+        {
+            using (Carpa.Web.Script.DbHelper dbHelper = AppUtils.CreateDbHelper())
+            {
+                dbHelper.AddParameter("@CatalogID", catalogId);
+                dbHelper.AddParameter("@ETypeID", userId);
+                return System.Convert.ToString(dbHelper.ExecuteScalerProcedure("Gp_OA_GetRightString"));
+            }
         }
     }
 }

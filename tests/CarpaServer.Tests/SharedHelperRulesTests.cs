@@ -1,0 +1,77 @@
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace CarpaServer.Tests
+{
+    /// <summary>The rules of the shared helpers that pages rest on: OA catalog trees, audited bill types, month pages, data-moving captions, the shop client</summary>
+    [Collection("host")]
+    public class SharedHelperRulesTests
+    {
+        private readonly HostClient host;
+
+        public SharedHelperRulesTests(HostFixture fixture)
+        {
+            host = fixture.Host;
+        }
+
+        [Fact]
+        public void TemplateViewOrdersCatalogsAsATreeIndentedByLevelWithTheirRights()
+        {
+            RecordingFactory.Reset(c => c.Text == "Web_TemplateView" ? Tables.Of(new[] { "typeid", "parentid", "Name", "RightString" },
+                new object[] { "001002001", "001002", "子版", "11" }, new object[] { "001001", "001", "公告", "10" },
+                new object[] { "001002", "001", "讨论", "01" }, new object[] { "009001", "009", "别处", "11" }) : null);
+            host.Login("00002");
+            JToken rows = host.Call("CarpaServer.NewOA.TemplateViewPagerSource/pager", new { })["rows"];
+            Assert.Equal(new[] { "公告", "讨论", "     子版" }, rows.Select(r => (string)r["Name"]).ToArray());
+            Assert.Equal(new[] { true, false, true }, rows.Select(r => (bool)r["bread"]).ToArray());
+        }
+
+        [Fact]
+        public void AuditingInputKeepsTheBillTypesThatTheAccountUses()
+        {
+            RecordingFactory.Reset(c => c.Text == "Web_GetAuditBillTypeNames" ? Tables.Of(new[] { "billtype", "billname" },
+                    new object[] { "11", "销售单" }, new object[] { "22", "收款单" }, new object[] { "313", "组合开单" })
+                : c.Text.Contains("FROM SysData") ? Tables.Of(new[] { "SubName", "SubValue" }, new object[] { "ifstype", "1" }, new object[] { "isuseacsystem", "0" })
+                : null);
+            host.Login("00002");
+            JToken context = host.Call("CarpaServer.Auditing.BillAuditingInputService/Initialize", new { pageParams = new { } });
+            Assert.Equal(new[] { "11" }, context["billTypes"].Select(r => (string)r["billtype"]).ToArray());
+        }
+
+        [Fact]
+        public void MonthlyReportCountsTheMonthsOfItsFirstPage()
+        {
+            System.Func<string, string, decimal> months = (start, end) =>
+            {
+                RecordingFactory.Reset(c => c.Text == "Web_BuyBTypeMonthReport" ? Tables.Of(new[] { "typeid", "fullname", "usercode", "total" }, new object[] { "1", "甲", "01", 5m }) : null);
+                JToken summary = host.Call("CarpaServer.Stat.FillCgMonthFxDataSource/pager", new { flag = "buy", queryType = "b", startDate = start, endDate = end })["summary"];
+                return (decimal)summary["_customercount"];
+            };
+            host.Login("00002");
+            Assert.Equal(new[] { 5m, 12m }, new[] { months("2026-03-01", "2026-07-31"), months("2025-12-01", "2027-02-01") });
+        }
+
+        [Fact]
+        public void DataMovingCaptionsAccountsByTheirTopClassAndOtherTablesByName()
+        {
+            RecordingFactory.Reset(c => c.Text.Contains("FROM ac_items") ? Tables.Of(new[] { "FullName" }, new object[] { "费用" }) : null);
+            host.Login("00002");
+            JToken context = host.Call("CarpaServer.Service.DataTransfer_PtypeService/Initialize", new { pageParams = new { dbname = "ac_items", parid = "0000300001", t = "12" } });
+            Assert.Equal(new[] { "费用编号", "费用名称" }, new[] { (string)context["numCaption"], (string)context["nameCaption"] });
+            Assert.Equal("00003", RecordingFactory.Recorded.Single()["@ParID"]);
+
+            context = host.Call("CarpaServer.Service.DataTransfer_PtypeService/Initialize", new { pageParams = new { dbname = "btype", parid = "00001", t = "1" } });
+            Assert.Equal("往来单位编号", (string)context["numCaption"]);
+        }
+
+        [Fact]
+        public void ShopSyncReadsTheCustomersAndFailsWithoutAShopAddress()
+        {
+            RecordingFactory.Reset();
+            host.Login("00002");
+            Assert.False((bool)host.Call("CarpaServer.WdShop.BtypeInfoSyncService/DoSyncService", new { args = new[] { "00001,00002" } }));
+            Assert.Equal("00001,00002", RecordingFactory.Recorded.Single(c => c.Text.Contains("FROM btype"))["@TypeIDs"]);
+        }
+    }
+}
