@@ -132,7 +132,6 @@ namespace Carpa.Web.UserManager { internal static class NamespaceMarker { } }
 namespace Carpa.Web.Util { internal static class NamespaceMarker { } }
 namespace Carpa.Web.Utils { internal static class NamespaceMarker { } }
 namespace Carpa.Web.Validation { internal static class NamespaceMarker { } }
-namespace Carpa.Web.Validation.Validators { internal static class NamespaceMarker { } }
 namespace Carpa.Web.WebAPI { internal static class NamespaceMarker { } }
 namespace Carpa.Web.WebControls { internal static class NamespaceMarker { } }
 namespace Carpa.Web.WebMethod { internal static class NamespaceMarker { } }

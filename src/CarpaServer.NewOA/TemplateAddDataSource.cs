@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using Carpa.Web.Script;
+using CarpaServer.Common;
 using Carpa.XiWa.Script;
 
 namespace CarpaServer.NewOA

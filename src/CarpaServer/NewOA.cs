@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Web;
 using Carpa.Web.Script;
+using CarpaServer.Common;
 using Carpa.Web;
 using Carpa.XiWa.Script;
 

@@ -25,6 +25,12 @@ namespace Carpa.Web.Script
             connection.ConnectionString = connectionString;
         }
 
+        /// <param name="fieldNameToLower">结果的列名是否转成小写</param>
+        public DbHelper(string connectionString, bool fieldNameToLower) : this(connectionString)
+        {
+            FieldNameToLower = fieldNameToLower;
+        }
+
         /// <summary>数据库连接</summary>
         public DbConnection Connection
         {

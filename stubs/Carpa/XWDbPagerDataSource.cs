@@ -14,7 +14,7 @@ namespace Carpa.Web.Script
     public abstract class DbPagerDataSource
     {
         protected IHashObject queryParams = new HashObject();
-        private readonly string connectionString;
+        internal readonly string connectionString;
 
         protected DbPagerDataSource(string connectionString)
         {
@@ -125,6 +125,15 @@ namespace Carpa.Web.Script
         [NonSerialized]
         private DbHelper currentDbHelper;
 
+        [NonSerialized]
+        private int itemCount;
+
+        /// <summary>总行数：取到的全部行数</summary>
+        public virtual int GetItemCount()
+        {
+            return itemCount;
+        }
+
         /// <summary>取全部行，整理后取出从 first 起的 count 行，并对全部行求合计</summary>
         internal virtual DataTable LoadRows(DbHelper dbHelper, int first, int count, XWDbPagerDataProcessor processor, out int rowCount, out IHashObject summary)
         {
@@ -137,7 +146,8 @@ namespace Carpa.Web.Script
             DataTable page = table.Clone();
             for (int i = first; i < table.Rows.Count && i - first < count; i++)
                 page.ImportRow(table.Rows[i]);
-            rowCount = table.Rows.Count;
+            itemCount = table.Rows.Count;
+            rowCount = GetItemCount();
             summary = Summarize(table);
             return page;
         }
@@ -184,6 +194,11 @@ namespace Carpa.XiWa.Script
         protected XWDbPagerDataSource(string connectionString) : base(connectionString)
         {
         }
+
+        /// <summary>删除会话过期的数据：框架把分页数据按会话存放，这里的数据只随数据源存在，没有过期的要删</summary>
+        protected void RemoveOldSession()
+        {
+        }
     }
 
     /// <summary>
@@ -197,6 +212,20 @@ namespace Carpa.XiWa.Script
         }
 
         protected abstract DataTable DoQuery(DbHelper dbHelper, int first, int count);
+
+        [NonSerialized]
+        private IHashObject sumData;
+
+        /// <summary>本次查询的合计（DoSum 之果）；尚未求过时现求</summary>
+        protected IHashObject GetSumData()
+        {
+            if (sumData != null) return sumData;
+            using (DbHelper dbHelper = new DbHelper(connectionString))
+            {
+                int itemCount;
+                return sumData = DoSum(dbHelper, out itemCount) ?? new HashObject();
+            }
+        }
 
         /// <summary>总行数与合计；默认总行数即取到的行数，合计为空</summary>
         protected virtual IHashObject DoSum(DbHelper dbHelper, out int itemCount)
@@ -219,6 +248,7 @@ namespace Carpa.XiWa.Script
             if (processor != null) processor.DoAfterJoin(dbHelper, page);
             int itemCount;
             summary = DoSum(dbHelper, out itemCount) ?? new HashObject();
+            sumData = summary;
             rowCount = itemCount < 0 ? page.Rows.Count : itemCount;
             foreach (KeyValuePair<string, object> item in Summarize(page))
                 summary.CheckSetValue(item.Key, item.Value);

@@ -73,5 +73,34 @@ namespace CarpaServer.Tests
             Assert.False((bool)host.Call("CarpaServer.WdShop.BtypeInfoSyncService/DoSyncService", new { args = new[] { "00001,00002" } }));
             Assert.Equal("00001,00002", RecordingFactory.Recorded.Single(c => c.Text.Contains("FROM btype"))["@TypeIDs"]);
         }
+        [Fact]
+        public void NewCouponTakesTheNextCodeKeepingItsWidth()
+        {
+            RecordingFactory.Reset();
+            host.Login("00002");
+            System.Func<string, string> next = code => (string)host.Call("CarpaServer.Coupon.CouponInfoEditService/Initialize",
+                new { pageParams = new { ntype = "new", usercode = code } })["pds"]["usercode"];
+            Assert.Equal(new[] { "A010", "B1", "Q100" }, new[] { next("A009"), next("B"), next("Q99") });
+        }
+
+        [Fact]
+        public void AuditingListQueriesByTheDefaultSchemeOrElseFromTheMonthEnd()
+        {
+            bool withScheme = false;
+            RecordingFactory.Reset(c => c.Text == "Gp_LoadSaveAsScheme" && withScheme ? Tables.Of(new[] { "fieldname", "fieldvalue" },
+                    new object[] { "StartDate", "2026-01-05" }, new object[] { "BillCode", "XS-1" })
+                : c.Text.Contains("FROM SysData") ? Tables.Of(new[] { "SubName", "SubValue" }, new object[] { "monthprocdate", "2026-11-30" })
+                : null);
+            host.Login("00002");
+            host.Call("CarpaServer.Auditing.BillAuditingListGrid1DataSouce/pager", new { });
+            RecordedCommand query = RecordingFactory.Recorded.Single(c => c.Text == "Web_QueryMeSubmitAuditingBill");
+            Assert.Equal(new object[] { "2026-11-30", "" }, new[] { query["@StartDate"], query["@BillCode"] });
+
+            withScheme = true;
+            RecordingFactory.Commands.Clear();
+            host.Call("CarpaServer.Auditing.BillAuditingListGrid1DataSouce/pager", new { });
+            query = RecordingFactory.Recorded.Single(c => c.Text == "Web_QueryMeSubmitAuditingBill");
+            Assert.Equal(new object[] { "2026-01-05", "XS-1" }, new[] { query["@StartDate"], query["@BillCode"] });
+        }
     }
 }

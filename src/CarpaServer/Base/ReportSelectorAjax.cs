@@ -50,7 +50,7 @@ namespace CarpaServer.Selector
                 {
                     //在基础资料里，数据过滤器(矩阵资料添加项目)里
                     case "1":
-                        CarpaServer.Base.BillCustomItemHelper helper = new CarpaServer.Base.BillCustomItemHelper(dbHelper);
+                        CarpaServer.Common.PtypeCustomItemHelper helper = new CarpaServer.Common.PtypeCustomItemHelper(dbHelper);
                         DataTable dt = helper.GetGridDataByID(queryParams["customitemid"].ToString());
                         foreach (DataRow dr in dt.Rows)
                         {

@@ -43,6 +43,18 @@ namespace CarpaServer
             return DateTime.Today.ToString("yyyy-MM-dd");
         }
 
+        /// <summary>查询的默认起始日期：系统启用日期，未设时为当前日期</summary>
+        public static string CheckSysStartDate()
+        {
+            return string.IsNullOrEmpty(SysData.SysStartDate) ? GetCruDate() : SysData.SysStartDate;
+        }
+
+        /// <summary>查询的默认起始日期：月结日期，未月结时同 CheckSysStartDate</summary>
+        public static string CheckMonthProcDate()
+        {
+            return string.IsNullOrEmpty(SysData.MonthProcDate) ? CheckSysStartDate() : SysData.MonthProcDate;
+        }
+
         /// <summary>参数中没有该项或为空时设为默认值</summary>
         public static void setDefaultValue(IHashObject parameters, string key, object defaultValue)
         {

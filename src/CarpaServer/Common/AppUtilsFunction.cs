@@ -17,6 +17,15 @@ namespace CarpaServer
             }
         }
 
+        /// <summary>执行存储过程，参数取自哈希，返回结果的行</summary>
+        public static IHashObjectList ProcedureSelect(string procedureName, IHashObject parameters)
+        {
+            using (DbHelper dbHelper = AppUtils.CreateDbHelper())
+            {
+                return dbHelper.ProcedureSelect(procedureName, parameters);
+            }
+        }
+
         /// <summary>执行存储过程，取出输出参数，返回结果的行</summary>
         public static DataTable ExecuteProcedureAndOutputParameter(string procedureName, IHashObject parameters, out IHashObject outputs)
         {

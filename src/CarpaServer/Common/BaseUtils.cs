@@ -26,6 +26,17 @@ namespace CarpaServer
             context["userDeRowCount"] = UserInfo.UserDeRowCount;
         }
 
+        /// <summary>下一个编号：编号末尾的数字加 1，位数不足时补 0（A009 之后为 A010）；末尾没有数字时接上 1</summary>
+        public static string AutoNumber(string code)
+        {
+            if (string.IsNullOrEmpty(code)) return code;
+            int start = code.Length;
+            while (start > 0 && char.IsDigit(code[start - 1])) start--;
+            if (start == code.Length) return code + "1";
+            string digits = code.Substring(start);
+            return code.Substring(0, start) + (decimal.Parse(digits) + 1).ToString().PadLeft(digits.Length, '0');
+        }
+
         /// <summary>条件成立时以该提示中止操作</summary>
         public static void CheckError(bool condition, string message)
         {

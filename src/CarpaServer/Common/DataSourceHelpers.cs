@@ -177,12 +177,6 @@ namespace CarpaServer.Account
         public ArapCx_DetailQhDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_ArapCx_DetailQh") { }
     }
 
-    /// <summary>CashBankDataSource 的查询</summary>
-    public class CashBankHelper : DataSourceHelper
-    {
-        public CashBankHelper(DbHelper dbHelper) : base(dbHelper, "Web_CashBank") { }
-    }
-
     /// <summary>InExpLineDataSource 的查询</summary>
     public class InExpLineHelper : DataSourceHelper
     {
@@ -205,6 +199,12 @@ namespace CarpaServer.Account
 
 namespace CarpaServer.QP.Stat
 {
+    /// <summary>ApInvoiceReportDataSource 的查询</summary>
+    public class ApInvoiceReportDataSourceHelper : DataSourceHelper
+    {
+        public ApInvoiceReportDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_ApInvoiceReport") { }
+    }
+
     /// <summary>导入模板</summary>
     public class ImportModelSource2Helper : DataSourceHelper
     {
@@ -773,6 +773,22 @@ namespace CarpaServer.Service
 
 namespace CarpaServer.QP.Vch
 {
+    /// <summary>GetRepairAutoDatSource（维修车辆）的查询，参数在建助手时给出</summary>
+    public class GetRepairAutoDatSourceHelper : DataSourceHelper
+    {
+        private readonly IHashObject queryParams;
+
+        public GetRepairAutoDatSourceHelper(DbHelper dbHelper, IHashObject queryParams) : base(dbHelper, "Web_GetRepairAutoDat")
+        {
+            this.queryParams = queryParams;
+        }
+
+        public System.Data.DataTable DoQuery()
+        {
+            return DoQuery(queryParams);
+        }
+    }
+
     /// <summary>WorkGroupDataSource 的查询</summary>
     public class WorkGroupDataSourceHelper : DataSourceHelper
     {
@@ -782,6 +798,12 @@ namespace CarpaServer.QP.Vch
 
 namespace CarpaServer
 {
+    /// <summary>CashBankDataSource 的查询</summary>
+    public class CashBankHelper : DataSourceHelper
+    {
+        public CashBankHelper(DbHelper dbHelper) : base(dbHelper, "Web_CashBank") { }
+    }
+
     /// <summary>业务明细（销售列表报表）</summary>
     public class SaleListReportHelper : DataSourceHelper
     {

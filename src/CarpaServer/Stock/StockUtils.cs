@@ -67,5 +67,83 @@ namespace CarpaServer.Stock
                 return result;
             }
         }
+        /// <summary>期初（startDate 之前）的库存数量与金额（qty、total），由 Web_GetPreDateQtyAndTotal 按商品、仓库、职员、分支机构给出；没有时为 null</summary>
+        public static System.Data.DataRow GetPreDateQtyAndTotal(string startDate, string ptypeId, string ktypeId, string etypeId, string stypeId)
+        {
+            return GetPreDateRow("Web_GetPreDateQtyAndTotal", startDate, UserInfo.UserID, ptypeId, ktypeId, etypeId, stypeId);
+        }
+
+        /// <summary>期初的库存数量（kind 为 0）或金额（kind 为 1）</summary>
+        public static decimal GetPreDateQtyOrTotal(string startDate, string operatorId, string ptypeId, string ktypeId, string etypeId, string stypeId, int kind)
+        {
+            System.Data.DataRow row = GetPreDateRow("Web_GetPreDateQtyAndTotal", startDate, operatorId, ptypeId, ktypeId, etypeId, stypeId);
+            return row == null || row[kind == 0 ? "qty" : "total"] == DBNull.Value ? 0m : Convert.ToDecimal(row[kind == 0 ? "qty" : "total"]);
+        }
+
+        /// <summary>不分职员的期初库存数量或金额</summary>
+        public static decimal GetPreDateQtyOrTotal(string startDate, string operatorId, string ptypeId, string ktypeId, string stypeId, int kind)
+        {
+            return GetPreDateQtyOrTotal(startDate, operatorId, ptypeId, ktypeId, "", stypeId, kind);
+        }
+
+        /// <summary>期初的实物库存数量（qty），由 Web_GetPreDateFactStocksQtyData 给出；没有时为 null</summary>
+        public static System.Data.DataRow GetPreDateFactStocksQtyData(string startDate, string ptypeId, string ktypeId, string etypeId, string stypeId)
+        {
+            return GetPreDateRow("Web_GetPreDateFactStocksQtyData", startDate, UserInfo.UserID, ptypeId, ktypeId, etypeId, stypeId);
+        }
+
+        private static System.Data.DataRow GetPreDateRow(string procedureName, string startDate, string operatorId, string ptypeId, string ktypeId, string etypeId, string stypeId)
+        {
+            using (DbHelper dbHelper = AppUtils.CreateDbHelper())
+            {
+                dbHelper.AddParameter("@StartDate", startDate);
+                dbHelper.AddParameter("@OperatorID", operatorId);
+                dbHelper.AddParameter("@PTypeID", ptypeId);
+                dbHelper.AddParameter("@KTypeID", ktypeId);
+                dbHelper.AddParameter("@ETypeID", etypeId);
+                dbHelper.AddParameter("@STypeID", stypeId);
+                System.Data.DataTable table = dbHelper.ExecuteProcedure(procedureName);
+                return table.Rows.Count > 0 ? table.Rows[0] : null;
+            }
+        }
+
+        /// <summary>操作员的进销存调出报表配置（billtypes、showinstock、showoutstock、showstock、shownqty）；没有配置时为 null</summary>
+        public static System.Data.DataRow GetKinOutStockConfig()
+        {
+            return GetOperatorRow("SELECT * FROM KinOutStockConfig WHERE OperatorID=@OperatorID");
+        }
+
+        /// <summary>操作员的库存查询配置（showBdPType）；没有配置时为 null</summary>
+        public static System.Data.DataRow GetUserStockConfig()
+        {
+            return GetOperatorRow("SELECT * FROM UserStockConfig WHERE OperatorID=@OperatorID");
+        }
+
+        private static System.Data.DataRow GetOperatorRow(string sql)
+        {
+            using (DbHelper dbHelper = AppUtils.CreateDbHelper())
+            {
+                dbHelper.AddParameter("@OperatorID", UserInfo.UserID);
+                System.Data.DataTable table = dbHelper.ExecuteSQL(sql);
+                return table.Rows.Count > 0 ? table.Rows[0] : null;
+            }
+        }
+
+        /// <summary>
+        /// 操作员可管理的末级基本信息个数：baseType 为 K（仓库）、P（商品）、B（往来单位）、E（职员），
+        /// 限于其管理的 publicMan 及分支机构 stypeId 之下
+        /// </summary>
+        public static int GetUserManBaseCount(string operatorId, string baseType, string publicMan, string stypeId)
+        {
+            string table = baseType == "K" ? "Stock" : baseType == "P" ? "ptype" : baseType == "B" ? "btype" : "employee";
+            using (DbHelper dbHelper = AppUtils.CreateDbHelper())
+            {
+                dbHelper.AddParameter("@PublicMan", publicMan ?? "");
+                dbHelper.AddParameter("@STypeID", stypeId ?? "");
+                string sql = "SELECT COUNT(1) FROM " + table + " WHERE typeId LIKE @PublicMan + '%' AND sonnum = 0 AND deleted = 0"
+                    + (baseType == "K" ? " AND (@STypeID = '' OR STypeID LIKE @STypeID + '%')" : "");
+                return Convert.ToInt32(dbHelper.ExecuteScalerSQL(sql));
+            }
+        }
     }
 }

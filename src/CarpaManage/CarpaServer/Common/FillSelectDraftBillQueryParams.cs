@@ -26,6 +26,7 @@ namespace CarpaServer
         public string strBillType;
         public string strCurrencyID;
         public string stypeid;
+        public string stypeid2;
         public string bTypeID;
         public string dealbTypeID;
         public string eTypeID;

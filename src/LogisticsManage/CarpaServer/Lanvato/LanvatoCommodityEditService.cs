@@ -101,7 +101,7 @@ namespace CarpaServer.Lanvato
             }
             else
             {
-                obj["usercode"] = CarpaServer.Base.BaseUtils.AutoNumber(PageParams.GetValue<string>("usercode"));//usercode
+                obj["usercode"] = CarpaServer.BaseUtils.AutoNumber(PageParams.GetValue<string>("usercode"));//usercode
             }
             return obj;
         }

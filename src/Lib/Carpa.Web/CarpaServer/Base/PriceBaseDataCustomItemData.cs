@@ -154,7 +154,7 @@ namespace CarpaServer.Base
                 switch (queryParams["customitemfrom"].ToString())
                 {
                     case "1":
-                        PriceBaseDataCustomItemHelper customHelper = new PriceBaseDataCustomItemHelper(dbHelper);
+                        CarpaServer.Common.PtypeCustomItemHelper customHelper = new CarpaServer.Common.PtypeCustomItemHelper(dbHelper);
                         DataTable dt = customHelper.GetGridDataByID(queryParams["customitemid"].ToString());
                         foreach (DataRow dr in dt.Rows)
                         {

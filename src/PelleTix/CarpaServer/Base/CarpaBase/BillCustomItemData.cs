@@ -533,7 +533,7 @@ namespace CarpaServer.Base
                 switch (queryParams["customitemfrom"].ToString())
                 {
                     case "1":
-                        BillCustomItemHelper helper = new BillCustomItemHelper(dbHelper);
+                        CarpaServer.Common.PtypeCustomItemHelper helper = new CarpaServer.Common.PtypeCustomItemHelper(dbHelper);
                         DataTable table1 = helper.GetGridDataByID(queryParams["customitemid"].ToString());
                         foreach (DataRow row in table1.Rows)
                         {

@@ -3,6 +3,7 @@ using System.Data;
 using System.Web;
 using Carpa.Web;
 using Carpa.Web.Script;
+using Carpa.Web.Ajax;
 using Carpa.XiWa;
 using Carpa.XiWa.Script;
 using CarpaServer.Utils;

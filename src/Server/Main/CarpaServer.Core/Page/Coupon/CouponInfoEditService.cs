@@ -19,7 +19,7 @@ namespace CarpaServer.Coupon
             if (PageParams.GetValue<string>("ntype", "") == "new")
             {      
                 // 单据编号
-                pds["usercode"] = CarpaServer.Base.BaseUtils.AutoNumber(PageParams.GetValue<string>("usercode"));
+                pds["usercode"] = CarpaServer.BaseUtils.AutoNumber(PageParams.GetValue<string>("usercode"));
                 // 单据名称
                 pds["fullname"] = "";
                 // 适用商品范围(单品)
@@ -79,7 +79,7 @@ namespace CarpaServer.Coupon
                 Context["isreadonly"] =  PageParams.GetValue<string>("isreadonly","0");
                 if (PageParams.GetValue<string>("ntype", "") == "copynew")
                 {
-                    pds["usercode"] = CarpaServer.Base.BaseUtils.AutoNumber(PageParams.GetValue<string>("usercode"));
+                    pds["usercode"] = CarpaServer.BaseUtils.AutoNumber(PageParams.GetValue<string>("usercode"));
                     // 是否删除
                     pds["isdelete"] = 0;
                 }
