@@ -102,5 +102,17 @@ namespace CarpaServer.Tests
             query = RecordingFactory.Recorded.Single(c => c.Text == "Web_QueryMeSubmitAuditingBill");
             Assert.Equal(new object[] { "2026-01-05", "XS-1" }, new[] { query["@StartDate"], query["@BillCode"] });
         }
+        [Fact]
+        public void DepartmentPayablesKeepToTheOperatorsUnitsUnlessCustomersAndSuppliersAreOne()
+        {
+            System.Func<string, object> btypeId = btypeAll =>
+            {
+                RecordingFactory.Reset(c => c.Text.Contains("FROM Userconfig") ? Tables.Of(new[] { "ConfigName", "Value" }, new object[] { "btypeall", btypeAll }) : null);
+                host.Call("CarpaServer.Account.DepYfCxDwListDataSource/pager", new { });
+                return RecordingFactory.Recorded.Single(c => c.Text == "Web_QueryDepartmentBTypeList")["@btypeid"];
+            };
+            host.Login("00002&PublicManBty2=00012");
+            Assert.Equal(new object[] { "00012", "00000" }, new[] { btypeId("0"), btypeId("1") });
+        }
     }
 }

@@ -92,7 +92,7 @@ namespace CarpaServer.Stock
             return GetPreDateRow("Web_GetPreDateFactStocksQtyData", startDate, UserInfo.UserID, ptypeId, ktypeId, etypeId, stypeId);
         }
 
-        private static System.Data.DataRow GetPreDateRow(string procedureName, string startDate, string operatorId, string ptypeId, string ktypeId, string etypeId, string stypeId)
+        internal static System.Data.DataRow GetPreDateRow(string procedureName, string startDate, string operatorId, string ptypeId, string ktypeId, string etypeId, string stypeId)
         {
             using (DbHelper dbHelper = AppUtils.CreateDbHelper())
             {
@@ -119,7 +119,7 @@ namespace CarpaServer.Stock
             return GetOperatorRow("SELECT * FROM UserStockConfig WHERE OperatorID=@OperatorID");
         }
 
-        private static System.Data.DataRow GetOperatorRow(string sql)
+        internal static System.Data.DataRow GetOperatorRow(string sql)
         {
             using (DbHelper dbHelper = AppUtils.CreateDbHelper())
             {
