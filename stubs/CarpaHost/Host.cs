@@ -80,10 +80,20 @@ namespace CarpaHost
         {
             int status = 200;
             object answer;
-            HttpContext.Current = CreateHttpContext(listenerContext);
+            string[] parts = listenerContext.Request.Url.AbsolutePath.Trim('/').Split('/');
+            ContentRequest content = parts.Length == 2 && parts[1] == "content" && listenerContext.Request.HttpMethod == "GET"
+                ? new ContentRequest(listenerContext.Request.Url) : null;
+            HttpContext.Current = content == null ? CreateHttpContext(listenerContext) : AttachSession(new HttpContext(content), listenerContext);
             try
             {
-                answer = Route(listenerContext.Request);
+                if (content == null)
+                    answer = Route(listenerContext.Request);
+                else
+                {
+                    ServeContent(parts[0]);
+                    content.CopyTo(listenerContext.Response);
+                    return;
+                }
             }
             catch (Exception e)
             {
@@ -109,6 +119,11 @@ namespace CarpaHost
             Uri url = listenerContext.Request.Url;
             HttpContext context = new HttpContext(new HttpRequest(string.Empty, url.GetLeftPart(UriPartial.Path), url.Query.TrimStart('?')),
                 new HttpResponse(new StringWriter()));
+            return AttachSession(context, listenerContext);
+        }
+
+        private HttpContext AttachSession(HttpContext context, HttpListenerContext listenerContext)
+        {
             Cookie cookie = listenerContext.Request.Cookies[SessionCookie];
             HttpSessionStateContainer session;
             lock (sessions)
@@ -124,6 +139,16 @@ namespace CarpaHost
             }
             SessionStateUtility.AddHttpSessionStateToContext(context, session);
             return context;
+        }
+
+        /// <summary>内容处理器（BinaryContent、FileContent）：建它、调 Initialize，它写的响应原样交给客户端</summary>
+        private void ServeContent(string typeName)
+        {
+            Type type = product.GetType(typeName);
+            if (type == null || type.IsAbstract || !typeof(BinaryContent).IsAssignableFrom(type))
+                throw new HostException(404, "找不到内容处理器：" + typeName);
+            ((BinaryContent)Activator.CreateInstance(type)).Initialize();
+            HttpContext.Current.Response.Flush();
         }
 
         private object Route(HttpListenerRequest request)
@@ -326,6 +351,58 @@ namespace CarpaHost
         public HostException(int status, string message) : base(message)
         {
             Status = status;
+        }
+    }
+
+    /// <summary>内容处理器的请求：记下处理器写出的状态、响应头与内容</summary>
+    internal class ContentRequest : HttpWorkerRequest
+    {
+        private readonly Uri url;
+        private readonly MemoryStream body = new MemoryStream();
+        private readonly Dictionary<string, string> headers = new Dictionary<string, string>();
+        private int status = 200;
+
+        public ContentRequest(Uri url)
+        {
+            this.url = url;
+        }
+
+        /// <summary>交给客户端</summary>
+        public void CopyTo(HttpListenerResponse response)
+        {
+            response.StatusCode = status;
+            foreach (KeyValuePair<string, string> header in headers)
+                if (header.Key == "Content-Type") response.ContentType = header.Value;
+                else if (header.Key.StartsWith("Content-", StringComparison.OrdinalIgnoreCase) && header.Key != "Content-Length") response.AddHeader(header.Key, header.Value);
+            body.Position = 0;
+            body.CopyTo(response.OutputStream);
+            response.Close();
+        }
+
+        public override void EndOfRequest() { }
+        public override void FlushResponse(bool finalFlush) { }
+        public override string GetHttpVerbName() { return "GET"; }
+        public override string GetHttpVersion() { return "HTTP/1.0"; }
+        public override string GetLocalAddress() { return "127.0.0.1"; }
+        public override int GetLocalPort() { return url.Port; }
+        public override string GetQueryString() { return url.Query.TrimStart('?'); }
+        public override string GetRawUrl() { return url.PathAndQuery; }
+        public override string GetRemoteAddress() { return "127.0.0.1"; }
+        public override int GetRemotePort() { return 0; }
+        public override string GetUriPath() { return url.AbsolutePath; }
+        public override void SendKnownResponseHeader(int index, string value) { headers[GetKnownResponseHeaderName(index)] = value; }
+        public override void SendUnknownResponseHeader(string name, string value) { headers[name] = value; }
+        public override void SendStatus(int statusCode, string statusDescription) { status = statusCode; }
+        public override void SendResponseFromMemory(byte[] data, int length) { body.Write(data, 0, length); }
+        public override void SendResponseFromFile(IntPtr handle, long offset, long length) { }
+        public override void SendResponseFromFile(string filename, long offset, long length)
+        {
+            using (FileStream file = File.OpenRead(filename))
+            {
+                file.Position = offset;
+                byte[] data = new byte[length < 0 ? file.Length - offset : length];
+                body.Write(data, 0, file.Read(data, 0, data.Length));
+            }
         }
     }
 }

@@ -50,6 +50,12 @@ namespace CarpaServer.Tests
             return answer;
         }
 
+        /// <summary>GETs what a content handler writes</summary>
+        public HttpResponseMessage Get(string path)
+        {
+            return client.GetAsync(path).Result;
+        }
+
         private static HttpStatusCode Read(HttpResponseMessage response, out JToken answer)
         {
             answer = JToken.Parse(response.Content.ReadAsStringAsync().Result);

@@ -31,7 +31,7 @@ namespace CarpaServer.WMS.BaseSetting
         {
             using (DbHelper db = AppUtils.CreateDbHelper())
             {
-                return WmsUtils.GetPtypeSKUInfo(db, par);
+                return WmsTransfer.WmsUtils.GetPtypeSKUInfo(db, par);
             }
         }
 
@@ -40,7 +40,7 @@ namespace CarpaServer.WMS.BaseSetting
         {
             using (DbHelper db = AppUtils.CreateDbHelper())
             {
-               return WmsUtils.SavePtype(db,list);
+               return WmsTransfer.WmsUtils.SavePtype(db,list);
             }
         }
 
@@ -49,7 +49,7 @@ namespace CarpaServer.WMS.BaseSetting
         {
             using (DbHelper db = AppUtils.CreateDbHelper())
             {
-                return WmsUtils.QueryLocaltionBaseInfo(db,6,type);
+                return WmsTransfer.WmsUtils.QueryLocaltionBaseInfo(db,6,type);
             }
             
        }

@@ -33,7 +33,7 @@ namespace CarpaServer.WMS.BaseSetting
             using (DbHelper db = AppUtils.CreateDbHelper())
             {
 
-                return WmsUtils.GetStockInfo(db, type);
+                return WmsTransfer.WmsUtils.GetStockInfo(db, type);
 
             }
         }
@@ -43,7 +43,7 @@ namespace CarpaServer.WMS.BaseSetting
         {
             using (DbHelper db = AppUtils.CreateDbHelper())
             {
-                return WmsUtils.SaveStock(db, list);
+                return WmsTransfer.WmsUtils.SaveStock(db, list);
             }
         }
 
@@ -52,7 +52,7 @@ namespace CarpaServer.WMS.BaseSetting
         {
             using (DbHelper db = AppUtils.CreateDbHelper())
             {
-                return WmsUtils.QueryLocaltionBaseInfo(db, 1, type);
+                return WmsTransfer.WmsUtils.QueryLocaltionBaseInfo(db, 1, type);
             }
         }
 
