@@ -37,6 +37,24 @@ namespace smsSendLib
             return Post("multimsg", new { appId, appKey, tel = tels, content });
         }
 
+        /// <summary>新建短信模板（content 为模板正文，remark 为说明），答 {"result":0,"id":模板号,"status":审核状态}</summary>
+        public static string createTemplate(string appId, string appKey, string content, string remark)
+        {
+            return Post("createtemplate", new { appId, appKey, content, remark });
+        }
+
+        /// <summary>修改短信模板</summary>
+        public static string modifyTemplate(string appId, string appKey, string content, string remark, int templateId)
+        {
+            return Post("modifytemplate", new { appId, appKey, content, remark, id = templateId });
+        }
+
+        /// <summary>查询短信模板的审核状态</summary>
+        public static string querySmsTemplateState(string appId, string appKey, int templateId)
+        {
+            return Post("querytemplate", new { appId, appKey, id = templateId });
+        }
+
         private static string Post(string action, object request)
         {
             string url = ConfigurationManager.AppSettings["SmsGatewayUrl"];

@@ -604,6 +604,12 @@ namespace CarpaServer.QP.Repair
 
 namespace CarpaServer.Vch
 {
+    /// <summary>SearchStypeDataByRRIDSource 的查询</summary>
+    public class SearchStypeDataByRRID : DataSourceHelper
+    {
+        public SearchStypeDataByRRID(DbHelper dbHelper) : base(dbHelper, "Web_SearchStypeDataByRRID") { }
+    }
+
     /// <summary>SearchDataSource 的查询</summary>
     public class SearchHelper : DataSourceHelper
     {
