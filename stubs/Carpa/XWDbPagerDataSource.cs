@@ -82,6 +82,15 @@ namespace Carpa.Web.Script
             get { return GetType().FullName; }
         }
 
+        [NonSerialized]
+        private DataOrder[] orders = new DataOrder[0];
+
+        /// <summary>框架把页面所选的排序交给数据源；不自行排序（非 IPagerDataSort）的数据源由框架按它排好全部行</summary>
+        public virtual void SetOrders(DataOrder[] orders)
+        {
+            this.orders = orders ?? new DataOrder[0];
+        }
+
         /// <summary>框架把页面的查询参数交给数据源</summary>
         public virtual void SetQueryParams(IHashObject queryParams)
         {
@@ -143,6 +152,11 @@ namespace Carpa.Web.Script
             if (processor != null) processor.DoAfterJoin(dbHelper, table);
             IPagerDataAfterLoad afterLoad = this as IPagerDataAfterLoad;
             if (afterLoad != null) table = afterLoad.AfterLoad(dbHelper, table);
+            if (orders.Length > 0 && !(this is IPagerDataSort))
+            {
+                table.DefaultView.Sort = string.Join(",", Array.ConvertAll(orders, o => "[" + o.DataField + "]" + (o.Ascending ? "" : " DESC")));
+                table = table.DefaultView.ToTable();
+            }
             DataTable page = table.Clone();
             for (int i = first; i < table.Rows.Count && i - first < count; i++)
                 page.ImportRow(table.Rows[i]);
@@ -300,6 +314,14 @@ namespace Carpa.Web.Script
     /// <summary>数据源自己排序</summary>
     public interface IPagerDataSort
     {
+    }
+
+    /// <summary>页面所选的一个排序列</summary>
+    [Serializable]
+    public class DataOrder
+    {
+        public string DataField { get; set; }
+        public bool Ascending { get; set; }
     }
 
     /// <summary>数据源自己求合计</summary>

@@ -240,9 +240,12 @@ namespace CarpaHost
                     throw new HostException(404, "找不到数据处理器：" + processorName);
                 processor = (XWDbPagerDataProcessor)Activator.CreateInstance(processorType);
             }
+            JArray orders = body["dataOrders"] as JArray;
+            queryParams.Remove("dataOrders");
             ConstructorInfo constructor = type.GetConstructor(new[] { typeof(IHashObject) });
             DbPagerDataSource source = (DbPagerDataSource)(constructor != null ? constructor.Invoke(new object[] { queryParams })
                 : CreateFromParams(type, queryParams));
+            if (orders != null) source.SetOrders(orders.ToObject<DataOrder[]>());
             return source.LoadPage(int.Parse(query["pageIndex"] ?? "0"), int.Parse(query["pageSize"] ?? "20"), processor);
         }
 

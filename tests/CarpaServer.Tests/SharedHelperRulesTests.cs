@@ -114,5 +114,15 @@ namespace CarpaServer.Tests
             host.Login("00002&PublicManBty2=00012");
             Assert.Equal(new object[] { "00012", "00000" }, new[] { btypeId("0"), btypeId("1") });
         }
+        [Fact]
+        public void VipSignInsSortInTheirProcedureByTheColumnThePageChose()
+        {
+            RecordingFactory.Reset();
+            host.Login("00002");
+            host.Call("CarpaServer.QP.Nvip.QpVipCardSignDataSource/pager?pageIndex=1&pageSize=10",
+                new { dataOrders = new[] { new { dataField = "signdate", ascending = false } } });
+            RecordedCommand query = RecordingFactory.Recorded.Single(c => c.Text == "Web_QpVipCardSign");
+            Assert.Equal(new object[] { "signdate desc", 10, 10 }, new[] { query["@OrderBy"], query["@first"], query["@count"] });
+        }
     }
 }

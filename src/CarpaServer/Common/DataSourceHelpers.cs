@@ -825,3 +825,19 @@ namespace CarpaServer.Vch
         public SearchOrderHelper(DbHelper dbHelper) : base(dbHelper, "Web_SearchOrder") { }
     }
 }
+
+namespace CarpaServer.QP.Nvip
+{
+    /// <summary>QpVipCardSignDataSource（会员签到）的查询：存储过程按 first、count 分页，输出参数为总行数</summary>
+    public class QpVipCardSignDataSourceHelper : DataSourceHelper
+    {
+        public QpVipCardSignDataSourceHelper(DbHelper dbHelper) : base(dbHelper, "Web_QpVipCardSign") { }
+
+        public System.Data.DataTable DoQuery(IHashObject queryParams, int first, int count, out int itemCount)
+        {
+            queryParams["first"] = first;
+            queryParams["count"] = count;
+            return DoQuery(queryParams, out itemCount);
+        }
+    }
+}
