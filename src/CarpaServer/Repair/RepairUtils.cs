@@ -1,4 +1,3 @@
-using System;
 using CarpaServer.Stock;
 
 namespace CarpaERP.Repair
@@ -11,9 +10,7 @@ namespace CarpaERP.Repair
         /// <summary>分支机构的期初库存数量（kind 为 0）或金额（kind 为 1），由 Web_GetStypePreDateQtyAndTotal 给出</summary>
         public static decimal GetStypePreDateQtyOrTotal(string startDate, string operatorId, string ptypeId, string ktypeId, string etypeId, string stypeId, int kind)
         {
-            System.Data.DataRow row = StockUtils.GetPreDateRow("Web_GetStypePreDateQtyAndTotal", startDate, operatorId, ptypeId, ktypeId, etypeId, stypeId);
-            string column = kind == 0 ? "qty" : "total";
-            return row == null || row[column] == DBNull.Value ? 0m : Convert.ToDecimal(row[column]);
+            return StockUtils.GetPreDateValue("Web_GetStypePreDateQtyAndTotal", startDate, operatorId, ptypeId, ktypeId, etypeId, stypeId, kind);
         }
 
         /// <summary>操作员的维修库存查询配置；没有配置时为 null</summary>

@@ -76,8 +76,15 @@ namespace CarpaServer.Stock
         /// <summary>期初的库存数量（kind 为 0）或金额（kind 为 1）</summary>
         public static decimal GetPreDateQtyOrTotal(string startDate, string operatorId, string ptypeId, string ktypeId, string etypeId, string stypeId, int kind)
         {
-            System.Data.DataRow row = GetPreDateRow("Web_GetPreDateQtyAndTotal", startDate, operatorId, ptypeId, ktypeId, etypeId, stypeId);
-            return row == null || row[kind == 0 ? "qty" : "total"] == DBNull.Value ? 0m : Convert.ToDecimal(row[kind == 0 ? "qty" : "total"]);
+            return GetPreDateValue("Web_GetPreDateQtyAndTotal", startDate, operatorId, ptypeId, ktypeId, etypeId, stypeId, kind);
+        }
+
+        /// <summary>该存储过程给出的期初数量（kind 为 0）或金额（kind 为 1）；没有时为 0</summary>
+        internal static decimal GetPreDateValue(string procedureName, string startDate, string operatorId, string ptypeId, string ktypeId, string etypeId, string stypeId, int kind)
+        {
+            System.Data.DataRow row = GetPreDateRow(procedureName, startDate, operatorId, ptypeId, ktypeId, etypeId, stypeId);
+            string column = kind == 0 ? "qty" : "total";
+            return row == null || row[column] == DBNull.Value ? 0m : Convert.ToDecimal(row[column]);
         }
 
         /// <summary>不分职员的期初库存数量或金额</summary>

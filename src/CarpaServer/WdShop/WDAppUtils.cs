@@ -105,9 +105,7 @@ namespace CarpaServer.WdShop
                 HashObject request = new HashObject();
                 request["stocks"] = dbHelper.Select("SELECT PtypeId, SUM(Qty) AS Qty FROM GOODSSTOCKS_QTY WHERE PtypeId IN (SELECT a FROM dbo.f_split(@TypeIDs,',')) GROUP BY PtypeId");
                 request["refresh"] = needRefreshInWidget;
-                IHashObject p = new HashObject();
-                p["requestContent"] = Carpa.Web.Ajax.JavaScriptSerializer.CreateInstance().Serialize(request, Carpa.Web.Ajax.JavaScriptSerializer.SerializationFormat.JSON);
-                WDShopMethodAPI(p, MethodName.ProductStockSync, null);
+                CallAPI(MethodName.ProductStockSync, request);
             }
         }
 

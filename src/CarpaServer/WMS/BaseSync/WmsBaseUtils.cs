@@ -1,4 +1,3 @@
-using System;
 using Carpa.Web.Script;
 
 namespace CarpaServer.WMS.BaseSync
@@ -11,8 +10,7 @@ namespace CarpaServer.WMS.BaseSync
         /// <summary>WMS 的同步规则（如 refreshstock）：SysData 的 wms_ 加规则名一项</summary>
         public static string getWmsBaseinfoRule(DbHelper dbHelper, string ruleName)
         {
-            dbHelper.AddParameter("@SubName", "wms_" + ruleName);
-            return Convert.ToString(dbHelper.ExecuteScalerSQL("SELECT SubValue FROM SysData WHERE SubName = @SubName"));
+            return SysData.GetValue("wms_" + ruleName);
         }
     }
 }
