@@ -442,6 +442,12 @@ namespace Carpa.Web.Script
             return table;
         }
 
+        /// <summary>表的各行，每行一个哈希</summary>
+        public static IHashObjectList DataTableToObjectList(DataTable table)
+        {
+            return ToList(table);
+        }
+
         private static IHashObject ToHash(DataRow row)
         {
             HashObject hash = new HashObject();

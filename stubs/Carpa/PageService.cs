@@ -19,6 +19,18 @@ namespace Carpa.Web.Ajax
         /// <summary>页面打开时的参数</summary>
         public IHashObject PageParams { get; set; }
 
+        /// <summary>本次请求</summary>
+        public System.Web.HttpContext HttpContext
+        {
+            get { return System.Web.HttpContext.Current; }
+        }
+
+        /// <summary>本次请求的会话</summary>
+        public System.Web.SessionState.HttpSessionState Session
+        {
+            get { return System.Web.HttpContext.Current.Session; }
+        }
+
         public virtual void Initialize()
         {
         }

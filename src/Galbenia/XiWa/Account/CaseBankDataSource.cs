@@ -1,6 +1,7 @@
 using System;
 using CarpaServer;
 using CarpaServer.Help;
+using Help = CarpaServer.Help;
 using System.Data;
 using Carpa.Web.Script;
 using Carpa.XiWa;
