@@ -63,3 +63,17 @@ namespace Carpa.XiWa.Script
         }
     }
 }
+
+namespace Carpa.XiWa.Script.Internal
+{
+    /// <summary>分页数据源取基本信息的帮助方法</summary>
+    public static class XWPagerDataSourceHelper
+    {
+        /// <summary>该名的基本信息缓存，当前缓存里还没有时按登记的配置建出</summary>
+        public static XWBaseInfoCache GetBaseInfoCache(XWProfileCache cache, string name)
+        {
+            if (cache.GetBaseInfoCache(name) == null) cache.InvalidateBaseInfoCache(name);
+            return cache.GetBaseInfoCache(name);
+        }
+    }
+}

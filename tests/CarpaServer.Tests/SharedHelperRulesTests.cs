@@ -74,6 +74,17 @@ namespace CarpaServer.Tests
             Assert.Equal("00001,00002", RecordingFactory.Recorded.Single(c => c.Text.Contains("FROM btype"))["@TypeIDs"]);
         }
         [Fact]
+        public void ShopStockComparisonStopsWithoutTheShopsStock()
+        {
+            RecordingFactory.Reset();
+            host.Login("00002");
+            JToken answer;
+            Assert.Equal(System.Net.HttpStatusCode.InternalServerError, host.Post("CarpaServer.WdShop.StockNumPagerSource/pager", new { }, out answer));
+            Assert.Equal("未配置网店接口地址！", (string)answer["error"]);
+            Assert.Equal(new[] { "TRUNCATE TABLE WDGOODSSTOCKS_QTY" }, RecordingFactory.Recorded.Select(c => c.Text).ToArray());
+        }
+
+        [Fact]
         public void NewCouponTakesTheNextCodeKeepingItsWidth()
         {
             RecordingFactory.Reset();

@@ -20,6 +20,7 @@ namespace CarpaServer.WdShop
             DownloadPreOrder,
             ProductInfoSync,
             ProductStockSync,
+            ProductStockDownLoad,
             ProductDownLoad,
             BtypeInfoSync,
             BtypeInfoDelSync,
@@ -60,7 +61,7 @@ namespace CarpaServer.WdShop
             }
         }
 
-        private static HashObject CallAPI(MethodName method, object request)
+        internal static HashObject CallAPI(MethodName method, object request)
         {
             IHashObject p = new HashObject();
             p["requestContent"] = Carpa.Web.Ajax.JavaScriptSerializer.CreateInstance().Serialize(request, Carpa.Web.Ajax.JavaScriptSerializer.SerializationFormat.JSON);

@@ -87,8 +87,8 @@ namespace CarpaServer.Base
 
             using (DbHelper helper = AppUtils.CreateDbHelper())
             {
-                CustomPlusItemEditHelper editHelper = new CustomPlusItemEditHelper(helper);
-                DataTable dt = editHelper.GetGridDataByTreeNode(this.queryParams["ids"].ToString());
+                CarpaServer.Common.PtypeCustomItemHelper editHelper = new CarpaServer.Common.PtypeCustomItemHelper(helper);
+                DataTable dt = editHelper.GetGridDataByID(this.queryParams["ids"].ToString());
                 foreach (DataRow row in dt.Rows)
                 {
                     info.Captions.Add(row["colname"].ToString());
