@@ -85,6 +85,28 @@ namespace CarpaServer.Tests
         }
 
         [Fact]
+        public void TrayListsTheReportServersOfTheChosenAccountOnTheConfiguredServer()
+        {
+            RecordingFactory.Reset();
+            host.Login("00002");
+            host.Call("CarpaServer.Tray.ReportServerPagerSource/pager", new { curdb = "账套]1" });
+            Assert.StartsWith("USE [账套]]1]; SELECT reportId", RecordingFactory.Recorded.Single().Text);
+        }
+
+        [Fact]
+        public void OpeningCouponsAreDatedAtTheAccountsStartOrElseToday()
+        {
+            System.Func<object, string> iniDate = start =>
+            {
+                RecordingFactory.Reset(c => c.Text.Contains("SubName='sysstartdate'") && start != null ? Tables.Of(new[] { "SubValue" }, new object[] { start })
+                    : c.Text.Contains("Coupon_TypeInfo") ? Tables.Of(new[] { "CouponType" }, new object[] { 1 }) : null);
+                return (string)host.Call("CarpaServer.Coupon.CouponIniAddOrEditService/Initialize", new { pageParams = new { action = "add", couponid = 1 } })["inidate"];
+            };
+            host.Login("00002");
+            Assert.Equal(new[] { "2026-01-01", System.DateTime.Today.ToString("yyyy-MM-dd") }, new[] { iniDate("2026-01-01"), iniDate(null) });
+        }
+
+        [Fact]
         public void NewCouponTakesTheNextCodeKeepingItsWidth()
         {
             RecordingFactory.Reset();
