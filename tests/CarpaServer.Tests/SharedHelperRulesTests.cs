@@ -107,6 +107,19 @@ namespace CarpaServer.Tests
         }
 
         [Fact]
+        public void DeleteLogFiltersFindOnlyEmployeesByCodeOrName()
+        {
+            RecordingFactory.Reset(c => c.Text == "Web_QueryBaseInfo" ? Tables.Of(new[] { "typeid", "fullname" }, new object[] { "00007", "张三" }) : null);
+            host.Login("00002");
+            JToken found = host.Call("CarpaServer.Common.DeleteLogFilterService/Search", new { args = new[] { "employee", "张", "" } });
+            Assert.Equal("00007", (string)found["typeid"]);
+            Assert.Equal(new object[] { "1", "张" }, new[] { RecordingFactory.Recorded.Single()["@type"], RecordingFactory.Recorded.Single()["@usercodeOrfullname"] });
+            JToken answer;
+            Assert.Equal(System.Net.HttpStatusCode.InternalServerError, host.Post("CarpaServer.Common.DeleteLogFilterService/Search", new { args = new[] { "stock", "仓", "" } }, out answer));
+            Assert.Equal("无此基本信息类型！", (string)answer["error"]);
+        }
+
+        [Fact]
         public void NewCouponTakesTheNextCodeKeepingItsWidth()
         {
             RecordingFactory.Reset();
