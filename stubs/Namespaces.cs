@@ -1,5 +1,6 @@
 // 替身：产品文件以 using 引入、而其中没有一个类型被调用的命名空间（Carpa 框架与厂商其他库的）。
 // 每个命名空间只放一个内部的标记类型，使 using 得以编译。
+namespace Aladdin.HASP { internal static class NamespaceMarker { } }
 namespace Carpa.Carrier.BLL { internal static class NamespaceMarker { } }
 namespace Carpa.ComBase { internal static class NamespaceMarker { } }
 namespace Carpa.Comm { internal static class NamespaceMarker { } }

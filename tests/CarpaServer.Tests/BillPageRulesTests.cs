@@ -47,6 +47,18 @@ namespace CarpaServer.Tests
         }
 
         [Fact]
+        public void PurchaseFromSaleOrdersOffersABlankCurrencyFirstAndLooksSuppliersUp()
+        {
+            RecordingFactory.Reset(c => c.Text.Contains("FROM Ac_Currency") ? Tables.Of(new[] { "cid", "fullname" }, new object[] { 2, "美元" })
+                : c.Text == "Web_QueryBaseInfo" ? Tables.Of(new[] { "typeid" }, new object[] { "00009" }) : null);
+            host.Login("00002");
+            JToken context = host.Call("CarpaServer.Vch.BuyOrderLoadSaleOrderService/Initialize", new { pageParams = new { billType = "301" } });
+            Assert.Equal(new[] { "", "美元" }, context["moneytype"].Select(r => (string)r["fullname"]).ToArray());
+            host.Call("CarpaServer.Vch.BuyOrderLoadSaleOrderService/Search", new { pageParams = new { billType = "301" }, args = new[] { "btype", "甲", "301" } });
+            Assert.Equal("3", RecordingFactory.Recorded.Single(c => c.Text == "Web_QueryBaseInfo")["@type"]);
+        }
+
+        [Fact]
         public void StockCheckWritesQuantitiesInAssistantUnitsRoundedHalfAwayFromZero()
         {
             string[] columns = { "typeid", "qty", "checkqty", "countqty", "auxfullname1", "auxfullname2", "auxfullname3", "auxrate1", "auxrate2", "auxrate3", "stockcauqty", "cauqty", "countcauqty" };

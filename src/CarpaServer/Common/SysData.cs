@@ -57,6 +57,12 @@ namespace CarpaServer
             get { return GetInt("assets"); }
         }
 
+        /// <summary>是否启用自由项</summary>
+        public static bool IsFreeItem
+        {
+            get { return GetValue("isfreeitem") == "1"; }
+        }
+
         /// <summary>是否启用财务系统</summary>
         public static bool isuseacsystem
         {

@@ -1,0 +1,16 @@
+using Carpa.Web.Script;
+
+namespace CarpaServer.AC
+{
+    /// <summary>
+    /// 财务单据的公共方法
+    /// </summary>
+    public static class VoucherBillUtils
+    {
+        /// <summary>账套中未删除的币种（cid、usercode、fullname、Sysrow、basistype、rate）</summary>
+        public static IHashObjectList GetAccountCurrency(DbHelper dbHelper)
+        {
+            return dbHelper.Select("SELECT CId AS cid,UserCode AS usercode,FullName AS fullname,Sysrow,BasisType AS basistype,Rate AS rate FROM Ac_Currency WHERE Deleted=0");
+        }
+    }
+}
