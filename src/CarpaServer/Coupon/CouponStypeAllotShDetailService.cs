@@ -10,7 +10,7 @@ namespace CarpaServer.Coupon
         public override void Initialize()
         {
             base.Initialize();
-            Context["CouponStypeAllotShDetailDataSource"] = new CouponStypeAllotShDetailDataSource(this.PageParams);
+            Context["CouponStypeAllotShDetailDataSource"] = new CouponStypeAllotShDetailBillDataSource(this.PageParams);
         }
     }
 
@@ -20,7 +20,7 @@ namespace CarpaServer.Coupon
 		public override void Initialize()
 		{
 			base.Initialize();
-			Context["CouponStypeAllotFhDetailBillDataSource"] = new CouponStypeAllotFhDetailBillDataSource(this.PageParams);
+			Context["CouponStypeAllotFhDetailBillDataSource"] = new CouponStypeAllotFhDetailDataSource(this.PageParams);
 		}
 	}
 }
