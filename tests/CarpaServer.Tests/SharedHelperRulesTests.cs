@@ -98,7 +98,7 @@ namespace CarpaServer.Tests
         {
             System.Func<object, string> iniDate = start =>
             {
-                RecordingFactory.Reset(c => c.Text.Contains("SubName='sysstartdate'") && start != null ? Tables.Of(new[] { "SubValue" }, new object[] { start })
+                RecordingFactory.Reset(c => c.Text.Contains("FROM SysData") && start != null ? Tables.Of(new[] { "SubName", "SubValue" }, new object[] { "sysstartdate", start })
                     : c.Text.Contains("Coupon_TypeInfo") ? Tables.Of(new[] { "CouponType" }, new object[] { 1 }) : null);
                 return (string)host.Call("CarpaServer.Coupon.CouponIniAddOrEditService/Initialize", new { pageParams = new { action = "add", couponid = 1 } })["inidate"];
             };

@@ -1,4 +1,3 @@
-using System;
 using Carpa.Web.Script;
 
 namespace CarpaServer
@@ -8,12 +7,10 @@ namespace CarpaServer
     /// </summary>
     public static class AppServerUtils
     {
-        /// <summary>期初单据的日期：账套 SysData 的启用日期（sysstartdate），未设时为当前日期</summary>
+        /// <summary>期初单据的日期：账套的启用日期，未设时为当前日期（同 AppUtils.CheckSysStartDate，SysData 已缓存账套设置，不再用传入的 dbHelper 查询）</summary>
         public static string GetIniBillDate(DbHelper dbHelper)
         {
-            object value = dbHelper.ExecuteScalerSQL("SELECT SubValue FROM SysData WHERE SubName='sysstartdate'");
-            string date = value == null || value is DBNull ? string.Empty : value.ToString();
-            return string.IsNullOrEmpty(date) ? AppUtils.GetCruDate() : date;
+            return AppUtils.CheckSysStartDate();
         }
     }
 }
