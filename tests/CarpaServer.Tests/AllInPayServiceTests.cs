@@ -1,6 +1,7 @@
 using System.Data;
 using System.Linq;
 using Newtonsoft.Json.Linq;
+using SqlServerStandIn;
 using Xunit;
 
 namespace CarpaServer.Tests

@@ -3,6 +3,7 @@ using System.Data;
 using System.Linq;
 using System.Net;
 using Newtonsoft.Json.Linq;
+using SqlServerStandIn;
 using Xunit;
 
 namespace CarpaServer.Tests

@@ -7,6 +7,7 @@ using System.Text;
 using System.Threading.Tasks;
 using System.Web;
 using Newtonsoft.Json.Linq;
+using SqlServerStandIn;
 using Xunit;
 
 namespace CarpaServer.Tests

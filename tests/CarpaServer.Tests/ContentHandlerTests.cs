@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using SqlServerStandIn;
 using Xunit;
 
 namespace CarpaServer.Tests

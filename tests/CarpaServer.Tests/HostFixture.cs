@@ -1,4 +1,5 @@
 using System;
+using SqlServerStandIn;
 using Xunit;
 
 namespace CarpaServer.Tests
@@ -11,6 +12,8 @@ namespace CarpaServer.Tests
         public HostFixture()
         {
             Host = new HostClient();
+            // 换一个新数据库时，产品对旧库设置的缓存也要忘掉
+            RecordingFactory.Resetting += () => { SysData.InvalidateAllCache(); UserConfig.InvalidateCache(); };
         }
 
         public void Dispose()

@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Net;
 using Newtonsoft.Json.Linq;
+using SqlServerStandIn;
 using Xunit;
 
 namespace CarpaServer.Tests

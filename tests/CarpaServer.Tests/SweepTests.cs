@@ -8,6 +8,7 @@ using Carpa.Web.Ajax;
 using Carpa.Web.Script;
 using Carpa.XiWa.Script;
 using Newtonsoft.Json.Linq;
+using SqlServerStandIn;
 using Xunit;
 
 namespace CarpaServer.Tests
