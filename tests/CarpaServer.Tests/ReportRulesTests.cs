@@ -69,6 +69,22 @@ namespace CarpaServer.Tests
         }
 
         [Fact]
+        public void BalanceSheetRunsItsQueryAndSumsTheTopLevelOfBothSides()
+        {
+            RecordingFactory.Reset(c => c.Text == "Web_BalanceSheetQuery" ? Tables.Of(new[] { "typeid", "total", "typeid1", "total1" },
+                new object[] { "00001", 100m, "00002", 70m }, new object[] { "000010000100001", 40m, "00003", 30m },
+                new object[] { "00004", 5m, "000020000100001", 9m }) : null);
+            host.Login("00002");
+
+            JToken summary = host.Call("CarpaServer.Account.BassertPagerSource/pager", new { startdate = "2026-01-01" })["summary"];
+
+            RecordedCommand query = RecordingFactory.Recorded.Single();
+            Assert.Equal("Web_BalanceSheetQuery", query.Text);
+            Assert.Equal(new object[] { "bassert", "2026-01-01", "00002" }, new[] { query["@szFlag"], query["@startdate"], query["@OperatorID"] });
+            Assert.Equal(new[] { 105m, 100m }, new[] { (decimal)summary["total"], (decimal)summary["total1"] });
+        }
+
+        [Fact]
         public void StockAlarmEscapesLikePatternsAndLimitsToTheOperatorsProducts()
         {
             RecordingFactory.Reset();
