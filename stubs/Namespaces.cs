@@ -68,7 +68,6 @@ namespace Carpa.Web.Authentication { internal static class NamespaceMarker { } }
 namespace Carpa.Web.Base { internal static class NamespaceMarker { } }
 namespace Carpa.Web.Charts { internal static class NamespaceMarker { } }
 namespace Carpa.Web.Command { internal static class NamespaceMarker { } }
-namespace Carpa.Web.Common { internal static class NamespaceMarker { } }
 namespace Carpa.Web.Common.Attribute { internal static class NamespaceMarker { } }
 namespace Carpa.Web.Component { internal static class NamespaceMarker { } }
 namespace Carpa.Web.ComponentData { internal static class NamespaceMarker { } }

@@ -1,4 +1,4 @@
-// 替身：Carpa 框架的日志 Log（Carpa.Logging）：各级日志写到标准错误，即宿主的日志。
+// 替身：Carpa 框架的日志 Log（Carpa.Logging）与 WebUtils.LogError（Carpa.Web.Common）：各级日志写到标准错误，即宿主的日志。
 using System;
 
 namespace Carpa.Logging
@@ -43,6 +43,18 @@ namespace Carpa.Logging
         private static void Write(string level, string message)
         {
             Console.Error.WriteLine("{0:yyyy-MM-dd HH:mm:ss} {1} {2}", DateTime.Now, level, message);
+        }
+    }
+}
+
+namespace Carpa.Web.Common
+{
+    /// <summary>替身：框架的 Web 工具中产品调用的部分——出错写日志（同 Log.Error）</summary>
+    public static class WebUtils
+    {
+        public static void LogError(string message, Exception exception)
+        {
+            Carpa.Logging.Log.Error(message, exception);
         }
     }
 }

@@ -1,7 +1,8 @@
-// 替身：SQL Server 数据库。一个 ADO.NET 提供程序，把每条命令（文本与参数）及每次提交、回滚记入宿主的日志（标准错误），
+// 替身：SQL Server 数据库。一个 ADO.NET 提供程序，把每条命令（文本与参数，表值参数写成其各行）及每次提交、回滚记入宿主的日志（标准错误），
 // 答测试给的表；测试没给时，答 appSettings["DbStandInData"] 所指文件夹中用户给的行：存储过程答 <过程名>.json 的行，
 // 其他命令答 text.json（命令文本的片段 → 行）中第一个片段出现在命令文本里的那项的行，都没有则无行。
-// 每个文件是对象的数组，一个对象一行，其名为列，各列按其 JSON 值定类型。标量为第一行第一列；非查询答给它的行数。
+// 每个文件是对象的数组，一个对象一行，其名为列，各列按其 JSON 值定类型。标量为第一行第一列；非查询答给它的行数；
+// 存储过程的输出参数与返回值（RETURN_VALUE）取第一行中同名列的值。
 // 宿主的 App.config 登记它并默认选它；DbProviderName 为 System.Data.SqlClient 并给真实连接串时，同样的作业在 SQL Server 上运行。
 using System;
 using System.Collections.Generic;
@@ -11,6 +12,7 @@ using System.Data.Common;
 using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace SqlServerStandIn
@@ -65,10 +67,18 @@ namespace SqlServerStandIn
                 InTransaction = command.Transaction != null,
             };
             Console.Error.WriteLine("[db] " + recorded.Type + " " + recorded.Text
-                + string.Concat(recorded.Parameters.Select(p => " " + p.Key + "=" + (p.Value == null || p.Value is DBNull ? "null" : "'" + p.Value + "'"))));
+                + string.Concat(recorded.Parameters.Select(p => " " + p.Key + "=" + (p.Value == null || p.Value is DBNull ? "null"
+                    : p.Value is DataTable ? JsonConvert.SerializeObject(p.Value) : "'" + p.Value + "'"))));
             Func<RecordedCommand, DataTable> answer;
             lock (Commands) { Commands.Add(recorded); answer = Answer; }
-            return (answer == null ? FromData(recorded) : answer(recorded)) ?? new DataTable();
+            DataTable table = (answer == null ? FromData(recorded) : answer(recorded)) ?? new DataTable();
+            if (table.Rows.Count > 0)
+                foreach (DbParameter parameter in command.Parameters)
+                {
+                    string column = parameter.ParameterName.TrimStart('@');
+                    if (parameter.Direction != ParameterDirection.Input && table.Columns.Contains(column)) parameter.Value = table.Rows[0][column];
+                }
+            return table;
         }
 
         internal static void Log(string what)

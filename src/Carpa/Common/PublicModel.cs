@@ -584,6 +584,11 @@ namespace CarpaServer.Common
         COUPON_OUTBILL_VCHTYPE = 424,
         COUPON_ALLOTBILL_VCHTYPE = 425,
         COUPON_BACKBILL_VCHTYPE = 426,
+        QP_VIP_VIPCENTTOMONEY_VCHTYPE = 427,//会员积分转储值单
+        DELIVERYAPPLYBILL_VCHTYPE = 326,//门店要货申请单
+        DElIVERYBILL_VCHTYPE = 327,//门店配送单
+        DElIVERYBACKBILL_VCHTYPE = 328,//门店配送退货单
+        DElIVERYChECKBILL_VCHTYPE = 329,//门店配送验收单
 
         APPRAISAL_VCHTYPE = 400,//评估核定单
         APPRAISAL_BACK_VCHTYPE = 401,//评估核定单退

@@ -189,6 +189,39 @@ namespace CarpaServer
             Carpa.Logging.Log.Info(message);
         }
 
+        /// <summary>默认账套数据库（模拟登录时设为所登录账套的数据库）</summary>
+        public static string DefaultDatabase { get; set; }
+
+        /// <summary>站点配置 appSettings 中该项的值；没有时为 null</summary>
+        public static string GetWebConfigKeyValue(string key)
+        {
+            return ConfigurationManager.AppSettings[key];
+        }
+
+        /// <summary>
+        /// 单据类型的信息：账套 BillName 表中该单据类型的 Info{infoType} 列，以逗号分段，取第 index 段（从 1 起）；没有时为空串。
+        /// 如 (billtype, 2, 1) 为单据编号的前缀，(billtype, 2, 4) 为单据的往来单位类型（B1 客户、B2 供应商）
+        /// </summary>
+        public static string CheckBillInfo(int billType, int infoType, int index)
+        {
+            using (DbHelper dbHelper = CreateDbHelper())
+            {
+                dbHelper.AddParameter("@billtype", billType);
+                object info = dbHelper.ExecuteScalerSQL(string.Format("SELECT Info{0} FROM BillName WHERE BillType=@billtype", infoType));
+                string[] parts = info == null || info is DBNull ? new string[0] : info.ToString().Split(',');
+                return index >= 1 && index <= parts.Length ? parts[index - 1].Trim() : string.Empty;
+            }
+        }
+
+        /// <summary>自定义列的值转成保存的文本：空值为空串，日期为 yyyy-MM-dd HH:mm:ss，真假为 1/0</summary>
+        public static object CustormConvert(string key, object value)
+        {
+            if (value == null || value is DBNull) return string.Empty;
+            if (value is DateTime) return ((DateTime)value).ToString("yyyy-MM-dd HH:mm:ss");
+            if (value is bool) return (bool)value ? "1" : "0";
+            return value;
+        }
+
         /// <summary>条件成立时以该提示中止操作</summary>
         public static void CheckError(bool condition, string message)
         {

@@ -45,6 +45,12 @@ namespace CarpaServer
             get { return GetInt("expensetoar"); }
         }
 
+        /// <summary>过账参数：0 为需要内控录用、过账权限的常规模式</summary>
+        public static int postingparameter
+        {
+            get { return GetInt("postingparameter"); }
+        }
+
         /// <summary>成本计算方式</summary>
         public static int Costing
         {

@@ -1,3 +1,5 @@
+using CarpaServer.Common;
+
 namespace CarpaServer
 {
     /// <summary>
@@ -146,6 +148,88 @@ namespace CarpaServer
         {
             get { return table.GetValue("virtualqtysql"); }
         }
+
+        /// <summary>Userconfig 的 paymenforbill 项为 1：收付款环节按单结算</summary>
+        public static bool paymenforbill
+        {
+            get { return table.GetValue("paymenforbill") == "1"; }
+        }
+
+        /// <summary>Userconfig 的 paymentforptype 项为 1：收付款环节按商品结算</summary>
+        public static bool paymentforptype
+        {
+            get { return table.GetValue("paymentforptype") == "1"; }
+        }
+
+        /// <summary>Userconfig 的 paymentsreceived 项：控制单据上的收付款不大于本单金额（0 为不控制）</summary>
+        public static int paymentsreceived
+        {
+            get { int value; return int.TryParse(table.GetValue("paymentsreceived"), out value) ? value : 0; }
+        }
+
+        /// <summary>Userconfig 的 apikey 项：短信平台的 apikey</summary>
+        public static string ApiKey
+        {
+            get { return table.GetValue("apikey"); }
+        }
+
+        /// <summary>Userconfig 的 billcodecreatetime 项：单据编号序号的产生时机，0 保存时（默认），2 审核时</summary>
+        public static string BillCodeCreateTime
+        {
+            get { return table.GetValue("billcodecreatetime") ?? "0"; }
+        }
+
+        /// <summary>Userconfig 的 billcodeallowrepeat 项为 1：单据编号允许重复</summary>
+        public static bool BillCodeAllowRepeat
+        {
+            get { return table.GetValue("billcodeallowrepeat") == "1"; }
+        }
+
+        /// <summary>Userconfig 的 isauditingmessage 项为 1：发送审核提醒</summary>
+        public static bool isAuditingMessage
+        {
+            get { return table.GetValue("isauditingmessage") == "1"; }
+        }
+
+        /// <summary>Userconfig 的 postransktypelimit 项为 1：门店配送按仓库权限控制</summary>
+        public static bool postransktypelimit
+        {
+            get { return table.GetValue("postransktypelimit") == "1"; }
+        }
+
+        /// <summary>Userconfig 的 autocreateresume 项为 1：摘要为空时自动生成</summary>
+        public static bool AutoCreateResume
+        {
+            get { return table.GetValue("autocreateresume") == "1"; }
+        }
+
+        /// <summary>Userconfig 的 qtysaleback 项为 1：退货数量不能大于原单数量</summary>
+        public static bool QtySaleBack
+        {
+            get { return table.GetValue("qtysaleback") == "1"; }
+        }
+
+        #endregion
+
+        #region 单据打印：Userconfig 中“项名+单据类型”的项，为 0 时不许，没有该项时许可
+
+        /// <summary>新单可打印</summary>
+        public static bool BillPrintNew(int billtype) { return table.GetValue("billprintnew" + billtype) != "0"; }
+        public static bool BillPrintNew(BillType billtype) { return BillPrintNew((int)billtype); }
+
+        /// <summary>草稿可打印</summary>
+        public static bool BillPrintDraft(int billtype) { return table.GetValue("billprintdraft" + billtype) != "0"; }
+        public static bool BillPrintDraft(BillType billtype) { return BillPrintDraft((int)billtype); }
+
+        /// <summary>过账单可打印</summary>
+        public static bool BillPrintOrder(int billtype) { return table.GetValue("billprintorder" + billtype) != "0"; }
+        public static bool BillPrintOrder(BillType billtype) { return BillPrintOrder((int)billtype); }
+
+        /// <summary>草稿打印时跳过预览</summary>
+        public static bool BillPrintDraftSkip(BillType billtype) { return table.GetValue("billprintdraftskip" + (int)billtype) == "1"; }
+
+        /// <summary>过账单打印时跳过预览</summary>
+        public static bool BillPrintOrderSkip(BillType billtype) { return table.GetValue("billprintorderskip" + (int)billtype) == "1"; }
 
         #endregion
 

@@ -11,6 +11,7 @@ namespace CarpaServer
         public static string UserID
         {
             get { return GetSessionValue("UserID"); }
+            set { HttpContext.Current.Session["UserID"] = value; }
         }
 
         /// <summary>操作员名称</summary>
@@ -90,6 +91,7 @@ namespace CarpaServer
         public static string Database
         {
             get { return GetSessionValue("Database"); }
+            set { HttpContext.Current.Session["Database"] = value; }
         }
 
         /// <summary>操作员可管理的账户（typeid）</summary>

@@ -43,3 +43,26 @@ namespace CarpaServer.Service
         }
     }
 }
+
+namespace CarpaServer.Service
+{
+    /// <summary>
+    /// 操作员对一种单据表头各项的权限：Gp_GetOperatorBillHeadAuthority 按操作员与单据给出表头各项是否可见
+    /// </summary>
+    public class OperatorBillHeadAuthority
+    {
+        /// <summary>当前操作员在该单据上不可见的表头项（各行的 fieldname）</summary>
+        public IHashObjectList GetHiddenList(string billType)
+        {
+            using (DbHelper dbHelper = AppUtils.CreateDbHelper())
+            {
+                dbHelper.AddParameter("@operatorid", UserInfo.UserID);
+                dbHelper.AddParameter("@billtype", billType);
+                IHashObjectList hidden = new HashObjectList();
+                foreach (IHashObject row in dbHelper.ProcedureSelect("Gp_GetOperatorBillHeadAuthority"))
+                    if (row.GetValue<int>("canshow", 1) == 0) hidden.Add(row);
+                return hidden;
+            }
+        }
+    }
+}

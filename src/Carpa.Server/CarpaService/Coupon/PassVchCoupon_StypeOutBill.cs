@@ -7,6 +7,7 @@ using CarpaServer.Vch.NewVch.Utils;
 using System.Collections;
 using CarpaServer.Base;
 using CarpaServer.Service;
+using CarpaServer.Vch;
 namespace CarpaServer.Coupon
 {
     public class PassVchCoupon_StypeOutBill : PassVchCoupon

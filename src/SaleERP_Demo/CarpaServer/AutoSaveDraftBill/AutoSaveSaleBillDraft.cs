@@ -19,6 +19,7 @@ using CarpaServer.Vch.NewVch.Utils;
 using CarpaServer.Service.RetailBills;
 using CarpaServer.Service.Reports;
 using CarpaServer.Print;
+using CustomData = CarpaServer.AutoSaveDraftBill;
 namespace CarpaServer.AutoSaveDraftBill
 {
     public abstract class AutoSaveSaleBillDraft
