@@ -14,7 +14,7 @@ namespace Carpa.Web.Script
     {
         private readonly DbProviderFactory factory;
         private readonly DbConnection connection;
-        private readonly List<DbParameter> parameters = new List<DbParameter>();
+        private readonly DbCommand pending;
         private DbTransaction transaction;
 
         public DbHelper(string connectionString)
@@ -23,6 +23,13 @@ namespace Carpa.Web.Script
             factory = DbProviderFactories.GetFactory(string.IsNullOrEmpty(providerName) ? "System.Data.SqlClient" : providerName);
             connection = factory.CreateConnection();
             connection.ConnectionString = connectionString;
+            pending = factory.CreateCommand();
+        }
+
+        /// <summary>下一条命令：AddParameter 加的参数先放在它的 Parameters 中</summary>
+        public DbCommand Command
+        {
+            get { return pending; }
         }
 
         /// <param name="fieldNameToLower">结果的列名是否转成小写</param>
@@ -55,7 +62,7 @@ namespace Carpa.Web.Script
         public DbParameter AddParameter(string name, object value)
         {
             DbParameter parameter = CreateValueParameter(name.StartsWith("@") ? name : "@" + name, value);
-            parameters.Add(parameter);
+            pending.Parameters.Add(parameter);
             return parameter;
         }
 
@@ -364,8 +371,10 @@ namespace Carpa.Web.Script
             command.CommandType = type;
             command.Transaction = transaction;
             if (CommandTimeout > 0) command.CommandTimeout = CommandTimeout;
+            List<DbParameter> parameters = new List<DbParameter>();
+            foreach (DbParameter parameter in pending.Parameters) parameters.Add(parameter);
+            pending.Parameters.Clear();
             foreach (DbParameter parameter in parameters) command.Parameters.Add(parameter);
-            parameters.Clear();
             return command;
         }
 

@@ -1,5 +1,5 @@
 // 替身：Carpa 框架的页面服务 PageService 与其特性 WebMethod、NeedSyncProxy（Carpa.Web.Ajax），
-// NeedLogin、NoNeedLogin、NeedSerialized、DelayQuery（Carpa.Web.Script）。
+// NeedLogin、NoNeedLogin、NeedSerialized、DelayQuery（Carpa.Web.Script），以及交给页面显示的 MessageException。
 // 框架建服务、设页面参数、调 Initialize，把 Context 交给页面；页面再以 [WebMethod] 的方法回调服务。
 using System;
 using Carpa.Web.Script;
@@ -82,5 +82,16 @@ namespace Carpa.Web.Ajax
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Enum | AttributeTargets.Struct)]
     public class WebTypeAttribute : Attribute
     {
+    }
+}
+
+namespace Carpa.Web.Ajax
+{
+    /// <summary>交给页面显示的提示：页面把其消息原样告诉用户</summary>
+    public class MessageException : Exception
+    {
+        public MessageException(string message) : base(message)
+        {
+        }
     }
 }

@@ -49,6 +49,8 @@ namespace CarpaHost
             using (Host host = new Host(int.Parse(ConfigurationManager.AppSettings["Port"])))
             {
                 host.Start();
+                // 产品在站点启动时启动的任务：会员生日短信的定时发送
+                CarpaServer.VIPBirthDayAutoSendInfoTask.Start();
                 Console.WriteLine("CarpaHost listening on " + host.prefix);
                 Thread.Sleep(Timeout.Infinite);
             }

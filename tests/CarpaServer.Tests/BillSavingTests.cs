@@ -1,5 +1,10 @@
+using System;
 using System.Data;
 using System.Linq;
+using System.Net;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using SqlServerStandIn;
 using Xunit;
@@ -63,6 +68,99 @@ namespace CarpaServer.Tests
             Assert.Equal(new[] { "error", "券编码已存在，不能重复录入！" }, new[] { (string)result["type"], (string)result["message"] });
             Assert.DoesNotContain(RecordingFactory.Recorded, c => c.Text == "Gp_InsertCouponBillIndex");
             Assert.Equal(new[] { "rollback" }, RecordingFactory.Transactions.ToArray());
+        }
+
+        private static object DeliveryBill(string secondProduct)
+        {
+            return new
+            {
+                billnumberid = -1, billtype = 327, billcode = "PS-001", billdate = "2026-12-10", flag = 1, ktypeidout = "K01", ktypeidin = "K02",
+                cid = 1, rate = 1, totalmoney = 70, ntotalmoney = 70,
+                details = new[]
+                {
+                    new { typeid = "P0001", fullname = "可乐", qty = 2, price = 5, total = 10, costprice = 5 },
+                    new { typeid = secondProduct, fullname = "雪碧", qty = 6, price = 10, total = 60, costprice = 8 },
+                },
+            };
+        }
+
+        private static DataTable DeliveryAnswer(RecordedCommand c)
+        {
+            return c.Text.Contains("FROM LoginUser") ? Tables.Of(new[] { "ok" }, new object[] { 1 })
+                : c.Text.Contains("SubName='costing'") ? Tables.Of(new[] { "SubValue" }, new object[] { "1" })
+                : c.Text.Contains("FROM PType WHERE") && (string)c["@typeid"] != "" ? Tables.Of(new[] { "TypeID" }, new object[] { c["@typeid"] })
+                : c.Text.Contains("FROM GOODSSTOCKS_QTY") ? Tables.Of(new[] { "qty" }, new object[] { 100m })
+                : c.Text == "Web_CalculateCostPrice" ? Tables.Of(new[] { "costprice" }, new object[] { 5m })
+                : c.Text == "Gp_InsertBillIndex" ? Tables.Of(new[] { "RETURN_VALUE" }, new object[] { 2001 }) : null;
+        }
+
+        [Fact]
+        public void DeliveryBillChecksEachRowThenSavesItsIndexAndDetailsAndPostsInOneTransaction()
+        {
+            RecordingFactory.Reset(DeliveryAnswer);
+            host.Login("00002");
+
+            JToken result = host.Call("CarpaServer.Stock.DeliveryBillService/SaveBill", new { args = new[] { DeliveryBill("P0002") } })[0];
+
+            Assert.Equal(new object[] { "ok", 2001 }, new object[] { (string)result["type"], (int)result["billnumberid"] });
+            Assert.Equal(new[] { "P0001", "P0002" }, RecordingFactory.Recorded.Where(c => c.Text.Contains("FROM PType WHERE")).Select(c => (string)c["@typeid"]));
+            RecordedCommand index = RecordingFactory.Recorded.Single(c => c.Text == "Gp_InsertBillIndex");
+            Assert.True(index.InTransaction);
+            Assert.Equal(new object[] { "PS-001", 327, "K01", "K02", 8m, 70m }, new[] { index["@BillCode"], index["@BillType"], index["@OutKTypeId"], index["@InKTypeId"], index["@TotalQty"], index["@TotalMoney"] });
+            DataTable details = (DataTable)RecordingFactory.Recorded.Single(c => c.Text == "GP_InsertDeliVeryBillDT")["@details"];
+            Assert.Equal(new[] { "2001|P0001|K01|K02|2|1", "2001|P0002|K01|K02|6|2" },
+                details.Rows.Cast<DataRow>().Select(r => string.Join("|", r["BillNumberId"], r["PtypeId"], r["ktypeidout"], r["ktypeidin"], r["Qty"], r["ShowOrder"])));
+            Assert.Equal(2001, RecordingFactory.Recorded.Single(c => c.Text == "Gp_Auditing")["@nBillID"]);
+            Assert.Equal(new[] { "commit" }, RecordingFactory.Transactions.ToArray());
+        }
+
+        [Fact]
+        public void DeliveryBillWithARowWithoutAProductAnswersTheCheckAndRollsBack()
+        {
+            RecordingFactory.Reset(DeliveryAnswer);
+            host.Login("00002");
+
+            JToken result = host.Call("CarpaServer.Stock.DeliveryBillService/SaveBill", new { args = new[] { DeliveryBill("") } })[0];
+
+            Assert.Equal(new[] { "error", "单据第 [2] 行，[]雪碧不是一个有效的库存商品，请确认后重试！" }, new[] { (string)result["type"], (string)result["message"] });
+            Assert.DoesNotContain(RecordingFactory.Recorded, c => c.Text == "Gp_InsertBillIndex");
+            Assert.Equal(new[] { "rollback" }, RecordingFactory.Transactions.ToArray());
+        }
+
+        [Fact]
+        public void BirthdayTaskSendsTheSmsOfTheMemberWhoseBirthdayIsTodayAndMarksItSent()
+        {
+            RecordingFactory.Reset(c =>
+                c.Text.Contains("master.sys.databases") ? Tables.Of(new[] { "name" }, new object[] { "CarpaERP" })
+                : c.Text.Contains("hyyunsms_appkey") ? Tables.Of(new[] { "subvalue" }, new object[] { "KEY9" }, new object[] { "U100" })
+                : c.Text.Contains("#VipGetDate") ? Tables.Of(new[] { "vipcardid", "btel", "smscontent", "senddate" }, new object[] { "7", "13800000007", "张三，生日快乐", "2026-12-10" })
+                : c.Text.Contains("Birth_IsAutoSend = 1") ? Tables.Of(new[] { "sendtime", "sendday" }, new object[] { "00:00:00", 0 })
+                : c.Text.Contains("AS vipcardids") ? Tables.Of(new[] { "vipcardids" }, new object[] { "7," })
+                : null);
+            using (HttpListener gateway = new HttpListener())
+            {
+                gateway.Prefixes.Add("http://127.0.0.1:18766/sms/");
+                gateway.Start();
+                Task<JObject> received = Task.Run(() =>
+                {
+                    HttpListenerContext context = gateway.GetContext();
+                    JObject sms = JObject.Parse(new System.IO.StreamReader(context.Request.InputStream).ReadToEnd());
+                    byte[] answer = Encoding.UTF8.GetBytes("{\"result\":\"0\"}");
+                    context.Response.OutputStream.Write(answer, 0, answer.Length);
+                    context.Response.Close();
+                    return sms;
+                });
+
+                VIPBirthDayAutoSendInfoTask.Start();
+
+                Assert.True(received.Wait(TimeSpan.FromSeconds(30)));
+                Assert.Equal(new[] { "U100", "KEY9", "13800000007", "张三，生日快乐" },
+                    new[] { (string)received.Result["appId"], (string)received.Result["appKey"], (string)received.Result["tel"]["Mobile"], (string)received.Result["content"] });
+                // the pass ends at the account's before-send settings; wait for it so that it sends nothing into the next test
+                for (int i = 0; i < 300 && !RecordingFactory.Recorded.Any(c => c.Text.Contains("ConfigName ='smssendtime'")); i++) Thread.Sleep(100);
+                RecordedCommand marked = RecordingFactory.Recorded.Single(c => c.Text.Contains("set sendsmsbirthday"));
+                Assert.Equal(new object[] { "7", "2026-12-10" }, new[] { marked["@vipcardid"], marked["@senddate"] });
+            }
         }
     }
 }

@@ -31,6 +31,12 @@ namespace CarpaServer
             return new DbHelper(UserInfo.ConnectionString);
         }
 
+        /// <summary>连到数据库服务器（配置的 ConnectionString，不随会话的账套）：在其上以 [库名].dbo.表 访问各账套</summary>
+        public static DbHelper CreateMasterDbHelper()
+        {
+            return new DbHelper(ConfigurationManager.AppSettings["ConnectionString"]);
+        }
+
         /// <summary>登录的操作员</summary>
         public static LoginUserInfo LoginUserInfo
         {

@@ -14,6 +14,12 @@ namespace CarpaServer
             set { HttpContext.Current.Session["UserID"] = value; }
         }
 
+        /// <summary>是系统管理员（超级用户 00001）</summary>
+        public static bool IsAdmin
+        {
+            get { return UserID == "00001"; }
+        }
+
         /// <summary>操作员名称</summary>
         public static string UserName
         {

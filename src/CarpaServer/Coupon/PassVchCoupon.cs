@@ -734,7 +734,7 @@ namespace CarpaServer.Coupon
                 sb.AppendFormat("&content={0}", content);
                 sb.AppendFormat("&mobile={0}", mobile);
                 sb.AppendFormat("&nick={0}", nick);
-                string result = PushToWeb("http://203.0.113.10/v1/sms/sendtz", sb.ToString(), Encoding.UTF8);
+                string result = PushToWeb(AppUtils.GetWebConfigKeyValue("SmsApiUrl") + "/v1/sms/sendtz", sb.ToString(), Encoding.UTF8);
 
                 JObject res = (JObject)JsonConvert.DeserializeObject(result);
                 return res["msg"].ToString();
@@ -818,7 +818,7 @@ namespace CarpaServer.Coupon
             {
                 StringBuilder sb = new StringBuilder();
                 sb.AppendFormat("apikey={0}", UserConfig.ApiKey);
-                string result = PushToWeb("http://203.0.113.10/v1/sms/getsign", sb.ToString(), Encoding.UTF8);
+                string result = PushToWeb(AppUtils.GetWebConfigKeyValue("SmsApiUrl") + "/v1/sms/getsign", sb.ToString(), Encoding.UTF8);
 
                 JObject res = (JObject)JsonConvert.DeserializeObject(result);
                 string sign = string.Empty;

@@ -19,5 +19,14 @@ namespace CarpaServer.Tray
         {
             return new DbHelper(connectionString);
         }
+
+        /// <summary>数据库服务器上的用户数据库（各行的 name），即可能的账套</summary>
+        public static IHashObjectList DataBases()
+        {
+            using (DbHelper dbHelper = CreateDbHelper(CurrentConnectionString))
+            {
+                return dbHelper.Select("SELECT name FROM master.sys.databases WHERE database_id > 4 ORDER BY name");
+            }
+        }
     }
 }

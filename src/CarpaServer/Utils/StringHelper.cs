@@ -8,7 +8,7 @@ namespace CarpaServer.Utils
     public static class StringHelper
     {
         /// <summary>日期写成 yyyy-MM-dd；空值为空串</summary>
-        public static string DateToStr(object value)
+        public static string DateToStr(this object value)
         {
             return DateToStr(value, string.Empty);
         }

@@ -14,3 +14,17 @@ namespace CarpaServer
         }
     }
 }
+
+namespace CarpaServer
+{
+    /// <summary>
+    /// 对象工厂：按类型建对象
+    /// </summary>
+    public static class ObjectFactory
+    {
+        public static T Create<T>(Type type)
+        {
+            return (T)Activator.CreateInstance(type);
+        }
+    }
+}

@@ -32,7 +32,7 @@ namespace CarpaServer.Vch
         /// </summary>
         /// <param name="hashBill">单据数据，hash类型数据</param>
         /// <returns>结果列表，其中 type 为 ok 表示保存成功，message 为提示</returns>
-        public IHashObjectList Pass(IHashObject hashBill)
+        public HashObjectList Pass(IHashObject hashBill)
         {
             temphashBill = hashBill;
             StopWatchLog watch = StopWatchLog.GetStopWatch(UserInfo.UserID);

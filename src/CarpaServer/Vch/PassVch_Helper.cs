@@ -563,9 +563,9 @@ namespace CarpaServer.Vch
         }
 
         /// <summary>结果包成列表交给页面</summary>
-        public IHashObjectList CreateResultList(IHashObject result)
+        public HashObjectList CreateResultList(IHashObject result)
         {
-            IHashObjectList list = new HashObjectList();
+            HashObjectList list = new HashObjectList();
             list.Add(result);
             return list;
         }

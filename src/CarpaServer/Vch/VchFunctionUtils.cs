@@ -1,3 +1,4 @@
+using System.Web;
 using Carpa.Web.Script;
 using CarpaServer.Common;
 
@@ -31,6 +32,39 @@ namespace CarpaServer.Vch
             {
                 return dbHelper.Select("SELECT CId,FullName FROM Ac_Currency WHERE Deleted=0");
             }
+        }
+
+        /// <summary>删除单据前记删除日志（DeleteLog）：这些单据（逗号分隔的内码）在该索引表中的编号、类型、日期，及操作员、IP、时间</summary>
+        public static void InsertDeleteLog(string billIds, string indexTable)
+        {
+            using (DbHelper dbHelper = AppUtils.CreateDbHelper())
+            {
+                AddOperator(dbHelper);
+                dbHelper.AddParameter("@billids", billIds ?? string.Empty);
+                dbHelper.ExecuteNonQuerySQL("INSERT INTO DeleteLog(BillNumberId,BillType,BillCode,BillDate,ETypeID,IP,DeleteTime) SELECT BillNumberId,BillType,BillCode,BillDate,@etypeid,@ip,GETDATE() FROM "
+                    + indexTable + " WHERE BillNumberId IN (SELECT a FROM dbo.f_split(@billids,','))");
+            }
+        }
+
+        /// <summary>删除一张单据前记删除日志：单据（哈希）的内码、类型、编号、日期</summary>
+        public static void InsertDeleteLog(IHashObject bill)
+        {
+            using (DbHelper dbHelper = AppUtils.CreateDbHelper())
+            {
+                AddOperator(dbHelper);
+                dbHelper.AddParameter("@billnumberid", bill.GetValue<int>("billnumberid", 0));
+                dbHelper.AddParameter("@billtype", bill.GetValue<int>("billtype", 0));
+                dbHelper.AddParameter("@billcode", bill.GetValue<string>("billcode", string.Empty));
+                dbHelper.AddParameter("@billdate", bill.GetValue<object>("billdate", null));
+                dbHelper.ExecuteNonQuerySQL("INSERT INTO DeleteLog(BillNumberId,BillType,BillCode,BillDate,ETypeID,IP,DeleteTime) VALUES(@billnumberid,@billtype,@billcode,@billdate,@etypeid,@ip,GETDATE())");
+            }
+        }
+
+        private static void AddOperator(DbHelper dbHelper)
+        {
+            HttpContext context = HttpContext.Current;
+            dbHelper.AddParameter("@etypeid", UserInfo.UserID);
+            dbHelper.AddParameter("@ip", context == null ? string.Empty : context.Request.UserHostAddress ?? string.Empty);
         }
     }
 }

@@ -29,6 +29,8 @@ namespace CarpaServer.Pos
         public int IsAutoGenerate = 0;
 
         public List<PosAllotApplyBill> AllotApplies = new List<PosAllotApplyBill>();
+        public decimal Total = 0;
+        public List<DeliveryApplyBill> DeliveryApplys = new List<DeliveryApplyBill>();
     }
 
     [Serializable]

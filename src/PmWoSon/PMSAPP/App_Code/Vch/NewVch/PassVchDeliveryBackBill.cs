@@ -1,6 +1,7 @@
 using CarpaServer.Common;
 using CarpaServer.Runtime;
 using CarpaServer.TransData;
+using CarpaServer.Utils;
 using System;
 using System.Collections.Generic;
 using System.Data;
