@@ -115,7 +115,6 @@ namespace Carpa.Web.Script.Reading { internal static class NamespaceMarker { } }
 namespace Carpa.Web.Script.Resources { internal static class NamespaceMarker { } }
 namespace Carpa.Web.Script.RestSql { internal static class NamespaceMarker { } }
 namespace Carpa.Web.Script.Serialization { internal static class NamespaceMarker { } }
-namespace Carpa.Web.Script.UI { internal static class NamespaceMarker { } }
 namespace Carpa.Web.Security { internal static class NamespaceMarker { } }
 namespace Carpa.Web.Services { internal static class NamespaceMarker { } }
 namespace Carpa.Web.Setting { internal static class NamespaceMarker { } }

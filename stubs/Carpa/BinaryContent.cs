@@ -37,6 +37,13 @@ namespace Carpa.Web.Script
         {
         }
 
+        /// <summary>让浏览器转到该地址（302）</summary>
+        public void Redirect(string url)
+        {
+            Response.StatusCode = 302;
+            Response.RedirectLocation = url;
+        }
+
         /// <summary>输出完毕</summary>
         public void End()
         {

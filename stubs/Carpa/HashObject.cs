@@ -41,6 +41,12 @@ namespace Carpa.Web.Script
 
         public HashObject(IDictionary<string, object> values) : base(values, StringComparer.OrdinalIgnoreCase) { }
 
+        /// <summary>以成对的键与值建哈希</summary>
+        public HashObject(string[] keys, object[] values) : this()
+        {
+            for (int i = 0; i < keys.Length; i++) this[keys[i]] = values[i];
+        }
+
         protected HashObject(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context) { }
 
         /// <summary>没有的键取得 null，而不是异常</summary>

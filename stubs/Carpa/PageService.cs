@@ -40,6 +40,8 @@ namespace Carpa.Web.Ajax
     [AttributeUsage(AttributeTargets.Method)]
     public class WebMethodAttribute : Attribute
     {
+        /// <summary>调用要先登录；为 false 时，服务要求登录也可不登录调用该方法</summary>
+        public bool NeedLogin { get; set; } = true;
     }
 
     /// <summary>方法以同步代理调用</summary>

@@ -139,6 +139,22 @@ namespace Carpa.XiWa.Script
         /// <summary>会话中存放用户缓存（XWProfileCache）的变量名</summary>
         public const string ProfileKeySessionVarName = "XWProfileCache";
 
+        /// <summary>数值格式（位数与格式）的存取：框架从其配置读出提供者，这里由宿主启动时登记</summary>
+        public static IXWNumberTypeConfigStoreProvider NumberTypeConfigStoreProvider { get; set; }
+
+        /// <summary>该类数值的位数与格式：经登记的提供者读出；没有提供者或没有设置时为 null</summary>
+        public static XWNumberTypeStoreInfo GetNumberTypeInfo(string typeName)
+        {
+            return NumberTypeConfigStoreProvider == null ? null : NumberTypeConfigStoreProvider.LoadInfo(typeName);
+        }
+
+        /// <summary>经登记的提供者保存该类数值的位数与格式</summary>
+        public static void SaveNumberTypeInfo(string typeName, XWNumberTypeStoreInfo info)
+        {
+            if (NumberTypeConfigStoreProvider == null) throw new InvalidOperationException("没有登记数值格式的提供者");
+            NumberTypeConfigStoreProvider.SaveInfo(typeName, info);
+        }
+
         /// <summary>框架按名登记配置（取自框架的配置；这里由宿主启动时登记）</summary>
         public static void RegisterBaseInfo(string name, Type configType)
         {

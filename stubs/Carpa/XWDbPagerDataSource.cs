@@ -1,5 +1,6 @@
 // 替身：Carpa 框架的分页数据源 DbPagerDataSource 与列扩展 IPagerDataColumnExpand/ColumnExpandInfo（Carpa.Web.Script），
-// 以及 XiWa 的 XWDbPagerDataSource、XWDbPagerDataSource<T>（查询参数为类型 T）与数据处理器 XWDbPagerDataProcessor（Carpa.XiWa.Script）。
+// SQL 分页的 SqlPagerDataSource<T> 与 SqlPagerParams，以及 XiWa 的 XWDbPagerDataSource、XWDbPagerDataSource<T>（查询参数为类型 T）
+// 与数据处理器 XWDbPagerDataProcessor（Carpa.XiWa.Script）。
 // 框架的做法：以数据源的连接串建 DbHelper，DoQuery 取全部行，DoAfterJoin 与页面所指的数据处理器整理行，
 // 数据源能扩展列时取其扩展列，取出一页，并按合计项求和。
 using System;
@@ -360,5 +361,33 @@ namespace Carpa.Web.Script
 
         /// <summary>报表上的列名</summary>
         public List<string> ReportFields { get; private set; }
+    }
+
+    /// <summary>以 SQL 分页的数据源：DoPrepare 给出查询的 SELECT 子句、排序子句与主键，框架执行它取得各行</summary>
+    [Serializable]
+    public abstract class SqlPagerDataSource<T> : DbPagerDataSource where T : new()
+    {
+        protected new T queryParams = new T();
+
+        protected SqlPagerDataSource(string connectionString) : base(connectionString)
+        {
+        }
+
+        protected abstract void DoPrepare(DbHelper dbHelper, SqlPagerParams pagerParams);
+
+        protected override DataTable DoQuery(DbHelper dbHelper)
+        {
+            SqlPagerParams pagerParams = new SqlPagerParams();
+            DoPrepare(dbHelper, pagerParams);
+            return dbHelper.ExecuteSQL(pagerParams.SelectClause + pagerParams.OrderClause);
+        }
+    }
+
+    /// <summary>SQL 分页的查询：SELECT 子句（含 FROM、WHERE）、排序子句与主键列</summary>
+    public class SqlPagerParams
+    {
+        public string SelectClause;
+        public string OrderClause;
+        public string PrimaryField;
     }
 }

@@ -15,6 +15,9 @@ using System.Web.SessionState;
 using Carpa.Web.Ajax;
 using Carpa.Web.Script;
 using Carpa.XiWa.Script;
+using CarpaServer.ImportService;
+using CarpaServer.ImportService.BillModel;
+using CarpaServer.ImportService.ImportExec;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -59,6 +62,7 @@ namespace CarpaHost
         public void Start()
         {
             RegisterBaseInfoConfigs();
+            RegisterNumberTypeConfigStore();
             listener.Start();
             new Thread(() =>
             {
@@ -158,10 +162,12 @@ namespace CarpaHost
             string[] parts = request.Url.AbsolutePath.Trim('/').Split('/');
             if (request.HttpMethod == "GET" && parts.Length == 1 && parts[0] == "login")
                 return Login(request.QueryString);
+            if (parts.Length == 1 && parts[0] == "numbertype")
+                return NumberType(request);
             if (request.HttpMethod != "POST" || parts.Length != 2)
                 throw new HostException(404, "没有这个路由：" + request.HttpMethod + " " + request.Url.AbsolutePath);
             Type type = product.GetType(parts[0]);
-            if (type == null || type.IsAbstract)
+            if (type == null || (type.IsAbstract && !(type.IsSealed && parts[1] == "import")))
                 throw new HostException(404, "找不到类型：" + parts[0]);
             JObject body = ReadBody(request);
             if (typeof(PageService).IsAssignableFrom(type))
@@ -172,6 +178,8 @@ namespace CarpaHost
                 return LoadChart(type, body);
             if (typeof(XWBaseInfoConfig).IsAssignableFrom(type) && parts[1] == "baseinfo")
                 return LoadBaseInfo(type, body);
+            if (parts[1] == "import")
+                return Import(type, body);
             throw new HostException(404, "类型 " + type.FullName + " 没有路由 " + parts[1]);
         }
 
@@ -187,6 +195,9 @@ namespace CarpaHost
             foreach (string key in query.AllKeys)
                 if (key != null && key != "user") session[key] = query[key];
             session["UserID"] = user;
+            session["LoginTime"] = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
+            // 框架登录时建的用户缓存
+            XWProfileCache profile = XWProfileCache.Current;
             string connectionString = ConfigurationManager.AppSettings["ConnectionString"];
             session["ConnectionString"] = connectionString;
             session["DataOperateServerConnectionString"] = ConfigurationManager.AppSettings["DataOperateServerConnectionString"] ?? connectionString;
@@ -207,8 +218,9 @@ namespace CarpaHost
                     .FirstOrDefault(m => m.Name == methodName && m.IsDefined(typeof(WebMethodAttribute), true));
                 if (method == null) throw new HostException(404, type.FullName + " 没有 WebMethod " + methodName);
             }
+            WebMethodAttribute webMethod = method == null ? null : (WebMethodAttribute)method.GetCustomAttributes(typeof(WebMethodAttribute), true).First();
             if ((type.IsDefined(typeof(NeedLoginAttribute), true) || (method != null && method.IsDefined(typeof(NeedLoginAttribute), true)))
-                && HttpContext.Current.Session["UserID"] == null)
+                && (webMethod == null || webMethod.NeedLogin) && HttpContext.Current.Session["UserID"] == null)
                 throw new HostException(401, "请先登录");
             PageService service = (PageService)Activator.CreateInstance(type);
             service.PageParams = ToHash(body["pageParams"] as JObject);
@@ -264,6 +276,47 @@ namespace CarpaHost
         private static string BaseInfoName(Type type)
         {
             return type.Name.Replace("BaseInfoConfig", string.Empty).Replace("CacheData", string.Empty).ToLower();
+        }
+
+        /// <summary>框架从其配置读出数值格式的提供者（配置不在文件中）：这里登记产品中实现 IXWNumberTypeConfigStoreProvider 的类</summary>
+        private void RegisterNumberTypeConfigStore()
+        {
+            Type type = product.GetTypes().FirstOrDefault(t => !t.IsAbstract && typeof(IXWNumberTypeConfigStoreProvider).IsAssignableFrom(t));
+            if (type != null) XWSettings.NumberTypeConfigStoreProvider = (IXWNumberTypeConfigStoreProvider)Activator.CreateInstance(type);
+        }
+
+        /// <summary>数值格式：GET /numbertype?name=类型 读出其位数与格式，POST 以 body（Digits、NumberFormat）保存，都经框架登记的提供者</summary>
+        private object NumberType(HttpListenerRequest request)
+        {
+            string name = request.QueryString["name"];
+            if (request.HttpMethod == "POST")
+            {
+                XWSettings.SaveNumberTypeInfo(name, ReadBody(request).ToObject<XWNumberTypeStoreInfo>());
+                return new { name };
+            }
+            return XWSettings.GetNumberTypeInfo(name);
+        }
+
+        /// <summary>
+        /// 导入：产品的导入页把一张表格交给导入的执行者——实现 IImportExec 的类调 ImportData（body 的 procName、operData），
+        /// 按单据导入的静态类调 BillSave（body 的 billtype）；表格的行为 body 的 rows，账套为会话的，答各行的结果
+        /// </summary>
+        private object Import(Type type, JObject body)
+        {
+            HashObjectList rows = new HashObjectList();
+            foreach (JObject row in body["rows"] as JArray ?? new JArray()) rows.Add(ToHash(row));
+            ConnectData connectData = new ConnectData { ConnectionString = HttpContext.Current.Session["ConnectionString"] as string };
+            ConfigInfo configInfo = new ConfigInfo { billtype = body.Value<string>("billtype") ?? string.Empty, UserID = HttpContext.Current.Session["UserID"] as string, isuseacsystem = CarpaServer.SysData.isuseacsystem };
+            List<ResultData> results = new List<ResultData>();
+            if (typeof(IImportExec).IsAssignableFrom(type))
+                ((IImportExec)Activator.CreateInstance(type)).ImportData(body.Value<string>("procName"), connectData, ToHash(body["operData"] as JObject), rows, ref results, configInfo);
+            else
+            {
+                MethodInfo billSave = type.GetMethod("BillSave", BindingFlags.Public | BindingFlags.Static);
+                if (billSave == null) throw new HostException(404, "类型 " + type.FullName + " 不是导入的执行者");
+                billSave.Invoke(null, new object[] { rows, connectData, configInfo, results, body.Value<int?>("billtype") ?? 0 });
+            }
+            return results;
         }
 
         /// <summary>
@@ -378,7 +431,7 @@ namespace CarpaHost
             response.StatusCode = status;
             foreach (KeyValuePair<string, string> header in headers)
                 if (header.Key == "Content-Type") response.ContentType = header.Value;
-                else if (header.Key.StartsWith("Content-", StringComparison.OrdinalIgnoreCase) && header.Key != "Content-Length") response.AddHeader(header.Key, header.Value);
+                else if ((header.Key.StartsWith("Content-", StringComparison.OrdinalIgnoreCase) && header.Key != "Content-Length") || header.Key == "Location") response.AddHeader(header.Key, header.Value);
             body.Position = 0;
             body.CopyTo(response.OutputStream);
             response.Close();

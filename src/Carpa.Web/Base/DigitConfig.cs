@@ -17,6 +17,12 @@ namespace CarpaServer
             return int.TryParse(SysData.GetValue(type.ToString() + "digit"), out digit) ? digit : DefaultDigit;
         }
 
+        /// <summary>位数设置改动后清空缓存：位数读自 SysData 的缓存</summary>
+        public static void InvalidateCache()
+        {
+            SysData.InvalidateCache();
+        }
+
         /// <summary>按该类数值的位数舍入</summary>
         public static decimal FormaDigit(decimal value, DigitType type)
         {

@@ -589,6 +589,8 @@ namespace CarpaServer.Common
         DElIVERYBILL_VCHTYPE = 327,//门店配送单
         DElIVERYBACKBILL_VCHTYPE = 328,//门店配送退货单
         DElIVERYChECKBILL_VCHTYPE = 329,//门店配送验收单
+        促销政策单 = PromoRuleBill,//品牌结算按明细行的促销政策
+        消费券政策单 = 430,//品牌结算按明细行的消费券政策
 
         APPRAISAL_VCHTYPE = 400,//评估核定单
         APPRAISAL_BACK_VCHTYPE = 401,//评估核定单退

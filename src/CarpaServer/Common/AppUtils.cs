@@ -37,6 +37,25 @@ namespace CarpaServer
             return new DbHelper(ConfigurationManager.AppSettings["ConnectionString"]);
         }
 
+        /// <summary>连到同一服务器上的另一个账套数据库</summary>
+        public static DbHelper CreateDbHelper(string database)
+        {
+            return new DbHelper(CarpaServer.Pos.PosLoginService.GetConnectionString(database));
+        }
+
+        /// <summary>系统设置改动后清空其缓存（SysData 与 Userconfig）</summary>
+        public static void ClearSystemSettingCache()
+        {
+            SysData.InvalidateAllCache();
+            UserConfig.InvalidateCache();
+        }
+
+        /// <summary>文本的 MD5（同 Md5Encrypt），如操作员密码的存法</summary>
+        public static string GetMd5(string text)
+        {
+            return Md5Encrypt(text);
+        }
+
         /// <summary>登录的操作员</summary>
         public static LoginUserInfo LoginUserInfo
         {

@@ -239,5 +239,62 @@ namespace CarpaServer.Vch
         }
 
         #endregion
+
+        /// <summary>单据的品牌结算信息（Gp_QueryBillLanvatoInfo）：商品单据、收付款单据、单据类型与明细行（-1 为整单）</summary>
+        public static IHashObjectList GetGoodsBillLanvatoInfo(string goodsBillId, int billType, string moneyBillId, int detailId)
+        {
+            using (DbHelper dbHelper = AppUtils.CreateDbHelper())
+            {
+                dbHelper.AddParameter("@GoodsBillId", goodsBillId);
+                dbHelper.AddParameter("@MoneyBillId", moneyBillId);
+                dbHelper.AddParameter("@BillType", billType);
+                dbHelper.AddParameter("@DetailId", detailId);
+                return dbHelper.ProcedureSelect("Gp_QueryBillLanvatoInfo");
+            }
+        }
+
+        /// <summary>
+        /// 单据打印的往来单位信息：往来单位（dealbtypeid，没有时 btypeId）的各列，及其在该分支机构、币种下除本单外的应收应付（Web_GetBtypeArApTotal）
+        /// </summary>
+        public static IHashObject GetBtypePrintInfo(DbHelper dbHelper, string dealbtypeid, string stypeId, int cid, string billnumberid, string btypeId)
+        {
+            string typeid = string.IsNullOrEmpty(dealbtypeid) ? btypeId : dealbtypeid;
+            dbHelper.AddParameter("@typeid", typeid ?? string.Empty);
+            IHashObject info = dbHelper.SelectFirstRow("SELECT * FROM btype WHERE typeid=@typeid") ?? new HashObject();
+            dbHelper.AddParameter("@btypeid", typeid ?? string.Empty);
+            dbHelper.AddParameter("@stypeid", stypeId ?? string.Empty);
+            dbHelper.AddParameter("@cid", cid);
+            dbHelper.AddParameter("@billnumberid", billnumberid);
+            IHashObjectList totals = dbHelper.ProcedureSelect("Web_GetBtypeArApTotal");
+            if (totals.Count > 0) totals[0].CopyTo(info);
+            return info;
+        }
+
+        #region 计量单位的显示
+
+        /// <summary>数的文本去掉小数末尾的 0（2.5000 为 2.5，3.0000 为 3）</summary>
+        public static string ReplaceZero(string number)
+        {
+            return number != null && number.Contains(".") ? number.TrimEnd('0').TrimEnd('.') : number;
+        }
+
+        /// <summary>
+        /// 一行的辅助单位显示：有大、小两个单位（unit2、unit1）及换算率（unitrate1）时，按基本数量（qty，isunit2 为 1 时是大单位数量）
+        /// 写出 assistantunit（如 2箱3个）与 customassistantunit（大单位的数量，如 2.25箱）
+        /// </summary>
+        public static IHashObject ChangeAssistantUnit(IHashObject data)
+        {
+            string unit1 = data.GetValue<string>("unit1", string.Empty), unit2 = data.GetValue<string>("unit2", string.Empty);
+            decimal rate = data.GetValue<decimal>("unitrate1", 0), qty = data.GetValue<decimal>("qty", 0);
+            if (unit1 == string.Empty || unit2 == string.Empty || rate == 0) return data;
+            decimal bigQty = data.GetValue<decimal>("isunit2", 0) == 0 ? AppUtils.Round(qty / rate, 4) : qty;
+            decimal whole = bigQty >= 0 ? Math.Floor(bigQty) : -Math.Floor(-bigQty);
+            decimal rest = AppUtils.Round((bigQty - whole) * rate, 4);
+            data["assistantunit"] = string.Format("{0}{1}{2}{3}", whole, unit2, rest.ToString("0.####"), unit1);
+            data["customassistantunit"] = string.Format("{0}{1}", bigQty.ToString("0.####"), unit2);
+            return data;
+        }
+
+        #endregion
     }
 }

@@ -51,6 +51,12 @@ namespace CarpaServer
             get { return GetInt("postingparameter"); }
         }
 
+        /// <summary>SysData 的 tbcount 项：账套的数据量（单据数），大账套另做文档权限的检查</summary>
+        public static int TbCount
+        {
+            get { return GetInt("tbcount"); }
+        }
+
         /// <summary>成本计算方式</summary>
         public static int Costing
         {

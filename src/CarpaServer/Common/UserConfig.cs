@@ -209,6 +209,12 @@ namespace CarpaServer
             get { return table.GetValue("qtysaleback") == "1"; }
         }
 
+        /// <summary>Userconfig 的 gridtype 项：单据表格的样式（1 为不显示折扣的简洁样式）</summary>
+        public static int Gridtype
+        {
+            get { int value; return int.TryParse(table.GetValue("gridtype"), out value) ? value : 0; }
+        }
+
         #endregion
 
         #region 单据打印：Userconfig 中“项名+单据类型”的项，为 0 时不许，没有该项时许可

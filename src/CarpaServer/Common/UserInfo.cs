@@ -20,6 +20,13 @@ namespace CarpaServer
             get { return UserID == "00001"; }
         }
 
+        /// <summary>锁屏的时间（分钟）</summary>
+        public static string LockScreenTime
+        {
+            get { return GetSessionValue("LockScreenTime"); }
+            set { HttpContext.Current.Session["LockScreenTime"] = value; }
+        }
+
         /// <summary>操作员名称</summary>
         public static string UserName
         {

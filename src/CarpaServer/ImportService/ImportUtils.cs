@@ -54,5 +54,7 @@ namespace CarpaServer.ImportService.BillModel
     {
         public string billtype;
         public string UserID;
+        /// <summary>账套启用了总账</summary>
+        public bool isuseacsystem;
     }
 }

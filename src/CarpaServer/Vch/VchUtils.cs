@@ -42,33 +42,27 @@ namespace CarpaServer.Vch
         /// </summary>
         public static void CheckBillConfirm(bool condition, int index, string format, params object[] args)
         {
-            if (!condition) return;
-            HashObject result = new HashObject();
-            result["type"] = "confirm";
-            result["checkindex"] = index;
-            result["message"] = args.Length == 0 ? format : string.Format(format, args);
-            throw new PassVch_CheckException(result);
+            if (condition) Confirm("confirm", index, args.Length == 0 ? format : string.Format(format, args));
         }
 
         /// <summary>条件成立时请页面选择内控审核模板（type 为 licenceconfirm）</summary>
         public static void CreateLicenceConfirm(bool condition, int index, string message)
         {
-            if (!condition) return;
-            HashObject result = new HashObject();
-            result["type"] = "licenceconfirm";
-            result["checkindex"] = index;
-            result["message"] = string.IsNullOrEmpty(message) ? "该单据类型有多个内控审核模板，请选择一个！" : message;
-            throw new PassVch_CheckException(result);
+            if (condition) Confirm("licenceconfirm", index, string.IsNullOrEmpty(message) ? "该单据类型有多个内控审核模板，请选择一个！" : message);
         }
 
         /// <summary>条件成立时告诉页面没有内控审核模板（type 为 auditingtemplatemessage）</summary>
         public static void CreateAuditingTempLateMessage(bool condition, int index, string message)
         {
-            if (!condition) return;
+            if (condition) Confirm("auditingtemplatemessage", index, string.IsNullOrEmpty(message) ? "该单据类型没有设置内控审核模板，请确认后重试！" : message);
+        }
+
+        private static void Confirm(string type, int index, string message)
+        {
             HashObject result = new HashObject();
-            result["type"] = "auditingtemplatemessage";
+            result["type"] = type;
             result["checkindex"] = index;
-            result["message"] = string.IsNullOrEmpty(message) ? "该单据类型没有设置内控审核模板，请确认后重试！" : message;
+            result["message"] = message;
             throw new PassVch_CheckException(result);
         }
 

@@ -11,6 +11,7 @@ using CarpaServer.Utils;
 using CarrierAPI;
 using System.Data.Sql;
 using Microsoft.Win32;
+using FunctionConfigHelper = CarpaServer.Service.SystemFunctionConfigHelper;
 
 namespace CarpaServer.Service
 {

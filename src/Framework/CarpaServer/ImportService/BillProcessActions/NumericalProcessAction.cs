@@ -535,6 +535,18 @@ namespace CarpaServer.ImportService.BillProcessActions
             return false;
         }
 
+        /// <summary>小数位数不超过该类数值的位数（同 CheckDecimalFractionLenByType）</summary>
+        public static bool CheckNumberLength(decimal num, NumberType type)
+        {
+            return CheckDecimalFractionLenByType(num, type);
+        }
+
+        /// <summary>该类数值的小数位数：金额 2 位，其余 4 位</summary>
+        public static int GetDigitByType(NumberType type)
+        {
+            return type == NumberType.Total ? 2 : 4;
+        }
+
         /// <summary>
         /// 最大值判断
         /// </summary>
