@@ -82,6 +82,12 @@ namespace CarpaServer.Tests
             Assert.Equal("Web_BalanceSheetQuery", query.Text);
             Assert.Equal(new object[] { "bassert", "2026-01-01", "00002" }, new[] { query["@szFlag"], query["@startdate"], query["@OperatorID"] });
             Assert.Equal(new[] { 105m, 100m }, new[] { (decimal)summary["total"], (decimal)summary["total1"] });
+
+            // the account list beside it keeps its base-info list
+            RecordingFactory.Reset();
+            host.Call("CarpaServer.Base.AtypeListPagerSource/pager", new { });
+            RecordedCommand list = RecordingFactory.Recorded.Single();
+            Assert.Equal(new object[] { "QP_SelE", "Atype" }, new[] { list.Text, list["@DbName"] });
         }
 
         [Fact]

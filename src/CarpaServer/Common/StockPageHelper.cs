@@ -8,10 +8,10 @@ namespace CarpaServer
     /// </summary>
     public static class StockPageHelper
     {
-        /// <summary>资产负债表的行：以 Web_BalanceSheetQuery 取资产（typeid、total）与负债及权益（typeid1、total1）两边，参数取自页面的查询参数</summary>
+        /// <summary>按 DbName 取基本信息列表，同 BaseUtils.SelE</summary>
         public static DataTable List(IHashObject queryParams)
         {
-            return AppUtilsFunction.ExecuteProcedure("Web_BalanceSheetQuery", queryParams);
+            return BaseUtils.SelE(queryParams);
         }
     }
 
@@ -20,10 +20,10 @@ namespace CarpaServer
     /// </summary>
     public static class AtypePageHelper
     {
-        /// <summary>资产负债表的行：以 Web_BalanceSheetQuery 取资产（typeid、total）与负债及权益（typeid1、total1）两边，参数取自页面的查询参数</summary>
+        /// <summary>按 DbName 取基本信息列表，同 BaseUtils.SelE</summary>
         public static DataTable List(IHashObject queryParams)
         {
-            return AppUtilsFunction.ExecuteProcedure("Web_BalanceSheetQuery", queryParams);
+            return BaseUtils.SelE(queryParams);
         }
     }
 
