@@ -90,19 +90,10 @@ namespace CarpaServer.Tests
             host.Login("00002");
             using (HttpListener api = new HttpListener())
             {
-                api.Prefixes.Add("http://127.0.0.1:18765/eorder/");
-                api.Start();
-                Task<NameValueCollection> received = Task.Run(() =>
-                {
-                    HttpListenerContext context = api.GetContext();
-                    NameValueCollection form = HttpUtility.ParseQueryString(new System.IO.StreamReader(context.Request.InputStream).ReadToEnd());
-                    byte[] answer = Encoding.UTF8.GetBytes("{\"Success\":true,\"Reason\":\"\",\"PrintTemplate\":\"<p style='font-size:10px;'>A</p>\",\"SubCount\":1,\"SubPrintTemplates\":[\"<p>B</p>\"]}");
-                    context.Response.OutputStream.Write(answer, 0, answer.Length);
-                    context.Response.Close();
-                    return form;
-                });
+                Task<string> received = HostClient.AnswerOnce(api, "http://127.0.0.1:18765/eorder/",
+                    "{\"Success\":true,\"Reason\":\"\",\"PrintTemplate\":\"<p style='font-size:10px;'>A</p>\",\"SubCount\":1,\"SubPrintTemplates\":[\"<p>B</p>\"]}");
                 JToken result = host.Call("CarpaServer.Expressage.ExpressInfoPrintService/ConnectKDApi", new { pageParams = new { }, args = new object[] { new { OrderCode = "X1" } } });
-                NameValueCollection sent = received.Result;
+                NameValueCollection sent = HttpUtility.ParseQueryString(received.Result);
                 Assert.True((bool)result["success"]);
                 Assert.Equal(2, result["printData"].Count());
                 Assert.Equal(new[] { "1234", "1007" }, new[] { sent["EBusinessID"], sent["RequestType"] });

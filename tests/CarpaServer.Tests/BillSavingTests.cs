@@ -139,23 +139,14 @@ namespace CarpaServer.Tests
                 : null);
             using (HttpListener gateway = new HttpListener())
             {
-                gateway.Prefixes.Add("http://127.0.0.1:18766/sms/");
-                gateway.Start();
-                Task<JObject> received = Task.Run(() =>
-                {
-                    HttpListenerContext context = gateway.GetContext();
-                    JObject sms = JObject.Parse(new System.IO.StreamReader(context.Request.InputStream).ReadToEnd());
-                    byte[] answer = Encoding.UTF8.GetBytes("{\"result\":\"0\"}");
-                    context.Response.OutputStream.Write(answer, 0, answer.Length);
-                    context.Response.Close();
-                    return sms;
-                });
+                Task<string> received = HostClient.AnswerOnce(gateway, "http://127.0.0.1:18766/sms/", "{\"result\":\"0\"}");
 
                 VIPBirthDayAutoSendInfoTask.Start();
 
                 Assert.True(received.Wait(TimeSpan.FromSeconds(30)));
+                JObject sms = JObject.Parse(received.Result);
                 Assert.Equal(new[] { "U100", "KEY9", "13800000007", "张三，生日快乐" },
-                    new[] { (string)received.Result["appId"], (string)received.Result["appKey"], (string)received.Result["tel"]["Mobile"], (string)received.Result["content"] });
+                    new[] { (string)sms["appId"], (string)sms["appKey"], (string)sms["tel"]["Mobile"], (string)sms["content"] });
                 // the pass ends at the account's before-send settings; wait for it so that it sends nothing into the next test
                 for (int i = 0; i < 300 && !RecordingFactory.Recorded.Any(c => c.Text.Contains("ConfigName ='smssendtime'")); i++) Thread.Sleep(100);
                 RecordedCommand marked = RecordingFactory.Recorded.Single(c => c.Text.Contains("set sendsmsbirthday"));

@@ -5,6 +5,7 @@ using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 
 namespace CarpaServer.Tests
@@ -54,6 +55,22 @@ namespace CarpaServer.Tests
         public HttpResponseMessage Get(string path)
         {
             return client.GetAsync(path).Result;
+        }
+
+        /// <summary>Listens at the prefix and answers its first request with the answer; the task gives that request's body</summary>
+        public static Task<string> AnswerOnce(HttpListener listener, string prefix, string answer)
+        {
+            listener.Prefixes.Add(prefix);
+            listener.Start();
+            return Task.Run(() =>
+            {
+                HttpListenerContext context = listener.GetContext();
+                string body = new System.IO.StreamReader(context.Request.InputStream).ReadToEnd();
+                byte[] bytes = Encoding.UTF8.GetBytes(answer);
+                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                context.Response.Close();
+                return body;
+            });
         }
 
         private static HttpStatusCode Read(HttpResponseMessage response, out JToken answer)
