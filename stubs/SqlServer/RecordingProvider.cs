@@ -1,7 +1,7 @@
 // 替身：SQL Server 数据库。一个 ADO.NET 提供程序，把每条命令（文本与参数，表值参数写成其各行）及每次提交、回滚记入宿主的日志（标准错误），
 // 答测试给的表；测试没给时，答 appSettings["DbStandInData"] 所指文件夹中用户给的行：存储过程答 <过程名>.json 的行，
 // 其他命令答 text.json（命令文本的片段 → 行）中第一个片段出现在命令文本里的那项的行，都没有则无行。
-// 每个文件是对象的数组，一个对象一行，其名为列，各列按其 JSON 值定类型。标量为第一行第一列；非查询答给它的行数；
+// 每个文件是对象的数组，一个对象一行，其名为列，各列按其 JSON 值定类型（字节数的数组为 byte[]，如 varbinary 列）。标量为第一行第一列；非查询答给它的行数；
 // 存储过程的输出参数与返回值（RETURN_VALUE）取第一行中同名列的值。
 // 宿主的 App.config 登记它并默认选它；DbProviderName 为 System.Data.SqlClient 并给真实连接串时，同样的作业在 SQL Server 上运行。
 using System;
@@ -104,7 +104,8 @@ namespace SqlServerStandIn
             return entry == null ? null : ToTable((JArray)entry.Value);
         }
 
-        /// <summary>一个对象一行；列按其值定类型：整数为 int（放不下为 long），含小数的为 decimal，真假为 bool，日期为 DateTime，其余为字符串</summary>
+        /// <summary>一个对象一行；列按其值定类型：整数为 int（放不下为 long），含小数的为 decimal，真假为 bool，日期为 DateTime，
+        /// 字节数的数组为 byte[]（如 varbinary），其余为字符串</summary>
         private static DataTable ToTable(JArray rows)
         {
             DataTable table = new DataTable();
@@ -118,6 +119,7 @@ namespace SqlServerStandIn
                     JToken value = row[column.ColumnName];
                     dataRow[column] = value == null || value.Type == JTokenType.Null ? (object)DBNull.Value
                         : column.DataType == typeof(string) && value.Type == JTokenType.Date ? ((DateTime)value).ToString("yyyy-MM-dd HH:mm:ss")
+                        : column.DataType == typeof(byte[]) ? value.Select(b => (byte)b).ToArray()
                         : value.ToObject(column.DataType);
                 }
                 table.Rows.Add(dataRow);
@@ -134,6 +136,7 @@ namespace SqlServerStandIn
             if (kinds.All(k => k == JTokenType.Integer || k == JTokenType.Float)) return typeof(decimal);
             if (kinds.Length == 1 && kinds[0] == JTokenType.Boolean) return typeof(bool);
             if (kinds.Length == 1 && kinds[0] == JTokenType.Date) return typeof(DateTime);
+            if (kinds.Length == 1 && kinds[0] == JTokenType.Array) return typeof(byte[]);
             return typeof(string);
         }
     }

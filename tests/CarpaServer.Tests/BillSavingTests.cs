@@ -70,6 +70,33 @@ namespace CarpaServer.Tests
             Assert.Equal(new[] { "rollback" }, RecordingFactory.Transactions.ToArray());
         }
 
+        [Fact]
+        public void AfterARefusedSaveTheNextGoodSaveOfTheOperatorLogsNoPostingError()
+        {
+            System.IO.TextWriter error = Console.Error;
+            System.IO.StringWriter log = new System.IO.StringWriter();
+            Console.SetError(System.IO.TextWriter.Synchronized(log));
+            try
+            {
+                RecordingFactory.Reset(c => null);
+                host.Login("00002");
+                Assert.Equal("error", (string)host.Call("CarpaServer.Coupon.CouponOutBillService/SaveBill", new { args = new[] { CouponOutBill() } })["type"]);
+                string refused = log.ToString();
+                RecordingFactory.Reset(c => c.Text.Contains("FROM LoginUser") ? Tables.Of(new[] { "ok" }, new object[] { 1 })
+                    : c.Text == "Gp_InsertCouponBillIndex" ? Tables.Of(new[] { "RETURN_VALUE" }, new object[] { 1001 }) : null);
+
+                Assert.Equal("ok", (string)host.Call("CarpaServer.Coupon.CouponOutBillService/SaveBill", new { args = new[] { CouponOutBill() } })["type"]);
+
+                Assert.Contains("操作员 00002 过账出错：PassNormalBill()", refused);
+                Assert.DoesNotContain("过账出错", log.ToString().Substring(refused.Length));
+            }
+            finally
+            {
+                Console.SetError(error);
+                error.Write(log.ToString());
+            }
+        }
+
         private static object DeliveryBill(string secondProduct)
         {
             return new

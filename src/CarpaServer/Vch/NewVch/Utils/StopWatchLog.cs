@@ -1,37 +1,58 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Web;
 using Carpa.Logging;
 
 namespace CarpaServer.Vch.NewVch.Utils
 {
     /// <summary>
-    /// 过账各步骤的计时：每个操作员一个，StartLap/StopLap 记一段耗时；出错后（HasException）停下的段写入日志
+    /// 过账各步骤的计时：每次保存（一个请求）每个操作员一个，StartLap/StopLap 记一段耗时；
+    /// 出错（HasException）时把本次保存已记的段写入日志，其后停下的段也写入；出错标记随本次保存结束
     /// </summary>
     public class StopWatchLog
     {
-        private static readonly Dictionary<string, StopWatchLog> watches = new Dictionary<string, StopWatchLog>();
         private readonly Dictionary<string, Stopwatch> laps = new Dictionary<string, Stopwatch>();
+        private readonly List<KeyValuePair<string, long>> stopped = new List<KeyValuePair<string, long>>();
         private readonly string userId;
+        private bool hasException;
 
         private StopWatchLog(string userId)
         {
             this.userId = userId;
         }
 
-        /// <summary>该段之后出错了</summary>
-        public bool HasException { get; set; }
+        /// <summary>本次保存出错了：设上时写出已记的各段</summary>
+        public bool HasException
+        {
+            get { return hasException; }
+            set
+            {
+                List<KeyValuePair<string, long>> logged = new List<KeyValuePair<string, long>>();
+                lock (laps)
+                {
+                    if (value && !hasException)
+                    {
+                        logged.AddRange(stopped);
+                        foreach (KeyValuePair<string, Stopwatch> lap in laps) logged.Add(new KeyValuePair<string, long>(lap.Key, lap.Value.ElapsedMilliseconds));
+                        stopped.Clear();
+                        laps.Clear();
+                    }
+                    hasException = value;
+                }
+                foreach (KeyValuePair<string, long> lap in logged) Write(lap.Key, lap.Value);
+            }
+        }
 
-        /// <summary>该操作员的计时</summary>
+        /// <summary>该操作员本次保存（本请求）的计时；不在请求中时每次一个新的</summary>
         public static StopWatchLog GetStopWatch(string userId)
         {
-            lock (watches)
-            {
-                StopWatchLog watch;
-                if (!watches.TryGetValue(userId ?? string.Empty, out watch))
-                    watches[userId ?? string.Empty] = watch = new StopWatchLog(userId);
-                return watch;
-            }
+            HttpContext context = HttpContext.Current;
+            if (context == null) return new StopWatchLog(userId);
+            string key = "StopWatchLog:" + userId;
+            StopWatchLog watch = context.Items[key] as StopWatchLog;
+            if (watch == null) context.Items[key] = watch = new StopWatchLog(userId);
+            return watch;
         }
 
         public void StartLap(string name)
@@ -47,9 +68,19 @@ namespace CarpaServer.Vch.NewVch.Utils
             {
                 if (!laps.TryGetValue(name, out lap)) return;
                 laps.Remove(name);
+                lap.Stop();
+                if (!hasException)
+                {
+                    stopped.Add(new KeyValuePair<string, long>(name, lap.ElapsedMilliseconds));
+                    return;
+                }
             }
-            lap.Stop();
-            if (HasException) Log.Warn(string.Format("操作员 {0} 过账出错：{1} 用时 {2} ms", userId, name, lap.ElapsedMilliseconds));
+            Write(name, lap.ElapsedMilliseconds);
+        }
+
+        private void Write(string name, long milliseconds)
+        {
+            Log.Warn(string.Format("操作员 {0} 过账出错：{1} 用时 {2} ms", userId, name, milliseconds));
         }
     }
 }
