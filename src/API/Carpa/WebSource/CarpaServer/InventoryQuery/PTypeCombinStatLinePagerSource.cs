@@ -41,7 +41,7 @@ public class QueryPTypeCombinStatLinePagerSource : XWDbPagerDataSource
         queryParams["chrFlag"] = "1";
         queryParams["chkXs"] = "0";
         queryParams["unitconvert"] = 3;
-        queryParams["chkPe"] = 0;
+        queryParams["chkPe"] = queryParams.GetValue<int>("chkPe", 0);
         queryParams["chkDx"] = queryParams.GetValue<int>("chkDx", 0);
         queryParams["chkxs"] = queryParams.GetValue<int>("chkxs", 0);
         queryParams["chkPf"] = queryParams.GetValue<int>("chkPf", 0);
@@ -50,7 +50,7 @@ public class QueryPTypeCombinStatLinePagerSource : XWDbPagerDataSource
 
         if (CarpaServer.AppUtils.productName.ToLower() == "V3".ToLower())
         {
-            queryParams["stypeid "] = "00000";
+            queryParams["stypeid"] = "00000";
         }
 
         DataTable dt = CarpaServer.AppUtilsFunction.ExecuteProcedure("Web_CombinationStatTypeQuery", queryParams);
