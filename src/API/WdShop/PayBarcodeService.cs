@@ -76,7 +76,7 @@ namespace CarpaServer.WdShop
             MultiFormatWriter writer = new MultiFormatWriter();
             ByteMatrix matrix = writer.encode(enCodeString, BarcodeFormat.QR_CODE, 200, 200);
             Bitmap bmp = toBitmap(matrix);
-            url = @"data\PayBarcode\pb" + UserInfo.UserID + preorderid + DateTime.Now.ToString("yyyyMMddhhmmmmssss") + ".png";
+            url = @"data\PayBarcode\pb" + UserInfo.UserID + System.IO.Path.GetFileName(preorderid) + DateTime.Now.ToString("yyyyMMddhhmmmmssss") + ".png";
             if (!System.IO.Directory.Exists(AppDomain.CurrentDomain.BaseDirectory + @"data\PayBarcode"))
             {
                 System.IO.Directory.CreateDirectory(AppDomain.CurrentDomain.BaseDirectory + @"data\PayBarcode");
@@ -178,7 +178,12 @@ namespace CarpaServer.WdShop
         [WebMethod]
         public void DeletePayBarcode(string payBarcodePath)
         {
-            System.IO.File.Delete(AppDomain.CurrentDomain.BaseDirectory + payBarcodePath);
+            string barcodeDir = System.IO.Path.GetFullPath(AppDomain.CurrentDomain.BaseDirectory + @"data\PayBarcode\");
+            string fullPath = System.IO.Path.GetFullPath(AppDomain.CurrentDomain.BaseDirectory + payBarcodePath);
+            if (fullPath.StartsWith(barcodeDir, StringComparison.OrdinalIgnoreCase))
+            {
+                System.IO.File.Delete(fullPath);
+            }
         }
     }
 }
