@@ -76,7 +76,7 @@ namespace CarpaServer.Stock
             sqlBuilder.Append(" UNION ALL SELECT b.* FROM temp a,ptype b WHERE b.ParId = a.typeId )");
             sqlBuilder.Append(" SELECT p.typeid,p.usercode,p.fullname,p.unit1,isNull(S.UplimitQty,0) as UplimitQty,");
             sqlBuilder.Append(" isNull(S.DownLimitQty,0) as DownLimitQty,isNull(S.OrderQty,0) as OrderQty,sum(isnull(G.Qty,0)) as sumqty");//库存数量
-            sqlBuilder.Append(" FROM temp p");
+            sqlBuilder.Append(" FROM (SELECT * FROM dbo.ptype WHERE typeid IN (SELECT typeid FROM temp)) p");
             sqlBuilder.Append(" left join StockAlarm S on P.typeId = S.PtypeId and S.KtypeId='00000' ");
             sqlBuilder.Append(" left join goodsstocks G on P.typeId= G.PtypeId");
             sqlBuilder.Append(" WHERE p.sonnum = 0 and p.deleted LIKE @displaystop and p.iscombinationproduct = 0 and p.IsService = 0 ");
