@@ -340,14 +340,14 @@ namespace CarpaServer.Expressage{
         {
             try
             {
-                Regex rg = new Regex(@"\d\dpx;");
+                Regex rg = new Regex(@"(?<=font-size:\s*)\d\dpx;", RegexOptions.IgnoreCase);
                 MatchCollection matchCol = rg.Matches(str);
-                foreach (var item in matchCol)
+                foreach (Match item in matchCol.Cast<Match>().Reverse())
                 {
                     string num = item.ToString();
                     if (int.Parse(num.Substring(0, 2)) < 13)
                     {
-                        str = str.Replace(item.ToString(), "13px;");
+                        str = str.Remove(item.Index, item.Length).Insert(item.Index, "13px;");
                     }
                 }
             }
