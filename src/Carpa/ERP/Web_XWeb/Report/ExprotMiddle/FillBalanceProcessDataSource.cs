@@ -17,8 +17,6 @@ namespace CarpaServer.Vch
 
         public override void AddSummaryItems(SummaryItemCollection items)
         {
-            items.Add("completetotal2");
-            items.Add("totalinmoney2");
             bool ifCanSee = true;
             if (!ifCostLimit)
             {
