@@ -177,7 +177,7 @@ namespace CarpaServer.Stock
                     string str14 = objRow["checkmqty"].ToString();
                     row8[str13] = decimal.Parse(targRow["checkmqty"].ToString()) + decimal.Parse(objRow["checkmqty"].ToString());
 
-                    targRow["countmqty"] = decimal.Parse(targRow["qty"].ToString()) - decimal.Parse(targRow["CheckQty"].ToString());
+                    targRow["countmqty"] = decimal.Parse(targRow["checkmqty"].ToString()) - decimal.Parse(targRow["mqty"].ToString());
                     targRow["QtyMoney"] = decimal.Parse(targRow["qty"].ToString()) * decimal.Parse(targRow["CostPrice"].ToString());
                     targRow["CountMoney"] = decimal.Parse(targRow["checkqty"].ToString()) * decimal.Parse(targRow["CostPrice"].ToString()) - decimal.Parse(targRow["QtyMoney"].ToString());
                     targRow["CountQty"] = decimal.Parse(targRow["checkqty"].ToString()) - decimal.Parse(targRow["qty"].ToString());
@@ -200,7 +200,7 @@ namespace CarpaServer.Stock
                      string str12 = objRow["checkmqty"].ToString();
                      row7[str11] = decimal.Parse(targRow["checkmqty"].ToString()) + decimal.Parse(objRow["checkmqty"].ToString());
 
-                     targRow["countmqty"] = decimal.Parse(targRow["qty"].ToString()) - decimal.Parse(targRow["CheckQty"].ToString());
+                     targRow["countmqty"] = decimal.Parse(targRow["checkmqty"].ToString()) - decimal.Parse(targRow["mqty"].ToString());
                      targRow["QtyMoney"] = decimal.Parse(targRow["qty"].ToString()) * decimal.Parse(targRow["CostPrice"].ToString());
                      targRow["CountMoney"] = decimal.Parse(targRow["checkqty"].ToString()) * decimal.Parse(targRow["CostPrice"].ToString()) - decimal.Parse(targRow["QtyMoney"].ToString());
                      targRow["CountQty"] = decimal.Parse(targRow["checkqty"].ToString()) - decimal.Parse(targRow["qty"].ToString());
