@@ -28,13 +28,14 @@ namespace CarpaServer.Account
             string sql = SysData.Assets == 1 ?
   "select  billtype,billname,billtypes,billnames,sortid,detailtable from billname " : "select Billtype, case billtype when 84 then '固定资产购买单'  when 85 then '固定资产变卖单' when 78 then '固定资产折旧单' else billname end as BillName,Billtypes,BillNames,SortId,detailTable from BillName";
 
+            sql += " where 1=1";
             if (AppUtils.ListContains("V3,A8,V1", AppUtils.productName))
             {
-                sql += " where billtype not in (177,178,179,180,182,186,191,197,198,200,196,192,195)";
+                sql += " and billtype not in (177,178,179,180,182,186,191,197,198,200,196,192,195)";
             }
             if (AppUtils.productName == "QP")
             {
-                sql += " where billtype not in (149,151,165,166,167,168,169,170,171,172,173,174,175,204)";
+                sql += " and billtype not in (149,151,165,166,167,168,169,170,171,172,173,174,175,204)";
                 if (AppUtils.QPVer == "2")
                 {
                     sql += " and billtype not in (195,192,196,200,198,197,191)";
