@@ -54,7 +54,7 @@ namespace CarpaServer.Base
         public ExpressManageDataSource(IHashObject pageParams)
             : base(UserInfo.ConnectionString)
         {
-
+            this.queryParams = pageParams;
         }
 
         public override void AddSummaryItems(SummaryItemCollection items)
@@ -96,7 +96,7 @@ namespace CarpaServer.Base
             foreach (DataRow dr in dt.Rows)
             {
                 string managetype = dr["managetype"].ToString();
-                string[] arry = managetype.Split(new char[] { ',' });
+                string[] arry = managetype.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
                 string allstr = "";
                 foreach (string s in arry)
                 {
@@ -116,7 +116,7 @@ namespace CarpaServer.Base
                             break;
                     }
                 }
-                allstr = allstr.Substring(0, allstr.Length - 1);
+                allstr = allstr.TrimEnd(',');
                 dr["managetypestr"] = allstr;
             }
             return dt;
