@@ -27,7 +27,7 @@ namespace CarpaServer.Common
         public bool SaveConfig(int billtype, bool useToAllOperator, IList saveData)
         {
             string saveEtypeId = useToAllOperator ? "00000" : UserInfo.UserID;
-            string strSQL = " delete from BillColumnDIYConfig where etypeid = @etypeid and billtype = @billtype ";
+            string strSQL = " delete from BillColumnDIYConfig where etypeid in (@etypeid, @saveEtypeId) and billtype = @billtype ";
             if (saveData.Count > 0)
             {
                 strSQL += " insert into BillColumnDIYConfig(ETypeId ,BillType,DefaultColumnName,DataField,ModifiedColumnName,IsVisible,HeaderOrDetail) values";
