@@ -69,7 +69,7 @@ namespace CarpaServer.Stat
                     if (arrList[0].ToString() == "1")
                         retValue = retValue + "," + arrList[1].Replace("\r\n", "").Trim();
                 }
-                string[] commonColumnList = retValue.Substring(1).Split(',');
+                string[] commonColumnList = retValue.Length == 0 ? new string[0] : retValue.Substring(1).Split(',');
 
                 return commonColumnList;
             }
