@@ -2416,6 +2416,7 @@ namespace CarpaServer.Coupon
         /// <summary>
         /// 瞬时值 临时传递多账主单 要修改账主单和分录
         /// </summary>
+        [ThreadStatic]
         public static Bill passbill = null;
 
         private static readonly object _ddMsglock = new object();
