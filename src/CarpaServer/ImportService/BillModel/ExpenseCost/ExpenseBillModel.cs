@@ -228,7 +228,7 @@ namespace CarpaServer.ImportService.BillModel.ExpenseCost
                 {
                     if (this.configInfo.isuseacsystem)
                     {
-                        errmsg = "单据币种与往来科目核算币种不一致";
+                        return new ResultData() { rowid = billIndexRowID, returnid = -2, errmsg = "单据币种与往来科目核算币种不一致" };
                     }
                 }
             }
