@@ -82,7 +82,7 @@ namespace CarpaServer
                                 }
                             }
                             SmsInfo_Template = masterdb.SelectFirstRow(string.Format(@"SELECT value FROM [{0}].dbo.Userconfig WHERE ConfigName ='smssendtime'", DB_Name));
-                            DateTime dt3 = Convert.ToDateTime(dateStr + " " + SmsInfo_Template.GetValue("value", "00:00:00.0000000"));
+                            DateTime dt3 = Convert.ToDateTime(dateStr + " " + (SmsInfo_Template == null ? "00:00:00.0000000" : SmsInfo_Template.GetValue("value", "00:00:00.0000000")));
                             DateTime dt4 = dt3.AddMilliseconds(ms);
                             if (today.CompareTo(dt3) >= 0 && today.CompareTo(dt4) <= 0)
                             {
