@@ -25,6 +25,7 @@ namespace CarpaServer.Vch
         /// <summary>
         /// 瞬时值：刚保存的单据，保存后据此发短信
         /// </summary>
+        [ThreadStatic]
         public static Bill passbill = null;
 
         /// <summary>
