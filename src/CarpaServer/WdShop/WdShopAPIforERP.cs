@@ -104,7 +104,8 @@ namespace CarpaServer.WdShop
                 long billNumberId;
                 if (!long.TryParse(dh, out billNumberId))
                 {
-                    continue;
+                    if (i < ckDhs.Length - 1 || pres.Count == 0) continue;
+                    goto sendBatch;
                 }
                 IHashObject bill;
                 IHashObjectList detaiList;
@@ -118,11 +119,12 @@ SELECT BillNumberId,BillCode,NTotalMoney-NPreferenceMoney AS totalinmoney,PayOnT
 billNumberId));
                     if (bill == null || bill.Count < 1)
                     {
-                        continue;
+                        if (i < ckDhs.Length - 1 || pres.Count == 0) continue;
+                        goto sendBatch;
                     }
                     detaiList = help.Select(string.Format(
 @"SELECT	p.Pid,p.FullName,s.UnitID,pu1.FullName AS unit,s.MUnitID,pu2.FullName AS munit,s.Qty,s.MQty
-		    ,s.NSalePrice AS price,s.NSalePrice * s.MUnitRate AS Mprice,s.IsCombined,s.ItemID,item.fullname,s.comment
+		    ,s.NSalePrice AS price,s.NSalePrice * s.MUnitRate AS Mprice,s.IsCombined,s.ItemID,item.fullname AS itemname,s.comment
     FROM dbo.SaleBill s 
     LEFT JOIN dbo.ptype p ON p.typeId = s.PtypeId 
     LEFT JOIN dbo.PType_Units pu1 ON pu1.UnitsId = s.UnitID
@@ -179,6 +181,7 @@ billNumberId));
                 o2["details"] = details;
                 pres.Add(o2);
                 index++;
+                sendBatch:
                 if (index > 50 || i == ckDhs.Length - 1)
                 {
                     HashObject ro = new HashObject();
