@@ -51,9 +51,9 @@ namespace CarpaServer.Pos
                         this.isNeedSend = true;
                         return;
                     }
-                    db.AddParameter("@tempTypeId", tempTypeId);
+                    db.AddParameter("@sendTempTypeId", tempTypeItem);
                     db.AddParameter("@vipCardId", vipCardId);
-                    i = db.ExecuteIntSQL("SELECT * FROM smsinfo_template_CardType t INNER JOIN dbo.nVipCardSign n ON t.vipCardTypeID=n.VipCardTypeID INNER JOIN SMSInfo_Template st ON st.smsId=t.smsId WHERE n.VipCardID=@vipCardId AND st.temptypeid=@tempTypeId");
+                    i = db.ExecuteIntSQL("SELECT * FROM smsinfo_template_CardType t INNER JOIN dbo.nVipCardSign n ON t.vipCardTypeID=n.VipCardTypeID INNER JOIN SMSInfo_Template st ON st.smsId=t.smsId WHERE n.VipCardID=@vipCardId AND st.temptypeid=@sendTempTypeId");
                     isNeedSend = i == 0 ? false : true;
                 }
             }
@@ -160,7 +160,7 @@ namespace CarpaServer.Pos
         public bool SendSMS(string ConnectionString)
         {
             getUserConfig(ConnectionString);
-            string[] typeArray=tempTypeIdStr.Split(new char[]{','});
+            string[] typeArray=tempTypeIdStr.Split(new char[]{','}, StringSplitOptions.RemoveEmptyEntries);
             bool k=false;
             //循环发送
             foreach (string the in typeArray)
