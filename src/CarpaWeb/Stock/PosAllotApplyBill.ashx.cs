@@ -486,7 +486,7 @@ namespace CarpaServer.Stock
             {
                 string billtype = "," + data.GetValue<string>("billtype") + ",";
                 string stype = data.GetValue<string>("stype", "");
-                if (billtype.Contains(@",165,166,167,168,169,170,171,172,173,174,175,177,178,198,192,195,205,206,"))
+                if (@",165,166,167,168,169,170,171,172,173,174,175,177,178,198,192,195,205,206,".Contains(billtype))
                     VchUtils.CheckError(true, "此单无法修改！");
                 if (!Limit.LIMIT_MODIFYAUDIT_BILL)
                 {
