@@ -106,6 +106,7 @@ namespace CarpaServer.Vch
                         IHashObject oResult = null;
                         if (data["ControlType"] == null || data["ControlType"].ToString() == "CustomVPanel" || data["ControlType"].ToString() == "CustomHPanel")
                         {
+                            li.Clear();
                             HashObjectList l = GetRealData(data) as HashObjectList;
                             foreach (IHashObject o in l)
                             {
@@ -254,7 +255,7 @@ namespace CarpaServer.Vch
                     foreach (object obj in arrBillNumberIdAndCustomKey)
                     {
                         string str = (string)obj;
-                        string[] level = str.Split(',');
+                        string[] level = str.Split(new char[] { ',' }, 3);
                         if (level[0] == billdetails.Rows[z]["billnumberid"].ToString())
                         {
                             try
@@ -300,6 +301,7 @@ namespace CarpaServer.Vch
                         IHashObject oResult = null;
                         if (data["ControlType"] == null || data["ControlType"].ToString() == "CustomVPanel" || data["ControlType"].ToString() == "CustomHPanel")
                         {
+                            li.Clear();
                             HashObjectList l = GetRealData(data) as HashObjectList;
                             foreach (IHashObject o in l)
                             {
@@ -377,6 +379,8 @@ namespace CarpaServer.Vch
                     XWBaseInfoCache bic = xWProfileCache.GetBaseInfoCache(str.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries)[0]);
                     Hashtable htTable = bic.BaseInfoCache;
                     IHashObject ho = (HashObject)htTable[billdetails.Rows[z][GetColumnName(str.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries)[0])]];
+                    if (ho == null)
+                        continue;
                     try
                     {
                         try
