@@ -84,7 +84,7 @@ namespace CarpaServer.Service
 
             int oldCosting = data.GetValue<int>("hdcosting", -1);
             int newCosting = data.GetValue<int>("costing");
-            if (oldCosting != newCosting && newCosting == 1 || newCosting == 2)
+            if (oldCosting != newCosting && (newCosting == 1 || newCosting == 2))
             {
                 dbHelper.ExecuteNonQuerySQL("UPDATE dbo.ptype SET IfUseGoodsNum=0 WHERE Typeid!='00000'");
             }
@@ -162,7 +162,10 @@ namespace CarpaServer.Service
                 string[] files = Directory.GetFiles(directory);
 
                 if (subDirectories.Length > 0)
+                {
                     DeleteSelectorFile(directory);
+                    continue;
+                }
 
                 if (files.Length > 0)
                 {
@@ -177,7 +180,7 @@ namespace CarpaServer.Service
                     Directory.Delete(directory);
                 }
             }
-            Directory.Delete(path);
+            Directory.Delete(path, true);
         }
 
         private IHashObject GetSettingLocation()
