@@ -183,7 +183,7 @@ namespace CarpaServer.Vch
                  foreach (string key in al)
                  {
                      string strTemp1 = key;
-                     string[] strsProp = strTemp1.Split(',');
+                     string[] strsProp = strTemp1.Split(new char[] { ',' }, 3);
                      if (strsProp[0] == billdetails.Rows[i]["id"].ToString())
                      {
                          billdetails.Rows[i][strsProp[1]] = strsProp[2];
