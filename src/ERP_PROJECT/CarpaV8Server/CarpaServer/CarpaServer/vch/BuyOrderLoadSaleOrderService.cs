@@ -322,7 +322,7 @@ namespace CarpaServer.Vch
             dbHelper.AddParameter("@intBillNumberID", queryParams.nBillId);
             dbHelper.AddParameter("@loadcomplete", queryParams.loadcomplete);
             dbHelper.AddParameter("@chvOperatorID", UserInfo.UserID);
-            dbHelper.AddParameter("@billtype", 300);
+            dbHelper.AddParameter("@billtype", queryParams.billtype);
 
             return dbHelper.ExecuteProcedure("Web_BuyOrderLoadSaleOrderBill");
         }
