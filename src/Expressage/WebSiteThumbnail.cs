@@ -75,6 +75,8 @@ namespace CarpaServer.Expressage
             m_oWebBrowser.DocumentCompleted +=new WebBrowserDocumentCompletedEventHandler(WebBrowser_DocumentCompleted);
             while (m_oWebBrowser.ReadyState != WebBrowserReadyState.Complete)
                 Application.DoEvents();
+            if (m_Bitmap == null)
+                WebBrowser_DocumentCompleted(m_oWebBrowser, null);
             m_oWebBrowser.Dispose();
         }
 
