@@ -231,7 +231,7 @@ namespace CarpaServer.Account
                     IList<string> fieldNames = item.Value;
                     foreach (string fieldName in fieldNames)
                     {
-                        string columnNew = _GetDistributingFieldName(distributingKeyValue, fieldName);
+                        string columnNew = fieldName;
                         if (dt.Columns.Contains(columnNew))
                         {
                             dt.Columns.Remove(dt.Columns[columnNew]);
@@ -249,8 +249,9 @@ namespace CarpaServer.Account
         {
             List<string> noSummaryFields = new List<string>();
 
-            foreach (var item in expandField)
+            foreach (var key in expandInfos.Keys)
             {
+                string item = key.Equals("DistributingTotal") ? "total" : key;
                 foreach (var nsFields in NoSummaryFields)
                 {
                     noSummaryFields.Add(_GetDistributingFieldName(item, nsFields));
@@ -647,7 +648,7 @@ namespace CarpaServer.Account
                 string expression = "0";
                 foreach (string distributingKeyValue in distributingKeyList)
                 {
-                    expression += string.Format("+ISNULL({0},0)", _GetDistributingFieldName(distributingKeyValue, fieldName));
+                    expression += string.Format("+ISNULL([{0}],0)", _GetDistributingFieldName(distributingKeyValue, fieldName));
                 }
                 totalColumn.Expression = expression;
             }
