@@ -24,7 +24,7 @@ namespace CarpaServer
             }
             if (AppUtils.productName.ToLower() == "V3".ToLower())
             {
-                queryParams["stypeid "] = "00000"; //云本部
+                queryParams["stypeid"] = "00000"; //云本部
             }
             queryParams["atypeid"] = queryParams.GetValue<string>("atypeid", "");
             queryParams.CheckSetValue("ptypeid", "");
