@@ -52,7 +52,7 @@ namespace CarpaServer.OtherInOutBill
             queryParams = pageParams;
             queryParams["OperatorId"] = UserInfo.UserID;
             queryParams["BillType"] = "OUTTYPE";
-            queryParams["EtypeId"] = pageParams.GetValue<string>("etypeid").ToString().Equals("") ? "" : pageParams.GetValue<string>("etypeid").ToString();
+            queryParams["EtypeId"] = string.IsNullOrEmpty(pageParams.GetValue<string>("etypeid")) ? "" : pageParams.GetValue<string>("etypeid");
         }
 
         protected override DataTable DoQuery(DbHelper dbHelper)
