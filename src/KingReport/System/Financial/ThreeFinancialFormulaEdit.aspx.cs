@@ -15,7 +15,7 @@ namespace CarpaServer.AC
             base.Initialize();
             IHashObject sendData = new HashObject();
             Context["reportName"] = PageParams["reportname"];
-            IHashObject formulaData = GetFormula(PageParams);
+            IHashObject formulaData = GetFormula(PageParams) ?? new HashObject();
             Context["PageFullName"] = formulaData.GetValue<string>("pagefullname", "");
             Context["PageCode"] = formulaData.GetValue<string>("pagecode", "");
             Context["PageIsPar"] = formulaData.GetValue<int>("pageispar", 0);
@@ -52,12 +52,12 @@ namespace CarpaServer.AC
         {
             using (DbHelper dbHelper = AppUtils.CreateDbHelper())
             {
-                dbHelper.AddParameter("@ReportType", PageParams.GetValue<int>("reporttype"));
-                dbHelper.AddParameter("@ItemID", PageParams.GetValue<int>("itemid"));
-                dbHelper.AddParameter("@STypeID", PageParams.GetValue<string>("stypeid"));
-                dbHelper.AddParameter("@FormulaType", PageParams.GetValue<int>("formulatype"));
+                dbHelper.AddParameter("@ReportType", par.GetValue<int>("reporttype"));
+                dbHelper.AddParameter("@ItemID", par.GetValue<int>("itemid"));
+                dbHelper.AddParameter("@STypeID", par.GetValue<string>("stypeid"));
+                dbHelper.AddParameter("@FormulaType", par.GetValue<int>("formulatype"));
                 IHashObjectList returnList = dbHelper.ProcedureSelect("Web_QueryThreeFinancial_Formula");
-                return returnList != null ? returnList[0] : null;
+                return returnList != null && returnList.Count > 0 ? returnList[0] : null;
             }
         }
 
