@@ -177,11 +177,15 @@ namespace CarpaServer.Controls
 
         private void TreeExpand(IHashObject data)
         {
-            DataTable dataTable = GetCache(ExpandTableKey) as DataTable;
+            DataTable dataTable = GetExpandTable();
             DataTable sourceDataTable = GetSourceTable();
             if (sourceDataTable == null && dataTable == null)
             {
                 throw new Exception("会话超时");
+            }
+            if (GetCache(ExpandTableKey) == null)
+            {
+                AddCache(ExpandTableKey, dataTable);
             }
             bool isExpand = data.GetValue<bool>("isExpand");
             string selectFildValue = data.GetValue<string>(STR_SelectFildValue);
