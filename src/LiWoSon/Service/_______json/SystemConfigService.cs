@@ -1292,7 +1292,7 @@ ELSE
                                                     GoodsBillID
                                           FROM      dbo.CompleteTotal
                                           WHERE     BillType != 404
-                                                    or BillType != 405) 
+                                                    AND BillType != 405) 
                         AND ((jsStyle = 0 ) OR (jsStyle IN( 1,3) AND preferencemoney <>0 ) )
                         AND jsState != 2
                         AND RedWord = 0
