@@ -1491,7 +1491,7 @@ namespace CarpaServer
                             + "  AND MangerLiabilities = '0000')  AND TypeName='L' AND nTypeId <> '00000' AND nTypeId LIKE '00002%' and XiWaMaxNumber>=" + lastMaxVersion 
                             + @" UNION ALL 
                             SELECT nid  as typeid ,nTypeId ,nParId as parid ,SonNum  ,UserCode ,FullName ,PyCode ,XiWaMaxNumber    FROM 
-	                        dbo.Ac_Items  A   INNER JOIN  AType_l L ON ( (L.flag=0 AND a.typeId=L.typeid) OR (L.Flag=1 AND a.nTypeId LIKE L.TypeId + '%'))  WHERE
+	                        dbo.Ac_Items  A   INNER JOIN  AType_l L ON ( (L.flag=0 AND a.nTypeId=L.typeid) OR (L.Flag=1 AND a.nTypeId LIKE L.TypeId + '%'))  WHERE
 	                        EXISTS(SELECT TOP 1 1 FROM LoginUser WHERE ETypeId =@etypeid  AND MangerLiabilities = '-99999')  AND a.TypeName='L' AND L.Type = '5' AND etypeid=@etypeid and a.XiWaMaxNumber>=" + lastMaxVersion;
                 } else if (this.typeName == "gxexpense") {
                     sql = @" SELECT nid  as typeid ,nTypeId ,nParId as parid ,SonNum  ,UserCode ,FullName ,PyCode ,XiWaMaxNumber   FROM 
@@ -1506,7 +1506,7 @@ namespace CarpaServer
 	                        dbo.Ac_Items   WHERE EXISTS(SELECT TOP 1 1 FROM LoginUser WHERE ETypeId = @etypeid  AND MangerRevenue = '0000')  AND (nTypeId LIKE '00003%' OR nTypeId LIKE '0000300002%' OR nTypeId LIKE '0000300001%'  OR nTypeId LIKE '0000300004%'  OR nParId LIKE '0000300002%' )  AND UserCode NOT IN ('5102') AND ntypeid NOT LIKE '0000300003%' and XiWaMaxNumber>=" + lastMaxVersion + @"
                             UNION ALL 
                             SELECT nid  as typeid ,nTypeId ,nParId as parid ,SonNum  ,UserCode ,FullName ,PyCode ,XiWaMaxNumber  FROM 
-	                        dbo.Ac_Items  A   INNER JOIN  AType_l L ON ( (L.flag=0 AND a.typeId=L.typeid) OR (L.Flag=1 AND a.nTypeId LIKE L.TypeId + '%'))  WHERE
+	                        dbo.Ac_Items  A   INNER JOIN  AType_l L ON ( (L.flag=0 AND a.nTypeId=L.typeid) OR (L.Flag=1 AND a.nTypeId LIKE L.TypeId + '%'))  WHERE
 	                        EXISTS(SELECT TOP 1 1 FROM LoginUser WHERE ETypeId =@etypeid  AND MangerRevenue = '-99999')  AND nParId<>'00000' AND a.TypeName='G' AND etypeid=@etypeid  AND L.Type = '6' and a.XiWaMaxNumber>=" + lastMaxVersion;
                 } else if (this.typeName == "rmownerequity")
                 {
@@ -1514,7 +1514,7 @@ namespace CarpaServer
 	                        dbo.Ac_Items   WHERE EXISTS(SELECT TOP 1 1 FROM LoginUser WHERE ETypeId = @etypeid  AND MangerOwnerEquity = '0000')  AND TypeName='A' AND nTypeId <> '00000' AND nTypeId LIKE '00005%' and XiWaMaxNumber>=" + lastMaxVersion + @"
                             UNION ALL 
                             SELECT nid  as typeid ,nTypeId ,nParId as parid ,SonNum  ,UserCode ,FullName ,PyCode ,XiWaMaxNumber  FROM 
-	                        dbo.Ac_Items  A   INNER JOIN  AType_l L ON ( (L.flag=0 AND a.typeId=L.typeid) OR (L.Flag=1 AND a.nTypeId LIKE L.TypeId + '%'))  WHERE
+	                        dbo.Ac_Items  A   INNER JOIN  AType_l L ON ( (L.flag=0 AND a.nTypeId=L.typeid) OR (L.Flag=1 AND a.nTypeId LIKE L.TypeId + '%'))  WHERE
 	                        EXISTS(SELECT TOP 1 1 FROM LoginUser WHERE ETypeId =@etypeid  AND MangerOwnerEquity = '-99999')  AND nParId<>'00000' AND a.TypeName='A' AND etypeid=@etypeid  AND L.Type = '8' and a.XiWaMaxNumber>=" + lastMaxVersion;
                 }
                 using (DbHelper db = AppUtils.CreateDbHelper())
