@@ -81,7 +81,7 @@ namespace CarpaServer.Vch
                 {
                     foreach (string i in al)
                     {
-                        string[] s = i.Split(',');
+                        string[] s = i.Split(new char[] { ',' }, 3);
                         if (s[0] == billdetails.Rows[k]["billnumberid"].ToString())
                             billdetails.Rows[k][s[1]] = s[2];
                     }
