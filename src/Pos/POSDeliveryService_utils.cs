@@ -99,7 +99,7 @@ namespace CarpaServer.Pos
         /// <returns></returns>
         private IHashObject GetBillUnitInfo(DbHelper db,string ptypeid,string unitid)
         {
-            string sql = string.Format(@"SELECT * FROM PType_Units_Ext WHERE ptypeid = '{0}' AND unitsid = '{1}'  ", ptypeid, unitid);
+            string sql = string.Format(@"SELECT * FROM PType_Units_Ext WHERE ptypeid = '{0}' AND unitsid = '{1}'  ", (ptypeid ?? "").Replace("'", "''"), (unitid ?? "").Replace("'", "''"));
             IHashObject item = db.SelectFirstRow(sql);
             return item;
         }
