@@ -17,12 +17,13 @@ namespace CarpaServer.Stock
     [NeedLogin]
     public class StockStatusListInputService : PageService
     {
-        private static string url;
+        private string url;
         public override void Initialize()
         {
             #region 代码
             base.Initialize();
             url = PageParams["durl"].ToString();
+            HttpContext.Current.Session["StockStatusListInputService.durl"] = url;
             if(!PageParams.ContainsKey("etypeid"))
                 PageParams["etypeid"] = UserInfo.UserID;
 
@@ -64,6 +65,7 @@ namespace CarpaServer.Stock
             using (DbHelper dbHelper = AppUtils.CreateDbHelper())
             {
                 DataTable dataTable;
+                string url = Convert.ToString(HttpContext.Current.Session["StockStatusListInputService.durl"]);
 
                 var initStype = Limit.LIMIT_GOODSSTOCK_DISTRIBUTE_STYPE ? stypeid : "";
                 var initEtype = Limit.LIMIT_GOODSSTOCK_DISTRIBUTE ? etypeid : "00001";
