@@ -182,6 +182,7 @@ namespace CarpaServer.AutoSaveDraftBill
             }
             catch (Exception)
             {
+                throw;
             }
         }
         protected Bill bill = null;
