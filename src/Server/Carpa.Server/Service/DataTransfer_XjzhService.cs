@@ -73,7 +73,7 @@ namespace CarpaServer.Service
             using (DbHelper dbr = AppUtils.CreateDbHelper())
             {
                 dbr.AddParameter("@ValueList", valueList ?? string.Empty);
-                IHashObjectList Dt = dbr.Select(String.Format("SELECT DISTINCT {1},UserCode,FullName FROM {0} WHERE {1} IN (SELECT a FROM  dbo.f_split(@ValueList,',') WHERE isnull(a,'')<>'')", tablename, tablename.ToLower() == "ac_items" ? "ntypeId" : "typeId"));
+                IHashObjectList Dt = dbr.Select(String.Format("SELECT DISTINCT {1},UserCode,FullName FROM [{0}] WHERE {1} IN (SELECT a FROM  dbo.f_split(@ValueList,',') WHERE isnull(a,'')<>'')", tablename.Replace("]", "]]"), tablename.ToLower() == "ac_items" ? "ntypeId" : "typeId"));
                 return Dt;
             }
         }
