@@ -93,11 +93,11 @@ namespace CarpaServer.Vch
                     sb.Append("DELETE Coupon_BackBill FROM dbo.Coupon_BackBill C INNER JOIN dbo.Coupon_BillIndex B ON B.BillNumberId = C.BillNumberId  ");
                     sb.Append("WHERE B.BillNumberId IN (SELECT * FROM dbo.f_split(@billids,','))  and ifcheck='f'");
 
+                    sb.Append("DELETE A FROM dbo.BillMulAccount A INNER JOIN dbo.Coupon_BillIndex B ON B.BillNumberId = A.BillNumberId WHERE A.BillType IN (423,424,425,426)  ");
+                    sb.Append("AND B.BillNumberId IN (SELECT * FROM dbo.f_split(@billids,',')) and B.ifcheck='f' ");
+
                     sb.Append("DELETE FROM dbo.Coupon_BillIndex  ");
                     sb.Append("WHERE BillNumberId IN (SELECT * FROM dbo.f_split(@billids,',')) and ifcheck='f' ");
-
-                    sb.Append("DELETE FROM dbo.BillMulAccount WHERE BillType IN (423,424,425,426)  ");
-                    sb.Append("AND BillNumberId IN (SELECT * FROM dbo.f_split(@billids,',')) ");
 
                     sb.Append("DELETE FROM dbo.BillOperateLog ");
                     sb.Append(" WHERE BillnumberID IN (SELECT * FROM dbo.f_split(@billids,',')) and ifcheck='f' ");
