@@ -116,7 +116,7 @@ namespace CarpaServer.Vch
                     foreach (Object obp in values)
                     {
                         string str2 = (string)obp;
-                        string[] fieldParts = str2.Split(',');
+                        string[] fieldParts = str2.Split(new char[] { ',' }, 3);
 
                         if (fieldParts[0] == billdetails.Rows[q]["billnumberid"].ToString())
                         {
@@ -166,6 +166,7 @@ namespace CarpaServer.Vch
                         if (currPropertiesPanel["ControlType"] == null || (currPropertiesPanel["ControlType"].ToString() == "CustomVPanel" || currPropertiesPanel["ControlType"].ToString() == "CustomHPanel"))
                         {
 
+                            li = new HashObjectList();
                             var p = GetRealData(currPropertiesPanel) as HashObjectList;
 
                             foreach (var b in p)
@@ -239,6 +240,7 @@ namespace CarpaServer.Vch
                     Carpa.XiWa.Script.Internal.XWPagerDataSourceHelper.GetBaseInfoCache(Carpa.XiWa.Script.XWProfileCache.Current, b.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries)[0]);
                     XWBaseInfoCache cache = Carpa.XiWa.Script.XWProfileCache.Current.GetBaseInfoCache(b.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries)[0]);
                     var row = (HashObject)cache.BaseInfoCache[billdetails.Rows[j][GetColumnName(b.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries)[0], b.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries)[2])]];
+                    if (row == null) continue;
                     try
                     {
                         try
@@ -436,6 +438,7 @@ namespace CarpaServer.Vch
                         if (currPropertiesPanel["ControlType"] == null || (currPropertiesPanel["ControlType"].ToString() == "CustomVPanel" || currPropertiesPanel["ControlType"].ToString() == "CustomHPanel"))
                         {
 
+                            li = new HashObjectList();
                             var p = GetRealData(currPropertiesPanel) as HashObjectList;
 
                             foreach (var b in p)
@@ -485,16 +488,16 @@ namespace CarpaServer.Vch
                                             }
                                             else
                                             {
-                                                info.Captions.Add(currPropertiesPanel.GetValue<string>("Label"));
-                                                info.DataFields.Add(currPropertiesPanel.GetValue<string>("Name"));
+                                                info.Captions.Add(b.GetValue<string>("Label"));
+                                                info.DataFields.Add(b.GetValue<string>("Name"));
 
                                             }
                                         }
                                     }
                                     else
                                     {
-                                        info.Captions.Add(currPropertiesPanel.GetValue<string>("Label"));
-                                        info.DataFields.Add(currPropertiesPanel.GetValue<string>("Name"));
+                                        info.Captions.Add(b.GetValue<string>("Label"));
+                                        info.DataFields.Add(b.GetValue<string>("Name"));
                                     }
                                 }
                             }
