@@ -337,7 +337,7 @@ namespace CarpaServer.Service
                 catch (Exception ex)
                 {
                     dbHelper.RollbackTransaction();
-                    BaseUtils.CheckError(result <= 0, ex.Message);
+                    BaseUtils.CheckError(true, ex.Message);
                     return result;
                 }
                 finally
