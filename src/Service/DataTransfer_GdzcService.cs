@@ -243,6 +243,7 @@ namespace CarpaServer.Service
 
                         IHashObject h = new HashObject();
                         string procName = data.GetValue<string>("dbname").ToUpper() == "AC_ITEMS" ? "GP_MoveDataSaveForAcItems" : "GP_MoveDataSave";
+                        ret = 0;
                         ret = dbHelper.ExecuteOutputParameterProcedureAndReturnValue(procName, out h);
 
                         if (ret < 0)
