@@ -69,7 +69,7 @@ namespace CarpaServer.Service
                     if (drAdmin != null)
                         dt.Rows.Remove(drAdmin);
                 }
-                if (!(bool)queryParams["containSelf"])
+                if (queryParams.ContainsKey("containSelf") && !(bool)queryParams["containSelf"])
                 {
                     if (drAdminSelf != null)
                         dt.Rows.Remove(drAdminSelf);
