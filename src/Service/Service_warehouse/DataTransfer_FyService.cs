@@ -314,7 +314,7 @@ namespace CarpaServer.Service
                 catch (Exception ex)
                 {
                     dbHelper.RollbackTransaction();
-                    CarpaServer.BaseUtils.CheckError(ret <= 0, ex.Message);
+                    CarpaServer.BaseUtils.CheckError(true, ex.Message);
                     return ret;
                 }
                 finally
