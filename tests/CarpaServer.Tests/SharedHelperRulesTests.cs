@@ -5,7 +5,7 @@ using Xunit;
 
 namespace CarpaServer.Tests
 {
-    /// <summary>The rules of the shared helpers that pages rest on: OA catalog trees, audited bill types, month pages, data-moving captions, the shop client</summary>
+    /// <summary>The rules of the shared helpers that pages rest on: OA catalog trees, audited bill types, month pages, data-moving captions and failures, the shop client</summary>
     [Collection("host")]
     public class SharedHelperRulesTests
     {
@@ -64,6 +64,23 @@ namespace CarpaServer.Tests
 
             context = host.Call("CarpaServer.Service.DataTransfer_PtypeService/Initialize", new { pageParams = new { dbname = "btype", parid = "00001", t = "1" } });
             Assert.Equal("往来单位编号", (string)context["numCaption"]);
+        }
+
+        [Fact]
+        public void DataMovingFailsAndRollsBackWhenALaterItemCannotMoveAfterAnEarlierOneMoved()
+        {
+            int moves = 0;
+            RecordingFactory.Reset(c =>
+            {
+                if (c.Text != "GP_MoveDataSave") return null;
+                if (++moves == 2) throw new System.InvalidOperationException("deadlock");
+                return Tables.Of(new[] { "RETURN_VALUE" }, new object[] { 1 });
+            });
+            host.Login("00002");
+            JToken answer;
+            Assert.Equal(System.Net.HttpStatusCode.InternalServerError, host.Post("CarpaServer.Service.DataTransfer_PtypeService/Save",
+                new { pageParams = new { dbname = "ptype", parid = "00001", t = "1" }, args = new[] { new { dbname = "ptype", parid = "00001", typeIDs = "00002,00003" } } }, out answer));
+            Assert.Equal(new[] { "rollback" }, RecordingFactory.Transactions.ToArray());
         }
 
         [Fact]
