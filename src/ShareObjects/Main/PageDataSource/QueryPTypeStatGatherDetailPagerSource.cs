@@ -21,8 +21,8 @@ namespace CarpaServer.Stat
             this.queryParams["chvETypeId"] = queryParams["etypeid"];
             this.queryParams["chvKTypeId"] = queryParams["ktypeid"];
             this.queryParams["chvOperatorID"] = UserInfo.UserID;
-            this.queryParams["chvComment"] = queryParams.GetValue<string>("zy", "");
-            this.queryParams["chvZY"] = queryParams.GetValue<string>("comment", "");
+            this.queryParams["chvComment"] = queryParams.GetValue<string>("comment", "");
+            this.queryParams["chvZY"] = queryParams.GetValue<string>("zy", "");
             this.queryParams["chvBilltype"] = queryParams["billType"];
             this.queryParams["chvDTypeId"] = queryParams["dtypeid"];
             this.queryParams["chvParentID"] = queryParams["parid"];
