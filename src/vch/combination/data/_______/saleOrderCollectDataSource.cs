@@ -161,7 +161,7 @@ namespace CarpaServer.Vch.Combination
                 }
                 else if (Math.Abs(qty) > 1)
                 {
-                    temp1 = Math.Floor(qty);
+                    temp1 = Math.Truncate(qty);
                     temp = Convert.ToDecimal(AppUtils.FormatNumberZeroQty((qty - temp1) * unitrate, 2));
                     if (temp == 0)
                         strqty = MyFormat(temp1) + unit2;

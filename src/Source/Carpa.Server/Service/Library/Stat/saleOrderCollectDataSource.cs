@@ -158,7 +158,7 @@ namespace CarpaServer.Stat
                 #region 3.当数量绝对值大于1时,已辅单位和主单位共同显示,整数部分以辅单位显示，小数部分以主单位显示不进位
                 else if (Math.Abs(qty) > 1)
                 {
-                    rateqty = Math.Floor(qty);//获取整数部分
+                    rateqty = Math.Truncate(qty);//获取整数部分
                     qtyside = Convert.ToDecimal(AppUtils.FormatNumberZeroQty(((qty - rateqty) * unitrate),2));
                     if (qtyside == 0)
                         result = MyFormat(rateqty) + unit2;
