@@ -16,6 +16,7 @@ namespace CarpaServer.Crm
         public ContactSelectorDataSource(string connStr, ContactManagementParam param)
             : base(connStr)
         {
+            queryParams = param;
         }
 
         protected override DataTable DoQuery(DbHelper dbHelper)
