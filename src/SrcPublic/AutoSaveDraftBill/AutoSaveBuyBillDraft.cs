@@ -244,7 +244,7 @@ namespace CarpaServer.AutoSaveDraftBill
             }
             catch(Exception)
             {
-
+                throw;
             }
         }
     }
