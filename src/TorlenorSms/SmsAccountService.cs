@@ -96,7 +96,7 @@ namespace CarpaServer.TorlenorSms
                 if (!String.IsNullOrEmpty(s))
                 {
                     JObject jo = (JObject)JsonConvert.DeserializeObject(s);
-                    string status = (jo["result"]).ToString(); //返回值状态
+                    string status = (jo["status"]).ToString(); //返回值状态
 
                     if (status == "0")
                     {
