@@ -231,6 +231,7 @@ namespace CarpaServer.Service
                         dbHelper.AddOutputParameter("@TypeIDnew", "");
                         IHashObject outData = new HashObject();
                         string proceName = data.GetValue<string>("dbname").ToUpper() == "AC_ITEMS" ? "GP_MoveDataSaveForAcItems" : "GP_MoveDataSave";
+                        ret = 0;
                         ret = dbHelper.ExecuteOutputParameterProcedureAndReturnValue(proceName, out outData);
                         if (ret <0)
                         {
