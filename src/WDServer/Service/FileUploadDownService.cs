@@ -112,6 +112,7 @@ namespace CarpaServer.Vch
                 catch (Exception)
                 {
                     dbHelper.RollbackTransaction();
+                    throw;
                 }
                 list = UpLoadChangeDatasource(fileInfo);
             }
