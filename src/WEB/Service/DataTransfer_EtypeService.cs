@@ -310,7 +310,7 @@ namespace CarpaServer.Service
                 {
                     this.dbHelper.RollbackTransaction();
                     BaseUtils.CheckError(resultCode <= 0, e.Message);
-                    return resultCode;
+                    throw;
                 }
                 finally
                 {
