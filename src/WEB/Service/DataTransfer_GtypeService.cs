@@ -240,6 +240,7 @@ namespace CarpaServer.Service
                         dbHelper.AddOutputParameter("@TypeIDnew", "");
                         IHashObject outputParams = new HashObject();
                         string procedureName = data.GetValue<string>("dbname").ToUpper() == "AC_ITEMS" ? "GP_MoveDataSaveForAcItems" : "GP_MoveDataSave";
+                        resultCode = 0;
                         resultCode = this.dbHelper.ExecuteOutputParameterProcedureAndReturnValue(procedureName, out outputParams);
                         if (resultCode < 0)
                         {
