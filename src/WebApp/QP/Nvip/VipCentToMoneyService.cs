@@ -384,6 +384,7 @@ WHERE {0} = @combvalue", combKey));
                         return obj;
                     }
                 }
+                if (obj == null) obj = new HashObject();
                 if (UserConfig.vipBillStoredByStypeId)
                     obj["beforeczmoney"] = DigitConfigExtension.ToTotalDiaplay(obj.GetValue<decimal>("stypeczyemoney"));
                 else
