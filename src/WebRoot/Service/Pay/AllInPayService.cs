@@ -88,6 +88,7 @@ namespace CarpaServer.Service
         [WebMethod]
         public void Save(IHashObject config)
         {
+            AppUtils.CheckError(!(UserInfo.UserID == "00001" || Limit.LIMIT_ALLINPAYSET_ADD || Limit.LIMIT_ALLINPAYSET_EDIT), "您没有天通PAY支付设置的权限，不能执行该操作！");
             AppUtils.CheckError(config == null, "请先录入天通PAY支付信息后重试！");
 
             CheckStypeLimitForSave(config.GetValue<string>("stypeid"));
