@@ -9,9 +9,10 @@ namespace CarpaServer.Base {
     public class BTypeCreditCopyPagerDataSource : XWDbPagerDataSource {
         public BTypeCreditCopyPagerDataSource(IHashObject qeryParams)
             : base(UserInfo.ConnectionString) {
-            queryParams["usercode"] = "";
-            queryParams["fullname"] = "";
-            queryParams["stypeid"] = "";
+            queryParams = qeryParams;
+            queryParams["usercode"] = queryParams.GetValue<string>("usercode", "");
+            queryParams["fullname"] = queryParams.GetValue<string>("fullname", "");
+            queryParams["stypeid"] = queryParams.GetValue<string>("stypeid", "");
         }
 
         protected override DataTable DoQuery(DbHelper dbHelper) {
