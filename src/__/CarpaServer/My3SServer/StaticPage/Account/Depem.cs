@@ -159,7 +159,7 @@ namespace CarpaServer.WdShop
                     DataRow dr = dt.NewRow();
                     dr["UnitName"] = unit.GetValue<string>("unitname", "").Replace("'", "‘").Replace("[", "【").Replace("]", "】").Replace("%", "％");
                     dr["BarCode"] = unit.GetValue<string>("barcode", "").Replace("'", "‘").Replace("[", "【").Replace("]", "】").Replace("%", "％");
-                    dr["Rate"] = unit.GetValue<int>("rate", 0);
+                    dr["Rate"] = unit.GetValue<decimal>("rate", 0m);
                     dt.Rows.Add(dr);
                 }
             }
@@ -187,13 +187,13 @@ namespace CarpaServer.WdShop
                     dr["SkuCode"] = item.GetValue<string>("SkuCode", "");
                     dr["SkuName"] = item.GetValue<string>("SkuName", "").Replace("'", "‘").Replace("[", "【").Replace("]", "】").Replace("%", "％");
                     dr["BarCode"] = item.GetValue<string>("BarCode", "").Replace("'", "‘").Replace("[", "【").Replace("]", "】").Replace("%", "％");
-                    dr["Weight"] = item.GetValue<int>("Weight", 0);
-                    dr["Size"] = item.GetValue<int>("Size", 0);
-                    dr["Price"] = item.GetValue<int>("Price", 0);
-                    dr["Price2"] = item.GetValue<int>("Price2", 0);
-                    dr["Price3"] = item.GetValue<int>("Price3", 0);
-                    dr["Price4"] = item.GetValue<int>("Price4", 0);
-                    dr["Price5"] = item.GetValue<int>("Price5", 0);
+                    dr["Weight"] = item.GetValue<decimal>("Weight", 0m);
+                    dr["Size"] = item.GetValue<decimal>("Size", 0m);
+                    dr["Price"] = item.GetValue<decimal>("Price", 0m);
+                    dr["Price2"] = item.GetValue<decimal>("Price2", 0m);
+                    dr["Price3"] = item.GetValue<decimal>("Price3", 0m);
+                    dr["Price4"] = item.GetValue<decimal>("Price4", 0m);
+                    dr["Price5"] = item.GetValue<decimal>("Price5", 0m);
                     dt.Rows.Add(dr);
                 }
             }
