@@ -25,7 +25,7 @@ namespace CarpaServer.Vch.Combination
 
             if (AppUtils.productName.ToLower() == "V3".ToLower())
             {
-                this.queryParams["stypeid "] = "00000"; 
+                this.queryParams["stypeid"] = "00000"; 
             }
             SearchOrderHelper helper = new SearchOrderHelper(dbHelper);
             return helper.DoQuery(queryParams);
