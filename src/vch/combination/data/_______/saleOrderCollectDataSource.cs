@@ -29,7 +29,7 @@ namespace CarpaServer.Vch.Combination
             queryParams.CheckSetValue("includestop", 0);           //包含停用供应商0(默认) 1:不包含
             if (AppUtils.productName.ToLower() == "V3".ToLower())
             {
-                queryParams["stypeid "] = "00000";
+                queryParams["stypeid"] = "00000";
             }
             queryParams["unitconvert"] = queryParams.ContainsKey("unitconvert") ? queryParams.GetValue<string>("unitconvert", "3") : "3";//配置项
         }
@@ -108,11 +108,11 @@ namespace CarpaServer.Vch.Combination
                         row["assistunit5"] = string.IsNullOrEmpty(row["overqty"].ToString()) || Convert.ToDecimal(row["overqty"]) == 0 ? "" : StockUtils.convertMethod(Convert.ToDecimal(row["overqty"]).ToQty(), Convert.ToDecimal(unitrate).ToTranslateRatee(), unit1, unit2);
                     }
 
-                    row["price"] = string.IsNullOrEmpty(row["qty"].ToString()) || Convert.ToInt64(row["qty"]) == 0 ? 0 : Convert.ToDecimal(row["total"]).ToTotal() / Convert.ToDecimal(row["qty"]).ToQty();
-                    row["reachprice"] = string.IsNullOrEmpty(row["reachqty"].ToString()) || Convert.ToInt64(row["reachqty"]) == 0 ? 0 : Convert.ToDecimal(row["reachtotal"]).ToTotal() / Convert.ToDecimal(row["reachqty"]).ToQty();
-                    row["notprice"] = string.IsNullOrEmpty(row["notqty"].ToString()) || Convert.ToInt64(row["notqty"]) == 0 ? 0 : Convert.ToDecimal(row["nottotal"]).ToTotal() / Convert.ToDecimal(row["notqty"]).ToQty();
-                    row["orderprice"] = string.IsNullOrEmpty(row["orderqty"].ToString()) || Convert.ToInt64(row["orderqty"]) == 0 ? 0 : Convert.ToDecimal(row["ordertotal"]).ToTotal() / Convert.ToDecimal(row["orderqty"]).ToQty();
-                    row["overprice"] = string.IsNullOrEmpty(row["overqty"].ToString()) || Convert.ToInt64(row["overqty"]) == 0 ? 0 : Convert.ToDecimal(row["overtotal"]).ToTotal() / Convert.ToDecimal(row["overqty"]).ToQty();
+                    row["price"] = string.IsNullOrEmpty(row["qty"].ToString()) || Convert.ToDecimal(row["qty"]) == 0 ? 0 : Convert.ToDecimal(row["total"]).ToTotal() / Convert.ToDecimal(row["qty"]).ToQty();
+                    row["reachprice"] = string.IsNullOrEmpty(row["reachqty"].ToString()) || Convert.ToDecimal(row["reachqty"]) == 0 ? 0 : Convert.ToDecimal(row["reachtotal"]).ToTotal() / Convert.ToDecimal(row["reachqty"]).ToQty();
+                    row["notprice"] = string.IsNullOrEmpty(row["notqty"].ToString()) || Convert.ToDecimal(row["notqty"]) == 0 ? 0 : Convert.ToDecimal(row["nottotal"]).ToTotal() / Convert.ToDecimal(row["notqty"]).ToQty();
+                    row["orderprice"] = string.IsNullOrEmpty(row["orderqty"].ToString()) || Convert.ToDecimal(row["orderqty"]) == 0 ? 0 : Convert.ToDecimal(row["ordertotal"]).ToTotal() / Convert.ToDecimal(row["orderqty"]).ToQty();
+                    row["overprice"] = string.IsNullOrEmpty(row["overqty"].ToString()) || Convert.ToDecimal(row["overqty"]) == 0 ? 0 : Convert.ToDecimal(row["overtotal"]).ToTotal() / Convert.ToDecimal(row["overqty"]).ToQty();
                 }
                 else//无辅单位
                 {
@@ -184,7 +184,7 @@ namespace CarpaServer.Vch.Combination
             string str = string.Empty;
             string[] str1 = number.ToString().Split('.');
 
-            if ((str1.Length == 2 && str1[1].ToString().StartsWith("0") && str1[1].ToString().EndsWith("0")) || str1.Length == 1)
+            if ((str1.Length == 2 && str1[1].ToString().TrimEnd('0').Length == 0) || str1.Length == 1)
                 str = str1[0];
             else
                 str = str1[0] + "." + str1[1].TrimEnd('0');
