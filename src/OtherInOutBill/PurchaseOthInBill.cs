@@ -18,7 +18,7 @@ namespace CarpaServer.OtherInOutBill
             queryParams["dealbtypeid"] = pageParams["dealbtypeid"].ToString();
             queryParams["dtypeid"] = pageParams["dtypeid"].ToString();
             queryParams["ktypeid"] = pageParams["ktypeid"].ToString();
-            queryParams["EtypeId"] = pageParams.GetValue<string>("etypeid").ToString().Equals("") ? "" : pageParams.GetValue<string>("etypeid").ToString();
+            queryParams["EtypeId"] = string.IsNullOrEmpty(pageParams.GetValue<string>("etypeid")) ? "" : pageParams.GetValue<string>("etypeid");
         }
 
 
