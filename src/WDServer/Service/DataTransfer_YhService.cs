@@ -299,7 +299,7 @@ namespace CarpaServer.Service
                 catch (Exception Ex)
                 {
                     dbHelper.RollbackTransaction();
-                    BaseUtils.CheckError(ret <= 0, Ex.Message);
+                    BaseUtils.CheckError(true, Ex.Message);
                     return ret;
                 }
                 finally
