@@ -314,7 +314,7 @@ namespace CarpaServer.Service
 						catch(Exception ex)
 						{
 							dbHelper.RollbackTransaction();
-                            BaseUtils.CheckError(value <= 0, ex.Message);
+                            BaseUtils.CheckError(true, ex.Message);
 							return value;
 						}
 						finally
