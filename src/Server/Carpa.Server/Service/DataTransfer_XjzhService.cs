@@ -299,7 +299,7 @@ namespace CarpaServer.Service
                 catch (Exception err)
                 {
                     dbHelper.RollbackTransaction();
-                    BaseUtils.CheckError(returnValue <= 0, err.Message);
+                    BaseUtils.CheckError(true, err.Message);
 
                     return returnValue;
                 }
