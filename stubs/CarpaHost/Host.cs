@@ -392,11 +392,11 @@ namespace CarpaHost
             return json == null ? new HashObject() : (HashObject)JavaScriptSerializer.ToValue(json);
         }
 
-        /// <summary>按 WebMethod 参数的类型取值：哈希参数照框架读成 HashObject</summary>
+        /// <summary>按 WebMethod 参数的类型取值：哈希参数照框架读成 HashObject，列表参数读成其各项（对象为 HashObject）的数组</summary>
         private static object ToValue(JToken token, Type type)
         {
             if (token.Type == JTokenType.Null) return type.IsValueType ? Activator.CreateInstance(type) : null;
-            if (type == typeof(object) || (token is JObject && type.IsAssignableFrom(typeof(HashObject)))) return JavaScriptSerializer.ToValue(token);
+            if (type == typeof(object) || (token is JObject && type.IsAssignableFrom(typeof(HashObject))) || (token is JArray && type.IsAssignableFrom(typeof(object[])))) return JavaScriptSerializer.ToValue(token);
             return token.ToObject(type);
         }
     }
