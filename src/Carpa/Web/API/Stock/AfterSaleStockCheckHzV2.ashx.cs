@@ -156,26 +156,12 @@ namespace CarpaServer.Stock
         {
                  if (UserConfig.serialRelation)
                  {
-                    DataRow row = targRow;
-                    string key = "Serial";
-                    string objserials = objRow["Serial"].ToString();
-                    string targserials = targRow["Serial"].ToString();
-                    row[key] = this.MergSerial(objserials, targserials);
-                    DataRow row2 = targRow;
-                    string columnName = "StockCheckSerial";
-                    string str3 = objRow["StockCheckSerial"].ToString();
-                    string str4 = targRow["StockCheckSerial"].ToString();
-                    row2[columnName] = this.MergSerial(str3, str4);
+                    targRow["Serial"] = this.MergSerial(objRow["Serial"].ToString(), targRow["Serial"].ToString());
+                    targRow["StockCheckSerial"] = this.MergSerial(objRow["StockCheckSerial"].ToString(), targRow["StockCheckSerial"].ToString());
 
-                    DataRow row6 = targRow;
-                    string str9 = "checkqty";
-                    string str10 = objRow["checkqty"].ToString();
-                    row6[str9] = decimal.Parse(targRow["checkqty"].ToString()) + decimal.Parse(objRow["checkqty"].ToString());
+                    targRow["checkqty"] = decimal.Parse(targRow["checkqty"].ToString()) + decimal.Parse(objRow["checkqty"].ToString());
                     //checkmqty 小计盘点数量
-                    DataRow row8 = targRow;
-                    string str13 = "checkmqty";
-                    string str14 = objRow["checkmqty"].ToString();
-                    row8[str13] = decimal.Parse(targRow["checkmqty"].ToString()) + decimal.Parse(objRow["checkmqty"].ToString());
+                    targRow["checkmqty"] = decimal.Parse(targRow["checkmqty"].ToString()) + decimal.Parse(objRow["checkmqty"].ToString());
 
                     targRow["countmqty"] = decimal.Parse(targRow["checkmqty"].ToString()) - decimal.Parse(targRow["mqty"].ToString());
                     targRow["QtyMoney"] = decimal.Parse(targRow["qty"].ToString()) * decimal.Parse(targRow["CostPrice"].ToString());
@@ -190,15 +176,9 @@ namespace CarpaServer.Stock
                      targRow["cargoid"] = 0;
                      targRow["GoodsNumber"] = 0;
                      //盘点数量 checkqty
-                     DataRow row6 = targRow;
-                     string str9 = "checkqty";
-                     string str10 = objRow["checkqty"].ToString();
-                     row6[str9] = decimal.Parse(targRow["checkqty"].ToString()) + decimal.Parse(objRow["checkqty"].ToString());
+                     targRow["checkqty"] = decimal.Parse(targRow["checkqty"].ToString()) + decimal.Parse(objRow["checkqty"].ToString());
                      //小计盘点数量 checkmqty
-                     DataRow row7 = targRow;
-                     string str11 = "checkmqty";
-                     string str12 = objRow["checkmqty"].ToString();
-                     row7[str11] = decimal.Parse(targRow["checkmqty"].ToString()) + decimal.Parse(objRow["checkmqty"].ToString());
+                     targRow["checkmqty"] = decimal.Parse(targRow["checkmqty"].ToString()) + decimal.Parse(objRow["checkmqty"].ToString());
 
                      targRow["countmqty"] = decimal.Parse(targRow["checkmqty"].ToString()) - decimal.Parse(targRow["mqty"].ToString());
                      targRow["QtyMoney"] = decimal.Parse(targRow["qty"].ToString()) * decimal.Parse(targRow["CostPrice"].ToString());
