@@ -67,8 +67,7 @@ public class QueryPTypeStatListPagerSource : XWDbPagerDataSource
                 {
                     if (row["deleted"].ToString().ToLower() == "1")
                     {
-                        DataRow row1 = row;
-                        row1["typeid_fullname"] = row1["typeid_fullname"] + "(已停用)";
+                        row["typeid_fullname"] = row["typeid_fullname"] + "(已停用)";
                     }
                 }
             }
