@@ -14,23 +14,23 @@ namespace CarpaServer.Service
         public override void Initialize()
         {
             base.Initialize();
-            string objA = base.PageParams["etypeid"].ToString();
-            base.Context["etypeid"] = objA;
-            string str2 = base.PageParams["usercode"].ToString() ?? string.Empty;
-            string str3 = base.PageParams["fullname"].ToString() ?? string.Empty;
-            IHashObject obj4 = new HashObject();
-            obj4["etypeid"] = base.PageParams["etypeid"];
-            obj4["containAdmin"] = false;
-            obj4["containSelf"] = false;
-            obj4["optype"] = base.PageParams.GetValue<string>("optype") == "POS操作员" ? "2" : "1";
-            obj4["currentUserID"] = base.PageParams["etypeid"];
-            base.Context["dataSource"] = new UserConfigBasePagerSourceNeW(obj4);
+            string etypeId = base.PageParams["etypeid"].ToString();
+            base.Context["etypeid"] = etypeId;
+            string usercode = base.PageParams["usercode"].ToString() ?? string.Empty;
+            string fullname = base.PageParams["fullname"].ToString() ?? string.Empty;
+            IHashObject userParams = new HashObject();
+            userParams["etypeid"] = base.PageParams["etypeid"];
+            userParams["containAdmin"] = false;
+            userParams["containSelf"] = false;
+            userParams["optype"] = base.PageParams.GetValue<string>("optype") == "POS操作员" ? "2" : "1";
+            userParams["currentUserID"] = base.PageParams["etypeid"];
+            base.Context["dataSource"] = new UserConfigBasePagerSourceNeW(userParams);
             base.Context["sysCount"] = 5;
             base.Context["notpos"] = !(base.PageParams.GetValue<string>("optype") == "POS操作员");
             using (DbHelper helper = AppUtils.CreateDbHelper())
             {
-                OperatorHelper helper2 = new OperatorHelper(helper);
-                base.Context["name"] = helper2.GetOperatorName(objA);
+                OperatorHelper operatorHelper = new OperatorHelper(helper);
+                base.Context["name"] = operatorHelper.GetOperatorName(etypeId);
             }
         }
 
@@ -39,8 +39,8 @@ namespace CarpaServer.Service
         {
             using (DbHelper helper = AppUtils.CreateDbHelper())
             {
-                CopyRightNewHelper helper2 = new CopyRightNewHelper(helper);
-                helper2.Copy(data["etypeid"].ToString(), data["idList"].ToString());
+                CopyRightNewHelper copyRightHelper = new CopyRightNewHelper(helper);
+                copyRightHelper.Copy(data["etypeid"].ToString(), data["idList"].ToString());
                 Limit.InvalidateCache();
                 UserInfo.InvalidateCache();
             }
