@@ -931,7 +931,7 @@ namespace CarpaServer.Coupon
                 d.TaxMoney = DigitConfigExtension.ToTotal(d.TaxMoney);
                 d.NTaxTotal = DigitConfigExtension.ToTotal(d.NTaxTotal);
                 d.taxtotal = DigitConfigExtension.ToTotal(d.taxtotal);
-                //#998 保存的时候再取位
+                //保存的时候再取位
                 d.invoicemoney = DigitConfigExtension.ToTotal(d.invoicemoney);
                 d.InvoiceMoneyEX = DigitConfigExtension.ToTotal(d.InvoiceMoneyEX);
                 d.ninvoicemoney = DigitConfigExtension.ToTotal(d.ninvoicemoney);
@@ -1006,7 +1006,7 @@ namespace CarpaServer.Coupon
                 d.TaxMoney = DigitConfigExtension.ToTotal(d.TaxMoney);
                 d.NTaxTotal = DigitConfigExtension.ToTotal(d.NTaxTotal);
                 d.taxtotal = DigitConfigExtension.ToTotal(d.taxtotal);
-                //#998 保存的时候再取位
+                //保存的时候再取位
                 d.invoicemoney = DigitConfigExtension.ToTotal(d.invoicemoney);
                 d.InvoiceMoneyEX = DigitConfigExtension.ToTotal(d.InvoiceMoneyEX);
                 d.ninvoicemoney = DigitConfigExtension.ToTotal(d.ninvoicemoney);
