@@ -222,19 +222,12 @@ namespace CarpaServer.Account
                         continue;
                     }
 
-                    string distributingKeyValue = item.Key;
-                    if (distributingKeyValue.Equals("DistributingTotal"))
-                    {
-                        distributingKeyValue = "total";
-                    }
-
                     IList<string> fieldNames = item.Value;
                     foreach (string fieldName in fieldNames)
                     {
-                        string columnNew = fieldName;
-                        if (dt.Columns.Contains(columnNew))
+                        if (dt.Columns.Contains(fieldName))
                         {
-                            dt.Columns.Remove(dt.Columns[columnNew]);
+                            dt.Columns.Remove(dt.Columns[fieldName]);
                         }
                     }
                 }
@@ -607,11 +600,9 @@ namespace CarpaServer.Account
         private static IDictionary<string, IList<string>> _GetExpandInfo(IList<string> distributingKeyList, IList<string> showFields)
         {
             IDictionary<string, IList<string>> expandInfos = new Dictionary<string, IList<string>>();
-            expandField = new List<string>();
 
             foreach (string distributingKeyValue in distributingKeyList)
             {
-                expandField.Add(distributingKeyValue);
                 IList<string> fieldNames = new List<string>();
                 foreach (string fieldName in showFields)
                 {
@@ -626,7 +617,6 @@ namespace CarpaServer.Account
             {
                 totalFieldNames.Add(_GetDistributingFieldName("total", fieldName));
             }
-            expandField.Add("total");
             expandInfos.Add("DistributingTotal", totalFieldNames);
             return expandInfos;
         }
@@ -1008,11 +998,6 @@ namespace CarpaServer.Account
         /// 其余字段的列数
         /// </summary>
         private int otherFieldsCount = 0;
-
-        /// <summary>
-        /// 分布字段的值（包括合计）
-        /// </summary>
-        private static IList<string> expandField;
 
         #endregion
 
