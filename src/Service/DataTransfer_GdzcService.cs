@@ -243,7 +243,6 @@ namespace CarpaServer.Service
 
                         IHashObject h = new HashObject();
                         string procName = data.GetValue<string>("dbname").ToUpper() == "AC_ITEMS" ? "GP_MoveDataSaveForAcItems" : "GP_MoveDataSave";
-                        ret = 0;
                         ret = dbHelper.ExecuteOutputParameterProcedureAndReturnValue(procName, out h);
 
                         if (ret < 0)
@@ -313,7 +312,7 @@ namespace CarpaServer.Service
                 catch (System.Exception err)
                 {
                     dbHelper.RollbackTransaction();
-                    CarpaServer.BaseUtils.CheckError(ret <= 0, err.Message);
+                    CarpaServer.BaseUtils.CheckError(true, err.Message);
                     return ret;
                 }
                 finally

@@ -245,7 +245,6 @@ namespace CarpaServer.Service
                         IHashObject outputParameters = new HashObject();
                         //建立专门搬移AC_items的存储过程
                         string ProcedureName = data.GetValue<string>("dbname").ToUpper() == "AC_ITEMS" ? "GP_MoveDataSaveForAcItems" : "GP_MoveDataSave";
-                        ret = 0;
                         ret = dbHelper.ExecuteOutputParameterProcedureAndReturnValue(ProcedureName, out outputParameters);
                         if (ret < 0)
                         {
@@ -314,7 +313,7 @@ namespace CarpaServer.Service
                 catch (Exception ex)
                 {
                     dbHelper.RollbackTransaction();
-                    CarpaServer.BaseUtils.CheckError(ret <= 0, ex.Message);
+                    CarpaServer.BaseUtils.CheckError(true, ex.Message);
                     return ret;
                 }
                 finally

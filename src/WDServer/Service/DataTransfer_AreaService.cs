@@ -231,7 +231,6 @@ namespace CarpaServer.Service
                         dbHelper.AddOutputParameter("@TypeIDnew", "");
                         IHashObject outData = new HashObject();
                         string proceName = data.GetValue<string>("dbname").ToUpper() == "AC_ITEMS" ? "GP_MoveDataSaveForAcItems" : "GP_MoveDataSave";
-                        ret = 0;
                         ret = dbHelper.ExecuteOutputParameterProcedureAndReturnValue(proceName, out outData);
                         if (ret <0)
                         {
@@ -300,7 +299,7 @@ namespace CarpaServer.Service
                 catch (Exception Ex)
                 {
                     dbHelper.RollbackTransaction();
-                    BaseUtils.CheckError(ret <= 0, Ex.Message);
+                    BaseUtils.CheckError(true, Ex.Message);
                     return ret;
                 }
                 finally

@@ -309,8 +309,8 @@ namespace CarpaServer.Service
                 catch (Exception e)
                 {
                     this.dbHelper.RollbackTransaction();
-                    BaseUtils.CheckError(resultCode <= 0, e.Message);
-                    throw;
+                    BaseUtils.CheckError(true, e.Message);
+                    return resultCode;
                 }
                 finally
                 {

@@ -240,7 +240,6 @@ namespace CarpaServer.Service
                         dbHelper.AddOutputParameter("@TypeIDnew", "");
                         IHashObject outputParams = new HashObject();
                         string procedureName = data.GetValue<string>("dbname").ToUpper() == "AC_ITEMS" ? "GP_MoveDataSaveForAcItems" : "GP_MoveDataSave";
-                        resultCode = 0;
                         resultCode = this.dbHelper.ExecuteOutputParameterProcedureAndReturnValue(procedureName, out outputParams);
                         if (resultCode < 0)
                         {
@@ -310,7 +309,7 @@ namespace CarpaServer.Service
                 catch (Exception e)
                 {
                     this.dbHelper.RollbackTransaction();
-                    BaseUtils.CheckError(resultCode <= 0, e.Message);
+                    BaseUtils.CheckError(true, e.Message);
                     return resultCode;
                 }
                 finally
