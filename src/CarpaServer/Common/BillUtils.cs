@@ -289,7 +289,7 @@ namespace CarpaServer.Vch
             if (unit1 == string.Empty || unit2 == string.Empty || rate == 0) return data;
             decimal bigQty = data.GetValue<decimal>("isunit2", 0) == 0 ? AppUtils.Round(qty / rate, 4) : qty;
             decimal baseQty = data.GetValue<decimal>("isunit2", 0) == 0 ? qty : qty * rate;
-            decimal whole = baseQty / rate >= 0 ? Math.Floor(baseQty / rate) : -Math.Floor(-(baseQty / rate));
+            decimal whole = Math.Truncate(baseQty / rate);
             decimal rest = AppUtils.Round(baseQty - whole * rate, 4);
             data["assistantunit"] = string.Format("{0}{1}{2}{3}", whole, unit2, rest.ToString("0.####"), unit1);
             data["customassistantunit"] = string.Format("{0}{1}", bigQty.ToString("0.####"), unit2);
