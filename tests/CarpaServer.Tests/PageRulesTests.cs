@@ -37,6 +37,19 @@ namespace CarpaServer.Tests
         }
 
         [Fact]
+        public void VipSmsTemplateListRunsItsProcedureForTheSignedInOperator()
+        {
+            RecordingFactory.Reset(c => c.Text == "Web_QueryVipSMSTemplateList" ? Tables.Of(new[] { "smsid", "content" }, new object[] { 1, "生日快乐" }) : null);
+            host.Login("00002");
+
+            JToken rows = host.Call("CarpaServer.Service.VIPSMSTemplateData/pager", new { })["rows"];
+
+            Assert.Equal("生日快乐", (string)rows[0]["content"]);
+            RecordedCommand query = RecordingFactory.Recorded.Single();
+            Assert.Equal(new object[] { System.Data.CommandType.StoredProcedure, "00002" }, new object[] { query.Type, query["@opertiorid"] });
+        }
+
+        [Fact]
         public void BillColumnRightsMarkTheColumnsThatTheOperatorMayNotSeeOrChange()
         {
             RecordingFactory.Reset(c => c.Text == "Web_GetBillFieldInfo" ? Tables.Of(new[] { "billtype", "field", "name" },

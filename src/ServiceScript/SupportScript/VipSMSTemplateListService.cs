@@ -46,7 +46,7 @@ namespace CarpaServer.Service
         protected override DataTable DoQuery(DbHelper dbHelper)
         {
             this.queryParams["opertiorid"] = UserInfo.UserID;
-            return dbHelper.ExecuteSQL("Web_QueryVipSMSTemplateList", this.queryParams);
+            return dbHelper.ExecuteProcedure("Web_QueryVipSMSTemplateList", this.queryParams);
         }
     }
 }
