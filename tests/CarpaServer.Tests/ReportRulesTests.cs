@@ -55,6 +55,21 @@ namespace CarpaServer.Tests
         }
 
         [Fact]
+        public void CommissionReportAddsADepartmentSubtotalRowAndTotalsOnlyTheDetailRows()
+        {
+            RecordingFactory.Reset(c => c.Text == "Web_QueryCommissionReport" ? Tables.Of(new[] { "dtypeid", "department", "etypeid", "etypefullname", "resultstotal", "commissiontotal", "stypeid" },
+                new object[] { "1", "销售部", "01", "张三", 100m, 10m, "" }, new object[] { "1", "销售部", "02", "李四", 50m, 5m, "" },
+                new object[] { "2", "采购部", "03", "王五", 20m, 2m, "" }) : null);
+            host.Login("00002");
+
+            JToken page = host.Call("CarpaServer.AdvancedCommission.CommissionReportDataSource/pager", new { startdate = "2026-12-01", enddate = "2026-12-31" });
+
+            Assert.Equal(new[] { "张三", "李四", "小计：", "王五", "小计：" }, page["rows"].Select(r => (string)r["etypefullname"]).ToArray());
+            Assert.Equal(150m, (decimal)page["rows"][2]["resultstotal"]);
+            Assert.Equal(new[] { 170m, 17m }, new[] { (decimal)page["summary"]["resultstotal"], (decimal)page["summary"]["commissiontotal"] });
+        }
+
+        [Fact]
         public void CommissionListTakesCustomersOrSuppliersUnlessTheyAreKeptTogether()
         {
             host.Login("00002");

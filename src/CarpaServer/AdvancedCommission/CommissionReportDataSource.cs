@@ -16,6 +16,8 @@ namespace CarpaServer.AdvancedCommission
             queryParams["OperatorID"] = UserInfo.UserID;
 
     }
+        decimal resultstotal = 0;//合计（不含小计行）
+        decimal commissiontotal = 0;//合计（不含小计行）
         /// <summary>
         /// 查询
         /// </summary>
@@ -39,8 +41,12 @@ namespace CarpaServer.AdvancedCommission
             Ttable.Columns.Add(new DataColumn("commissiontotal"));
             Ttable.Columns.Add(new DataColumn("stypeid"));
             string Dstr = string.Empty;
+            resultstotal = 0;
+            commissiontotal = 0;
             foreach (DataRow row in dt.Rows)
             {  
+                resultstotal += Convert.ToDecimal(row["resultstotal"]);
+                commissiontotal += Convert.ToDecimal(row["commissiontotal"]);
                 if (Dstr != row["department"].ToString())
                 {
                     if (Ttable.Rows.Count > 0)
@@ -61,8 +67,8 @@ namespace CarpaServer.AdvancedCommission
         }
         public override void AddSummaryItems(SummaryItemCollection items)
         {
-            items.Add("resultstotal");
-            items.Add("commissiontotal");
+            items.Add("resultstotal", resultstotal);
+            items.Add("commissiontotal", commissiontotal);
         }
 
         private void GetDataRow(DataRow row, DataTable table, string Department = "")
