@@ -37,5 +37,17 @@ namespace CarpaServer.Tests
             RecordedCommand load = RecordingFactory.Recorded.Single(c => c.Text == "Web_CacheBaseInfo");
             Assert.Equal(new object[] { "ptype_qp", 7 }, new[] { load["@DbName"], load["@XiWaMaxNumber"] });
         }
+
+        [Fact]
+        public void InventoryTypeConfigLoadsTheInventoryTypesByTheirKey()
+        {
+            RecordingFactory.Reset(c => c.Text == "Web_CacheBaseInfo" ? Tables.Of(new[] { "nid", "usercode", "fullname" }, new object[] { 1, "01", "库存商品" }) : null);
+            host.Login("00002");
+
+            JToken info = host.Call("CarpaServer.XwBaseInfoConfigHelper+InventoryTypeCacheData/baseinfo", new { version = 0 });
+
+            Assert.Equal("库存商品", (string)info["rows"][0]["fullname"]);
+            Assert.Equal("Base_InventoryType", RecordingFactory.Recorded.Single(c => c.Text == "Web_CacheBaseInfo")["@DbName"]);
+        }
     }
 }

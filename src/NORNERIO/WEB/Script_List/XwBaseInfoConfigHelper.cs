@@ -1968,7 +1968,7 @@ namespace CarpaServer
             /// <returns></returns>
             public override IXWBaseInfoCacheDataProvider GetCacheDataProvider()
             {
-                IXWBaseInfoCacheDataProvider dataProvider = new XWBaseTypeInfoCacheData("rmownerequity");
+                IXWBaseInfoCacheDataProvider dataProvider = new XWBaseInfoCacheData("Base_InventoryType");
                 return dataProvider;
             }
         }
