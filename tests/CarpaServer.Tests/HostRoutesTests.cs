@@ -52,6 +52,8 @@ namespace CarpaServer.Tests
             {
                 JToken answer;
                 Assert.Equal(HttpStatusCode.Unauthorized, stranger.Post("CarpaServer.Common.POSMultiSelectorService/Initialize", new { pageParams = new { } }, out answer));
+                Assert.Equal(HttpStatusCode.Unauthorized, stranger.Post("CarpaServer.WMS.WMSLoginService/LoginUrl", new { pageParams = new { } }, out answer));
+                Assert.Equal(HttpStatusCode.Unauthorized, stranger.Post("CarpaServer.Expressage.ExpressCompanyEditService/GetInfoById", new { pageParams = new { }, args = new[] { "1" } }, out answer));
             }
         }
 

@@ -8,6 +8,7 @@ using System.Data.SqlClient;
 
 namespace CarpaServer.Expressage
 {
+    [NeedLogin]
     public class ExpressCompanyEditService : PageService
     {
         public override void Initialize()

@@ -5,6 +5,7 @@ using Newtonsoft.Json.Linq;
 
 namespace CarpaServer.WMS
 {
+    [NeedLogin]
     public class WMSLoginService : PageService
     {
         public override void Initialize()
