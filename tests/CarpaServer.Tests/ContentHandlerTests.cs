@@ -40,12 +40,18 @@ namespace CarpaServer.Tests
         [Fact]
         public void ExplanationFilesAndWebsiteImagesAnswerTheirBytes()
         {
-            string file = Path.GetTempFileName();
+            string file = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "explain.xls");
             File.WriteAllBytes(file, new byte[] { 9, 8, 7 });
             host.Login("00001");
             HttpResponseMessage response = host.Get("CarpaServer.Vch.ExplainExcelFileDownload/content?filename=" + WebUtility.UrlEncode(file));
             Assert.Equal(new byte[] { 9, 8, 7 }, response.Content.ReadAsByteArrayAsync().Result);
             Assert.Equal("application/ms-excel", response.Content.Headers.ContentType.MediaType);
+
+            string outside = Path.GetTempFileName();
+            File.WriteAllBytes(outside, new byte[] { 9, 8, 7 });
+            response = host.Get("CarpaServer.Vch.ExplainExcelFileDownload/content?filename=" + WebUtility.UrlEncode(outside));
+            Assert.Equal(HttpStatusCode.InternalServerError, response.StatusCode);
+            Assert.NotEqual(new byte[] { 9, 8, 7 }, response.Content.ReadAsByteArrayAsync().Result);
 
             response = host.Get("CarpaServer.Expressage.GetWLImage/content?htmlStrId=none&sessionId=none");
             Assert.Equal(HttpStatusCode.OK, response.StatusCode);

@@ -18,9 +18,11 @@ namespace CarpaServer.Vch
 
             FileInfo fileinfo = null;
             string fullname = RequestParams["filename"];
+            string folder = Path.GetFullPath(AppDomain.CurrentDomain.BaseDirectory);
             try
             {
-                fileinfo = new FileInfo(fullname);
+                fileinfo = new FileInfo(Path.Combine(folder, fullname));
+                AppUtils.CheckError(!fileinfo.FullName.StartsWith(folder, StringComparison.OrdinalIgnoreCase), "只能下载站点目录下的文件");
                 Response.AddHeader("Content-Disposition", "attachment; filename=" + HttpUtility.UrlEncode(fileinfo.Name));
                 Response.AddHeader("Content-Length", fileinfo.Length.ToString());
                 Response.ContentType = "application/ms-excel";
